@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.IO;
+using UnityEngine;
+using SimpleJSON;
+using UnityEngine.UI;
+using DG.Tweening;
+using EasyMobile.Internal.Authentication;
+using Firebase.Analytics;
+using Analytics = EasyMobile.Analytics;
+using EasyMobile.Demo;
+using Firebase;
+using Firebase.Auth;
+using Firebase.Extensions;
+using Firebase.Messaging;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using UnityEngine.Networking;
+using System.Net.Mail;
+using Facebook.Unity;
+using VacuumShaders.ResizePro;
+#if UNITY_ANDROID
+using YoutubeUnity;
+#endif
+#if UNITY_IOS
+using UnityEngine.iOS;
+#endif
+
+public class panellogin : panel
+{
+    public Dropdown _regionDD;
+
+    public void Setup()
+    {
+        _regionDD.value = PlayerPrefs.GetInt("region");
+        rr_manager.instance._currentUserID = rrm_LocalDatabase.instance.GetLocalUser();
+        rr_manager.instance.DebugLog("panellogin  Setup =================================================== "+ rr_manager.instance._currentUserID);
+        if (rr_manager.instance._currentUserID.Equals("0") || rr_manager.instance._currentUserID.Equals("-1"))
+        {
+        }
+        else
+        {
+            StartCoroutine(rrm_Database.instance.GetData(rr_manager.instance._currentUserID, string.Empty, null, true));
+        }
+    }
+
+    public void SetupProject()
+    {
+        rr_manager.instance._userPath = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentUserID.ToString());
+        rrm_LocalDatabase.instance.GetLocalProjects(false);
+        rr_manager.instance.DebugLog("Lets load the welcome back page " + rrm_LocalDatabase.instance.rrm_projects.Count);
+        if (rrm_LocalDatabase.instance.rrm_projects.Count > 0)
+        {
+            int v = 0;
+            if (PlayerPrefs.HasKey("currentproject"))
+            {
+                v = PlayerPrefs.GetInt("currentproject");
+            }
+            if (v >= rrm_LocalDatabase.instance.rrm_projects.Count)
+            {
+                v = 0;
+            }
+            rr_manager.instance.switchproject = false;
+            rr_manager.instance.SetCurrentStartDate(rrm_LocalDatabase.instance.rrm_projects[v].startdate);
+            rr_manager.instance.SetCurrentEndDate(rrm_LocalDatabase.instance.rrm_projects[v].enddate);
+            rr_manager.instance._currentProjectID = rrm_LocalDatabase.instance.rrm_projects[v].projectid;
+            rr_manager.instance._currentProjectStyle = rrm_LocalDatabase.instance.rrm_projects[v].style;
+            rr_manager.instance._currentProjectName = rrm_LocalDatabase.instance.rrm_projects[v].name;
+            rr_manager.instance._currentProjectImage = rrm_LocalDatabase.instance.rrm_projects[v].image;
+            rr_manager.instance.DebugLog("CURRENT PROJECT IMAGE IS " + rr_manager.instance._currentProjectImage);
+            rr_manager.instance.DebugLog(rrm_LocalDatabase.instance.rrm_projects[v].name + ":" + rrm_LocalDatabase.instance.rrm_projects[v].colour + ":" + rrm_LocalDatabase.instance.rrm_projects[v].finish);
+            rr_manager.instance.UpdateColourFinish(rrm_LocalDatabase.instance.rrm_projects[v].colour, rrm_LocalDatabase.instance.rrm_projects[v].finish);
+            rr_manager.instance.AddProjectOptions(false);
+            rr_manager.instance.CheckProjectImage();
+        }
+        rr_manager.instance.LoadWelcomeBack();
+    }
+
+    public void SignIn()
+    {
+        rr_manager.instance._sign.Setup(false);
+    }
+
+    public void SignUp()
+    {
+        if (_regionDD.value == 0)
+        {
+            MNPopup mNPopup = new MNPopup("Select Region", "Please select a region from the drop down list below.");
+            mNPopup.AddAction("Ok", () => {; });
+            mNPopup.AddDismissListener(() => { ; });
+            mNPopup.Show();
+            return;
+        }
+        rr_manager.instance._snup.Setup(false);
+    }
+
+}
