@@ -339,7 +339,7 @@ public class SimplePDF : MonoBehaviour
         string imagePatha = System.IO.Path.Combine(image1path, image1);
 
 
-        iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(imagePatha, true);
+        iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(imagePatha);
 
         iTextSharp.text.Image img2 = null;
 
@@ -348,7 +348,7 @@ public class SimplePDF : MonoBehaviour
 
             string imagePath2 = System.IO.Path.Combine(Application.persistentDataPath, System.IO.Path.Combine(currentfolder, currentlogo));
 
-            img2 = iTextSharp.text.Image.GetInstance(imagePath2, true);
+            img2 = iTextSharp.text.Image.GetInstance(imagePath2);
         }
 
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using FullSerializer;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
 
@@ -14,7 +13,7 @@ using System.Security.Cryptography;
 public class imprtblog : MonoBehaviour {	
 	public int columns;
 	public string[] _blogFile;
-	string appdetailsurl = "https://www.homeplanner.example/appdetails_api/";
+	public string appdetailsurl = "https://www.homeplanner.example/appdetails_api/";
 
 	void Start(){
 		StartCoroutine (ImportBlog (9));

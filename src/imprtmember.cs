@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using FullSerializer;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
 
@@ -16,7 +15,7 @@ public class imprtmember : MonoBehaviour {
 	public List<string> _names = new List<string>();
 	public List<string> _email = new List<string>();
 	public List<string> _membernumber = new List<string>();
-	string ralleniaappeurl = "https://www.homeplanner.example/rrmapp_api/";
+	public string ralleniaappeurl = "https://www.homeplanner.example/rrmapp_api/";
 	string key = "YOUR_API_KEY";
 
 	void Start(){

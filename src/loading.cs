@@ -17,7 +17,7 @@ public class loading : MonoBehaviour
 	
 	public static loading instance;
 	private string key = "YOUR_API_KEY";
-	private string apiurl = "https://www.projectapi.example/app_api/";
+	public string apiurl = "https://www.projectapi.example/app_api/";
 	
 	void Awake ()
 	{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VacuumShaders.ResizePro;
 using System.IO;
 
 public class paneladdproject : panel
@@ -163,7 +162,7 @@ public class paneladdproject : panel
 
         pop.AddAction("Delete", () =>
         {
-            StartCoroutine(rrm_Database.instance.DeleteProject(_currentProject, _deletebutton));
+            StartCoroutine(rrm_Database.instance.DeleteProject(_currentProject, _deletebutton, true));
         });
         pop.AddAction("Cancel", () =>
         {
@@ -203,12 +202,12 @@ public class paneladdproject : panel
                 {
                     rr_manager.instance.DebugLog("Lets add the project here "+_currentProject+":"+_finishDD.captionText.text);
 
-                    rr_manager.instance.UploadImage(_photoManager._imageSTR, _photoManager._origimageSTR,_photoManager.tempimage);
+                    rr_manager.instance.UploadImage(_photoManager._imageSTR, _photoManager._origimageSTR,_photoManager.tempimage, string.Empty);
 
                     if (_currentProject == 0)
                         StartCoroutine(rrm_Database.instance.AddProject(_nameIF.text, _typeDD.captionText.text, _colourDD.captionText.text, _finishDD.captionText.text, _startdate, _enddate, _photoManager._imageSTR, _styleDD.captionText.text, "realreno_guest_db.bytes", _addbtn));
                     else
-                        StartCoroutine(rrm_Database.instance.EditProject(_currentProject, _nameIF.text, _typeDD.captionText.text, _colourDD.captionText.text, _finishDD.captionText.text, _startdate, _enddate, _photoManager._imageSTR, _styleDD.captionText.text, "realreno_guest_db.bytes",_addbtn));
+                        StartCoroutine(rrm_Database.instance.EditProject(_currentProject, _nameIF.text, _typeDD.captionText.text, _colourDD.captionText.text, _finishDD.captionText.text, _startdate, _enddate, _photoManager._imageSTR, _styleDD.captionText.text, "realreno_guest_db.bytes",_addbtn, true));
                 }
                 else
                 {

@@ -2,7 +2,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Firebase.Analytics;
 
 /// <summary>
 /// Budget screen for one plan. Rule kept by SetValues: _rooms, _roomsBudget and _projectDataIDs are

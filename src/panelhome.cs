@@ -2,27 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using SimpleJSON;
 using UnityEngine.UI;
-using DG.Tweening;
-using EasyMobile.Internal.Authentication;
-using Firebase.Analytics;
-using Analytics = EasyMobile.Analytics;
-using EasyMobile.Demo;
-using Firebase;
-using Firebase.Auth;
-using Firebase.Extensions;
-using Firebase.Messaging;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using System.Globalization;
 using UnityEngine.Networking;
 using System.Net.Mail;
-using Facebook.Unity;
-using VacuumShaders.ResizePro;
 #if UNITY_ANDROID
-using YoutubeUnity;
 #endif
 #if UNITY_IOS
 using UnityEngine.iOS;

@@ -2,25 +2,12 @@ using System;
 using System.Linq;
 using System.IO;
 using UnityEngine;
-using SimpleJSON;
 using UnityEngine.UI;
-using DG.Tweening;
-using EasyMobile.Internal.Authentication;
-using Firebase.Analytics;
-using Analytics = EasyMobile.Analytics;
-using EasyMobile.Demo;
-using Firebase;
-using Firebase.Auth;
-using Firebase.Extensions;
-using Firebase.Messaging;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.Networking;
 using System.Net.Mail;
-using Facebook.Unity;
-using VacuumShaders.ResizePro;
 #if UNITY_ANDROID
-using YoutubeUnity;
 #endif
 #if UNITY_IOS
 using UnityEngine.iOS;

@@ -920,7 +920,7 @@ public class panelnewplanning : panel
 			_bespokeProductDescription = _supplierproductTXT.text;
 		}
 		// The upload runs before the save starts, using the bespoke image names as they are now.
-		rr_manager.instance.UploadImage(_bespokeImage, _bespokeOriginalImage, _photoManager.tempimage);
+		rr_manager.instance.UploadImage(_bespokeImage, _bespokeOriginalImage, _photoManager.tempimage, string.Empty);
 		_currentSupplierID = _supplierID;
 		
 		// A nonzero plan id means the line is edited; 0 means a new line is added.

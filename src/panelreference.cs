@@ -91,7 +91,7 @@ public class panelreference : panel
         rr_manager.instance.DebugLog("GetPartnerCategoryInfo " + id);
         form.AddField("partnerid", id);
 
-        WWW www = new WWW(rr_manager.instance.Get_RapidrenomateAppurl() + "getpartnercategory.php", form);
+        WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "getpartnercategory.php", form);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -125,7 +125,7 @@ public class panelreference : panel
         form.AddField("key", rr_manager.instance.GetKey());
 
 
-        WWW www = new WWW(rr_manager.instance.Get_RapidrenomateAppurl() + "getcategory.php", form);
+        WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "getcategory.php", form);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {

@@ -89,7 +89,7 @@ public class panelreferenceblogs : panel
 
         rr_manager.instance.DebugLog("GetBlogCategoryInfo " + cat + ":" + id + ":");
 
-        WWW www = new WWW(rr_manager.instance.Get_RapidrenomateAppurl() + "getblogcategory.php", form);
+        WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "getblogcategory.php", form);
         yield return www;
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -156,7 +156,7 @@ public class panelreferenceblogs : panel
         rr_manager.instance.DebugLog("GetBlogSearchInfo " + id);
         form.AddField("partnerid", id);
 
-        WWW www = new WWW(rr_manager.instance.Get_RapidrenomateAppurl() + "getblogsearch.php", form);
+        WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "getblogsearch.php", form);
         yield return www;
         // A network error here is only logged; unlike the other requests, no error is shown to the
         // user.

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
 using System;
-using SimpleJSON;
 
 /// <summary>
 /// Supplies page: lists one space's planned products, supplier extras and project-data extras for

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using SimpleJSON;
 
 /// <summary>
 /// Compares the three plans. Each plan's total cost is shown next to the purchase price.

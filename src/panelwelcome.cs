@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
 using System;
-using SimpleJSON;
 
 /// <summary>
 /// Sign-up page. It checks an activation code or member number against the server, then creates the

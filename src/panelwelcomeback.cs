@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Xml.Serialization;
-using SimpleJSON;
-using Facebook.Unity;
 
 /// <summary>
 /// Returning-user welcome screen: greets the user, shows partner row 0's logo, and restores the

@@ -7,8 +7,6 @@ using UnityEngine.UI;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine.SceneManagement;
-using VacuumShaders.ResizePro;
-using YoutubeUnity;
 
 public class rr_manager : MonoBehaviour {
   public CanvasScaler		_cs;
@@ -97,9 +95,9 @@ public class rr_manager : MonoBehaviour {
 
 
     private string key = "YOUR_API_KEY";
-    private string appurl = "https://www.homeproject.example/app_api/";
+    public string appurl = "https://www.homeproject.example/app_api/";
 
-    private string rapidrenomatappeurl = "https://www.homeproject.example/main_api/";
+    public string rapidrenomatappeurl = "https://www.homeproject.example/main_api/";
 
 
 	public List<panel> _previousPanel = new List<panel>();

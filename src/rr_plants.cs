@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
-using FullSerializer;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
 

@@ -1,13 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Facebook.Unity;
 using UnityEngine.UI;
 
-using Firebase;
-using Firebase.Auth;
-using Firebase.DynamicLinks;
-using VacuumShaders.ResizePro;
 using System.IO;
 using System.Linq;
 /// <summary>
@@ -35,7 +30,7 @@ public class rrm_guest : MonoBehaviour
 
 	public Text _debug;
 
-	string appdetailsurl = "https://www.catalogue-service.example/appdetails_api/";
+	public string appdetailsurl = "https://www.catalogue-service.example/appdetails_api/";
 	
 	void DebugLog (string s)
 	{
