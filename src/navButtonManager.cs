@@ -412,7 +412,7 @@ public class navButtonManager : MonoBehaviour
         ButtonOFF(_currentBTN);
 
         // update current button
-        _currentBTN = 12;
+        _currentBTN = 10;
         ButtonON(2);
     }
 

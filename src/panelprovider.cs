@@ -52,15 +52,15 @@ public class panelprovider : panel
         if (isNumeric)
         {
             rr_manager.instance.DebugLog("PROBABLY A POSTCODE");
-            // These search calls return true when nothing was found; the input is then cleared.
-            if (_bdgpp.SearchPostcode(_nearbyIF.text))
+            // These search calls return false when nothing was found; the input is then cleared.
+            if (!_bdgpp.SearchPostcode(_nearbyIF.text))
             {
                 rr_manager.instance.ShowPopup(extvar.SEARCH, extvar.NO_RESULTS);
                 _nearbyIF.text = string.Empty;
             }
         }
         else {
-            if (_bdgpp.SearchProviderSuburb(_nearbyIF.text))
+            if (!_bdgpp.SearchProviderSuburb(_nearbyIF.text))
             {
                 rr_manager.instance.ShowPopup(extvar.SEARCH, extvar.NO_RESULTS);
                 _nearbyIF.text = string.Empty;
@@ -111,7 +111,7 @@ public class panelprovider : panel
         }
 
 
-        if (_bdgpp.SearchProviderName(_nameIF.text))
+        if (!_bdgpp.SearchProviderName(_nameIF.text))
         {
             rr_manager.instance.ShowPopup("Search", "No results found.");
             _nameIF.text = string.Empty;

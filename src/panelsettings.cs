@@ -173,6 +173,7 @@ public class panelsettings : panel
                 string fullfilename = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentActivationCode);
                 rr_manager.instance.DeleteDirectory(fullfilename);
 
+                rr_manager.instance._oldActivationCode = rr_manager.instance._currentActivationCode;
                 rr_manager.instance._currentActivationCode = accode;
                 rr_manager.instance._firebseAuth.SetProperty("activationcode", rr_manager.instance._currentActivationCode);
 

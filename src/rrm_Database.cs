@@ -404,7 +404,7 @@ public class rrm_Database : MonoBehaviour
         // Set before the branch so the sign-in screen runs its callback on both outcomes.
         rr_manager.instance._sign.docallback = true;
         rr_manager.instance.DebugLog("HandleNoCONNECTION " + rrm_LocalDatabase.instance.GetLocalUser()+":");
-        if (!string.IsNullOrEmpty(rrm_LocalDatabase.instance.GetLocalUser()))
+        if (rrm_LocalDatabase.instance.GetLocalUser() != "-1")
         {
             Setup(setup);
         }
