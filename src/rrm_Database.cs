@@ -899,6 +899,8 @@ public class rrm_Database : MonoBehaviour
 		form.AddField ("supplierid", splid);
 		form.AddField ("projectdataid", pdid);
 		form.AddField ("product", pro);
+		form.AddField ("price", pr.ToString("F2"));
+		form.AddField ("actual", ac.ToString("F2"));
 		form.AddField ("quantity", q);
 		form.AddField("supplierextraid", restoreid);
 
@@ -1097,7 +1099,7 @@ public class rrm_Database : MonoBehaviour
             }
             if (oldid == 0)
             {
-                rrm_LocalDatabase.instance.AddEvent(rr_manager.instance._currentUserID, newid, rr_manager.instance._currentProjectID, d, dt, img, synced, setup);
+                rrm_LocalDatabase.instance.AddEvent(rr_manager.instance._currentUserID, newid, pid, d, dt, img, synced, setup);
             }
             else
             {
@@ -1107,7 +1109,7 @@ public class rrm_Database : MonoBehaviour
                     // For events, alerts, appointments, data extras, plannings and project data,
                     // the offline row is re-keyed in place through the last argument, newid,
                     // rather than deleted and re-added.
-                    rrm_LocalDatabase.instance.EditEvent(rr_manager.instance._currentUserID, oldid, rr_manager.instance._currentProjectID, d, dt, img, synced, setup, newid);
+                    rrm_LocalDatabase.instance.EditEvent(rr_manager.instance._currentUserID, oldid, pid, d, dt, img, synced, setup, newid);
                 }
             }
         }
@@ -1153,7 +1155,7 @@ public class rrm_Database : MonoBehaviour
                 synced = 3;
             }
         }
-        rrm_LocalDatabase.instance.EditEvent(rr_manager.instance._currentUserID, eid, rr_manager.instance._currentProjectID, d, dt,  img, synced,setup,0);
+        rrm_LocalDatabase.instance.EditEvent(rr_manager.instance._currentUserID, eid, pid, d, dt,  img, synced,setup,0);
 
         www.Dispose();
         www = null;
@@ -1198,7 +1200,7 @@ public class rrm_Database : MonoBehaviour
                 synced = 2;
             }
         }
-        rrm_LocalDatabase.instance.DeleteEvent(rr_manager.instance._currentUserID,eid, rr_manager.instance._currentProjectID, synced,setup);
+        rrm_LocalDatabase.instance.DeleteEvent(rr_manager.instance._currentUserID,eid, pid, synced,setup);
 
         www.Dispose();
         www = null;
@@ -1256,7 +1258,7 @@ public class rrm_Database : MonoBehaviour
             {
                 // Argument order differs from the form: appointment id before project id, and
                 // synced before the message.
-                rrm_LocalDatabase.instance.AddAlert(rr_manager.instance._currentUserID, newid, apid, rr_manager.instance._currentProjectID, d, u, dte, synced, am, asecs);
+                rrm_LocalDatabase.instance.AddAlert(rr_manager.instance._currentUserID, newid, apid, pid, d, u, dte, synced, am, asecs);
             }
             else
             {
@@ -1763,9 +1765,7 @@ public class rrm_Database : MonoBehaviour
             }
             if (oldid == 0)
             {
-                // The actual value is not passed to the local add, although it is sent to the
-                // server.
-                rrm_LocalDatabase.instance.AddProjectPlanning(bspkimage, bspksupplier, bskpunit, newid, pid, pr, pdid, p, q, ed, prc, epid, bs, spid,synced,true);
+                rrm_LocalDatabase.instance.AddProjectPlanning(bspkimage, bspksupplier, bskpunit, newid, pid, pr, pdid, p, q, ed, prc,act, epid, bs, spid,synced,true);
             }
             else
             {

@@ -55,13 +55,13 @@ public class rrm_LocalDatabase : MonoBehaviour {
 		rrm_events = dynamicDB.Select<rrm_event>("Select * from rrm_event WHERE userid = '"+rr_manager.instance._currentUserID+"'");
 		for (int i = 0; i < rrm_events.Count; i++) {
 			if(!string.IsNullOrEmpty(rrm_events[i].image)){
-				_images.Add(rrm_events[i].image+".jpg");
+				_images.Add(rrm_events[i].image);
 			}
 		}
 		rrm_projects = dynamicDB.Select<rrm_project>("Select * from rrm_project WHERE userid = '"+rr_manager.instance._currentUserID+"'");
 		for (int i = 0; i < rrm_projects.Count; i++) {
 			if(!string.IsNullOrEmpty(rrm_projects[i].image)){
-				_images.Add(rrm_projects[i].image+".jpg");
+				_images.Add(rrm_projects[i].image);
 			}
 		}
 		rrm_projectdatas = dynamicDB.Select<rrm_projectdata>("Select * from rrm_projectdata WHERE userid = '"+rr_manager.instance._currentUserID+"'");
@@ -413,7 +413,7 @@ GetLocalDatas(false);
 				dynamicDB.UpdateRecord<rrm_projectdata>(_rrm_projectdatas[0]);
 			}
 			else{
-				DeleteProjectData(pid, pdid, 0, false);
+				dynamicDB.Delete<rrm_projectdata>(_rrm_projectdatas[0]);
 				AddProjectData(pid, newpdid, _rrm_projectdatas[0].roomid, l, w, h, c, img, sd, ed, 0, false);
 			}
 
@@ -708,7 +708,7 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 		}
 	}
 
-	public void AddProjectPlanning(string bspkimage, string bspksupplier, string bspkunit, int ppid, int pid, string pr, int pdid, int p, int q, string ed, float prc, int epid, string _bespoketree, int spid, int synced, bool setup=true){
+	public void AddProjectPlanning(string bspkimage, string bspksupplier, string bspkunit, int ppid, int pid, string pr, int pdid, int p, int q, string ed, float prc,float act, int epid, string _bespoketree, int spid, int synced, bool setup=true){
 		List<rrm_projectplanning> _rrm_projectplannings = dynamicDB.Select<rrm_projectplanning>("Select * from rrm_projectplanning WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND projectdataid = "+pdid );
 
 		if(_rrm_projectplannings.Count==0){
@@ -749,7 +749,7 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 		_rrm_projectplanning.quantity = q;
 		_rrm_projectplanning.price = prc;
 		_rrm_projectplanning.bespoketree = _bespoketree;
-		_rrm_projectplanning.actual = 0;
+		_rrm_projectplanning.actual = act;
 		_rrm_projectplanning.synced = synced;
 		dynamicDB.Insert<rrm_projectplanning>(_rrm_projectplanning);
 
@@ -793,7 +793,7 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 			}
 			else{
 				DeleteProjectPlanning(ppid, pid, p, 0, false);
-				AddProjectPlanning(bspkimage, bspksupplier, bspkunit, newppid, pid, pr, pdid, p, q, ed, prc, epid, _bespoketree, spid, 0,false);				
+				AddProjectPlanning(bspkimage, bspksupplier, bspkunit, newppid, pid, pr, pdid, p, q, ed, prc,act, epid, _bespoketree, spid, 0,false);				
 			}
 
 			dynamicDB.UpdateRecord<rrm_projectplanning>(_rrm_projectplannings[0]);
@@ -831,7 +831,7 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 	public void SyncProjectPlanning(string bi, string bs, string bu,string uid, int ppid, int pid, string pr, int pdid, int p, int q, string ed, float prc,float act, int epid, string _bespoketree, int spid){
 		List<rrm_projectplanning> _rrm_projectplannings = dynamicDB.Select<rrm_projectplanning>("Select * from rrm_projectplanning WHERE userid = '"+uid+"' AND projectid = "+pid+" AND projectplanningid = "+ppid+" AND plan = "+p);
 		if(_rrm_projectplannings.Count==0){
-			AddProjectPlanning(bi, bs, bu, ppid, pid, pr, pdid, p, q, ed, prc, epid, _bespoketree, spid, 0 ,false);
+			AddProjectPlanning(bi, bs, bu, ppid, pid, pr, pdid, p, q, ed, prc,act, epid, _bespoketree, spid, 0 ,false);
 		}
 		else{
 			if(_rrm_projectplannings.Count==1){
@@ -977,6 +977,7 @@ rr_manager.instance.DebugLog("AddHoldingCost:"+phcid);
 				if(synced==3 && _rrm_projectholdingcostss[0].synced==1){
 					synced = 1;
 				}
+				_rrm_projectholdingcostss[0].synced = synced;
 				dynamicDB.UpdateRecord<rrm_projectholdingcosts>(_rrm_projectholdingcostss[0]);
 			}
 			else{
@@ -1125,6 +1126,7 @@ rr_manager.instance.DebugLog("AddSellCost:"+pscid);
 				if(synced==3 && _rrm_projectsellcostings[0].synced==1){
 					synced = 1;
 				}
+				_rrm_projectsellcostings[0].synced = synced;
 				dynamicDB.UpdateRecord<rrm_projectsellcosts>(_rrm_projectsellcostings[0]);
 			}
 			else{
@@ -1318,7 +1320,7 @@ rr_manager.instance.DebugLog("AddSupplierExtra:"+n);
 			AddSupplierExtra(uid,seid, pid, pdid, splid, product, plan, pr, ac, q, 0, false);
 		}
 		else{
-			if(_rrm_supplierextras.Count==1){
+			if(_rrm_supplierextras.Count==1 && _rrm_supplierextras[0].synced==0){
 				EditSupplierExtra(uid, pid, seid, splid, plan, product, pr, ac, q, 0, false, 0);
 			}
 		}
@@ -1367,8 +1369,8 @@ rr_manager.instance.DebugLog("SyncProjectDataExtras "+_rrm_projectdataextras.Cou
 	            _rrm_projectdataextras[i].details,
 	            _rrm_projectdataextras[i].cost,
 	            _rrm_projectdataextras[i].actual,
-	            _rrm_projectdataextras[i].type,
-				_rrm_projectdataextras[i].quantity, null,false,_rrm_projectdataextras[i].projectdataextraid,-1));
+	            _rrm_projectdataextras[i].quantity,
+				_rrm_projectdataextras[i].type, null,false,_rrm_projectdataextras[i].projectdataextraid,-1));
 			}
 
 		}
@@ -1488,7 +1490,7 @@ rr_manager.instance.DebugLog("SyncProjectDataExtras "+_rrm_projectdataextras.Cou
 	}
 
 	public void DeleteProjectDataExtra(int pdeid, int pid, int p, int t, int synced, bool setup = true){
-		List<rrm_projectdataextra> _rrm_projectdataextras = dynamicDB.Select<rrm_projectdataextra>("Select * from rrm_projectdataextra WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND plan = "+p+" AND projectdataextraid = "+pdeid+" AND projectid = "+pid);
+		List<rrm_projectdataextra> _rrm_projectdataextras = dynamicDB.Select<rrm_projectdataextra>("Select * from rrm_projectdataextra WHERE userid = '"+rr_manager.instance._currentUserID+"' AND plan = "+p+" AND projectdataextraid = "+pdeid+" AND projectid = "+pid);
 		if(_rrm_projectdataextras.Count>0){
 			if(synced==2){
 				if(_rrm_projectdataextras[0].synced==1){
@@ -1631,11 +1633,12 @@ rr_manager.instance._nevt.Back();
 				if(synced==3 && _rrm_events[0].synced==1){
 					synced = 1;
 				}
+				_rrm_events[0].synced = synced;
 				
 				dynamicDB.UpdateRecord<rrm_event>(_rrm_events[0]);
 			}
 			else{
-				DeleteEvent(uid, eid, pid, 0, false);
+				dynamicDB.Delete<rrm_event>(_rrm_events[0]);
 				AddEvent(uid, neweid, pid, d, dt, img, 0,false);
 			}
 			GetLocalEvents(false);
@@ -1945,7 +1948,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 			}			
 		}
 		
-		else{
+		else if(_rrm_projects[0].synced==0){
 			EditProject(pid, n, t, c, f, sd, ed, img, _style, pd,false,0);
 		}
 	}
@@ -2085,7 +2088,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 				dynamicDB.UpdateRecord<rrm_appointment>(_rrm_appointments[0]);
 			}
 			else{
-				DeleteAppointment(aid, pid, 0, false);
+				dynamicDB.Delete<rrm_appointment>(_rrm_appointments[0]);
 				AddAppointment(uid, newapid, pid, t, c, d, st, en, a1, a2, 0, false);
 			}
 			if(setup){
@@ -2150,7 +2153,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 		for (int i = 0; i < _rrm_alerts.Count; i++) {
 			if(_rrm_alerts[i].synced==3){
 				nal++;
-				StartCoroutine(rrm_Database.instance.EditAlert(_rrm_alerts[i].alertid, _rrm_alerts[i].projectid, _rrm_alerts[i].appointmentid,_rrm_alerts[i].deviceid,
+				StartCoroutine(rrm_Database.instance.EditAlert(_rrm_alerts[i].alertid, _rrm_alerts[i].projectid, _rrm_alerts[i].appointmentid,_rrm_alerts[i].duration,
 				_rrm_alerts[i].unit,_rrm_alerts[i].date,_rrm_alerts[i].message,_rrm_alerts[i].seconds, null));
 			}
 			else if(_rrm_alerts[i].synced==2){
@@ -2160,7 +2163,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 			else if(_rrm_alerts[i].synced==1){
 				nal++;
 				StartCoroutine(rrm_Database.instance.AddAlert(_rrm_alerts[i].projectid, _rrm_alerts[i].appointmentid,
-				_rrm_alerts[i].deviceid,
+				_rrm_alerts[i].duration,
 				_rrm_alerts[i].unit,
 	            _rrm_alerts[i].date,
 				_rrm_alerts[i].message,
@@ -2429,7 +2432,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 
 		rr_manager.instance.DebugLog("GetRenoCosts "+p);
 
-		rrm_projectdataextras = dynamicDB.Select<rrm_projectdataextra>("Select * from rrm_projectdataextra WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND plan = "+p);
+		rrm_projectdataextras = dynamicDB.Select<rrm_projectdataextra>("Select * from rrm_projectdataextra WHERE synced != 2 AND userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND plan = "+p);
 
 		rr_manager.instance.DebugLog("GetRenoCosts rrm_projectdataextras"+rrm_projectdataextras.Count);
 		for(int i=0;i<rrm_projectdataextras.Count;i++){
@@ -2438,7 +2441,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 
 
 
-		rrm_projectplannings = dynamicDB.Select<rrm_projectplanning>("Select * from rrm_projectplanning WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND plan = "+p);
+		rrm_projectplannings = dynamicDB.Select<rrm_projectplanning>("Select * from rrm_projectplanning WHERE synced != 2 AND userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+rr_manager.instance._currentProjectID+" AND plan = "+p);
 		rr_manager.instance.DebugLog("GetRenoCosts rrm_projectplannings"+rrm_projectplannings.Count);
 		for(int i=0;i<rrm_projectplannings.Count;i++){
 			_v +=rrm_projectplannings[i].actual;
