@@ -25,6 +25,8 @@ public class itemLine : MonoBehaviour
 	public string _bespokeunit;
 	public string _bespokeimage;
 	public string _bespoke;
+	public string _name;
+	public string _sku;
 	public bool _isItem;
 
 	/// <summary>
@@ -62,33 +64,26 @@ public class itemLine : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves this row for plan p. The budget is sent as a per-unit price, e.g. budget 300 with
-	/// quantity 3 sends 100.
+	/// Saves this row for plan p with the name, SKU, quantity and price it was loaded with.
 	/// </summary>
 	public void UpdateActual(int p)
 	{
-		float pi = _budget;
-		if(_quantity > 1)
-		{
-			pi = _budget / _quantity;
-		}
-
 		if(!_isItem)
 		{
 			// Type -100 marks a supplier extra row; every other type is saved as a project data
 			// extra.
 			if(_type != -100)
 			{
-				StartCoroutine(rrm_Database.instance.EditProjectDataExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, p, _itemTXT.text, pi, _actual, _quantity, _type, null, false));
+				StartCoroutine(rrm_Database.instance.EditProjectDataExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, p, _name, _price, _actual, _quantity, _type, null, false));
 			}
 			else
 			{
-				StartCoroutine(rrm_Database.instance.EditSupplierExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, _supplierid, p, _itemTXT.text, pi, _actual, _quantity, null, false));
+				StartCoroutine(rrm_Database.instance.EditSupplierExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, _supplierid, p, _name, _budget, _actual, _quantity, null, false));
 			}
 		}
 		else
 		{
-			StartCoroutine(rrm_Database.instance.EditProjectPlanning(_bespokeimage, _bespokesupplier, _bespokeunit, _id, rr_manager.instance._currentProjectID, _projectdataid, p, _elementproductid, _supplierproductid, _itemTXT.text, _quantity, string.Empty, _price, _actual, _bespoke, null, false));
+			StartCoroutine(rrm_Database.instance.EditProjectPlanning(_bespokeimage, _bespokesupplier, _bespokeunit, _id, rr_manager.instance._currentProjectID, _projectdataid, p, _elementproductid, _supplierproductid, _name, _quantity, _sku, _price, _actual, _bespoke, null, false));
 		}
 
 		if(rr_manager.instance._prgs.active)

@@ -243,6 +243,7 @@ public class panelbudget : panel
 				rr_manager.instance.DebugLog ("NO ROOMS");
 				_spacesDD.gameObject.SetActive (false);
 				_addExtraBTN.SetActive (false);
+				_spacesTradeDD.ClearOptions ();
 				_spacesTradeDD.AddOptions (tradesrooms);
 				SetupExtraCosts ();
 				}
@@ -403,7 +404,7 @@ public class panelbudget : panel
 				// (1) and extras (0).
 				StartCoroutine (rrm_Database.instance.AddProjectDataExtra (rr_manager.instance._currentProjectID, _currentDataID_trade, _currentplan, _addTradeTXT.text, _tradecost, 0, 1, 1, _addTradeButton, true, 0, -1));
 			} else {
-				StartCoroutine (rrm_Database.instance.EditProjectDataExtra (_currentTradeDTA._ID, rr_manager.instance._currentProjectID, _currentDataID_trade, _currentplan, _addTradeTXT.text, _tradecost, 0, 1, 1, _addExtraButton, true));
+				StartCoroutine (rrm_Database.instance.EditProjectDataExtra (_currentTradeDTA._ID, rr_manager.instance._currentProjectID, _currentDataID_trade, _currentplan, _addTradeTXT.text, _tradecost, 0, 1, 1, _addTradeButton, true));
 			}
 		}
 	}

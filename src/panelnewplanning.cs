@@ -254,8 +254,9 @@ public class panelnewplanning : panel
 	{
 		_spaceProductsHeadingTXT.text = da._dateTXT.text;
 		rrm_LocalDatabase.instance.GetProjectPlannings(_currentplan, da._ID);
-		if (rrm_LocalDatabase.instance.rrm_projectplannings.Count > 0)
+		if (_spaceProductDTA.Count > 0)
 		{
+			rrm_LocalDatabase.instance.GetProjectPlanningFromID(_currentplan, _spaceProductDTA[0]._start);
 			_bespokeSupplier = rrm_LocalDatabase.instance.rrm_projectplannings[0].supplier;
 			_bespokeUnit = rrm_LocalDatabase.instance.rrm_projectplannings[0].unit;
 		}
@@ -491,6 +492,7 @@ public class panelnewplanning : panel
 		Destroy(_imageRAW.texture);
 		_imageRAW.texture			= null;
 		_imagePNL.SetActive			(true);
+		_bespokeOriginalImage		= string.Empty;
 		_bespokeSpaceID				= -1;
         _bespokeElementItemID		= -1;
         _bespokeActionItemID		= -1;
@@ -884,8 +886,9 @@ public class panelnewplanning : panel
 
 	public void RemoveProductPlanning()
 	{
-		// The list rows give _start as the plan id, so 0 also sends a delete request.
-		if (_projectplanningID >= 0)
+		// The list rows give _start as the plan id: 0 means no line is chosen, and lines added
+		// offline have negative ids.
+		if (_projectplanningID != 0)
 		{
 			StartCoroutine(rrm_Database.instance.DeleteProjectPlanning(_projectplanningID, rr_manager.instance._currentProjectID, _currentplan));
 			_spacesDD.value = 0;

@@ -214,6 +214,8 @@ public class panelprogress : panel
                     il._bespokeimage = rrm_LocalDatabase.instance.rrm_projectplannings[i].image;
                     il._bespokesupplier = rrm_LocalDatabase.instance.rrm_projectplannings[i].supplier;
                     il._bespokeunit = rrm_LocalDatabase.instance.rrm_projectplannings[i].unit;
+                    il._name = rrm_LocalDatabase.instance.rrm_projectplannings[i].product;
+                    il._sku = rrm_LocalDatabase.instance.rrm_projectplannings[i].sku;
                     il._isItem = true;
                     il.transform.SetParent(_itemLinePrefab.transform.parent, false);
                     il.gameObject.SetActive(true);
@@ -239,6 +241,8 @@ public class panelprogress : panel
                     il._budget = rrm_LocalDatabase.instance.rrm_projectdataextras[i].cost * rrm_LocalDatabase.instance.rrm_projectdataextras[i].quantity;
                     il._budgetTXT.text = "$ " + il._budget.ToString("n2");
                     il._quantity = rrm_LocalDatabase.instance.rrm_projectdataextras[i].quantity;
+                    il._name = rrm_LocalDatabase.instance.rrm_projectdataextras[i].details;
+                    il._price = rrm_LocalDatabase.instance.rrm_projectdataextras[i].cost;
                     il._actual = rrm_LocalDatabase.instance.rrm_projectdataextras[i].actual;
                     il._actualIF.text = il._actual.ToString();
                     il._id = rrm_LocalDatabase.instance.rrm_projectdataextras[i].projectdataextraid;
@@ -267,6 +271,8 @@ public class panelprogress : panel
                 // quantity.
                 il._budgetTXT.text = "$ " + rrm_LocalDatabase.instance.rrm_supplierextras[i].price.ToString("n2");
                 il._budget = rrm_LocalDatabase.instance.rrm_supplierextras[i].price;
+                il._quantity = rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;
+                il._name = rrm_LocalDatabase.instance.rrm_supplierextras[i].product;
                 il._actual = rrm_LocalDatabase.instance.rrm_supplierextras[i].actual;
                 il._actualIF.text = il._actual.ToString();
                 il._id = rrm_LocalDatabase.instance.rrm_supplierextras[i].supplierextraid;
