@@ -142,7 +142,7 @@ public class SimplePDF : MonoBehaviour
 
 		pdfTableRow myRow1o = orderTable.createRow ();
 
-		orderTable.addRow (myRow1p);
+		orderTable.addRow (myRow1o);
 
 		// Rectangle behind the product column headings.
 		myFirstPage.drawRectangle (16, 480, 579, 80, new pdfColor (predefinedColor.Navy), new pdfColor (predefinedColor.Black), 0);
@@ -185,9 +185,9 @@ public class SimplePDF : MonoBehaviour
 		myFirstPage.addText ("SPACE:", 26, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
 		myFirstPage.addText (projectspace.ToUpper (), 65, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-		// Outside the "Local supplier" case the third column is supplier/SKU; for the local
+		// Outside the "Local Supplier" case the third column is supplier/SKU; for the local
 		// supplier it is total cost.
-		if (!_partner.Equals ("Local supplier")) {
+		if (!_partner.Equals ("Local Supplier")) {
 
 			myFirstPage.addText ("PRODUCT NAME", 26, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 

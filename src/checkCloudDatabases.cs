@@ -108,7 +108,7 @@ public class checkCloudDatabases : MonoBehaviour {
 				// the reopen reads the new file.
 				System.IO.File.WriteAllBytes(path,www.bytes);
 				rrm_guestlocal.instance.dynamicDB.Close();
-				rrm_LocalDatabase.instance.dynamicDB.ChangeDatabase();
+				rrm_guestlocal.instance.dynamicDB.ChangeDatabase();
 				yield return new WaitForEndOfFrame();
 				rr_manager.instance.DebugLog("SETTING DB_");
 				// The timestamp is saved only after a successful write, so a failed download is

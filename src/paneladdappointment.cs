@@ -157,9 +157,11 @@ using System;
         {
             if (_currentAlertCell != null)
             {
-                // The cell goes back to its empty sentinel duration (-1 or -2), so it is treated
-                // as unused again.
+                // The cell goes back to its empty sentinel duration (-1 or -2) with no id or
+                // minutes, so it is treated as unused again.
                 _currentAlertCell._duration = _currentAlertCell._resetDuration;
+                _currentAlertCell._alertID = 0;
+                _currentAlertCell._minutes = 0;
                 _currentAlertCell._unit = 0;
                 _currentAlertCell._label.text = string.Empty;
 
@@ -327,10 +329,14 @@ using System;
                 else
                 {
 
-                    // The slots are first reset to their empty sentinels. GetLocalAlerts below is
-                    // expected to overwrite them with stored alerts.
+                    // The slots are first reset to their empty sentinels with no id or minutes.
+                    // GetLocalAlerts below is expected to overwrite them with stored alerts.
                     _alertCells[0]._duration = -1;
                     _alertCells[1]._duration = -2;
+                    _alertCells[0]._alertID = 0;
+                    _alertCells[1]._alertID = 0;
+                    _alertCells[0]._minutes = 0;
+                    _alertCells[1]._minutes = 0;
                     _headingSTR = "EDIT APPOINTMENT";
                     _date = rrm_LocalDatabase.instance.rrm_appointments[0].date;
                     _start = rrm_LocalDatabase.instance.rrm_appointments[0].start;

@@ -33,8 +33,8 @@ public class panelappointments : panel
 
     public void NewAppointment()
     {
-        // -1 marks a new appointment; the editor gets no existing data to prefill.
-        rr_manager.instance._aapt._currentAppointment = -1;
+        // 0 marks a new appointment; the editor gets no existing data to prefill.
+        rr_manager.instance._aapt._currentAppointment = 0;
         rr_manager.instance._aapt._currentAppointmentData = null;
         rr_manager.instance._aapt.Setup();
     }

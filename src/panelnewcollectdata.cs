@@ -52,6 +52,7 @@ public class panelnewcollectdata : panel
 		public GameObject _spacesDDArrow;
 
 		 bool _removePhotos = false;
+		 int _tempcount = 0;
 
 	public void Sketch()
 	{
@@ -328,9 +329,9 @@ public class panelnewcollectdata : panel
 		photomanager temp = Instantiate(_pmPrefab) as photomanager;
 		temp.transform.SetParent(_photoTRN, false);
 		temp.gameObject.SetActive(true);
-		// The temp name follows the slot's position at creation, so each slot gets a separate
-		// rrmtemp_N file.
-		temp.tempimage = @"rrmtemp_"+_photos.Count.ToString();
+		// Each slot takes the next temp number, so no two slots share an rrmtemp_N file, even
+		// after a delete.
+		temp.tempimage = @"rrmtemp_"+(_tempcount++).ToString();
 		
 		if (string.IsNullOrEmpty(img))
 		{

@@ -285,7 +285,7 @@ public class panelreferenceblogs : panel
          }
             // The whole phrase is scored first, then each word, but only when there are two or
             // more words. A phrase match is therefore counted on top of its individual words.
-            Search(_searchIF.text);
+            Search(string.Join(" ", srch));
         if (srch.Length > 1)
         {
             for (int i = 0; i < srch.Length; i++)
@@ -345,7 +345,7 @@ public class panelreferenceblogs : panel
         }
         else
         {
-            _addExtraQuantityIF.text = currentListItem._quantity.text;
+            _addExtraQuantityIF.text = currentListItem._qnty.ToString();
             _extracost = currentListItem._cost;
             _addExtraCostIF.text = _extracost.ToString();
             _addBTN.text = "<size=60>+</size> UPDATE";
@@ -404,6 +404,12 @@ public class panelreferenceblogs : panel
             currentListItem._quantity.text = "x " + q;
             currentListItem._cost = c;
             currentListItem._qnty = q;
+            // A new item takes the id it was just saved under, so a later save edits it.
+            if (currentListItem.id == 0)
+            {
+                rrm_LocalDatabase.instance.GetProjectDataExtraFromName(_addExtraDetailIF.text, 1);
+                currentListItem.id = rrm_LocalDatabase.instance.rrm_projectdataextras[rrm_LocalDatabase.instance.rrm_projectdataextras.Count - 1].projectdataextraid;
+            }
         }
 
         ShowAddExtra(false);

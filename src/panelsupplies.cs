@@ -54,12 +54,12 @@ public class panelsupplies : panel
 
 
 	/// <summary>
-	/// Removes the extra shown in the row. Its _ID is the supplierextraid that was set when the row
-	/// was built in GetProjectPlannings.
+	/// Removes the extra shown in the row. Its _ID and _start are the supplierextraid and
+	/// projectdataid that were set when the row was built in GetProjectPlannings.
 	/// </summary>
 	public void DeleteSupplierExtra(dataappointments se){
 		rr_manager.instance.DebugLog("DELETING "+se._ID);
-		StartCoroutine (rrm_Database.instance.DeleteSupplierExtra(se._ID,rr_manager.instance._currentProjectID ,_selectedProjectData,_selectedSupplier,1,se._delBTN,true));
+		StartCoroutine (rrm_Database.instance.DeleteSupplierExtra(se._ID,rr_manager.instance._currentProjectID ,se._start,_selectedSupplier,_currentplan,se._delBTN,true));
 	}
     /// <summary>
     /// Hides the row prefabs so that only their clones are ever shown, and hides every sub-panel
@@ -241,7 +241,7 @@ public class panelsupplies : panel
             ls = _supplierDD.options[_supplierDD.value].text;
         }
 		rrm_LocalDatabase.instance.GetProjectPlanningProjectDataSupplier(b,_selectedProjectData,_currentplan,ls);
-        rrm_LocalDatabase.instance.GetSupplierExtra(_selectedSupplier, _selectedProjectData, 1);
+        rrm_LocalDatabase.instance.GetSupplierExtra(_selectedSupplier, _selectedProjectData, _currentplan);
 
         // Project-data extras are cleared first and reloaded only for the local supplier, so they
         // never appear under any other supplier.
@@ -327,6 +327,7 @@ public class panelsupplies : panel
                 da._timeTXT.text = "1";
                 da._typeTXT.text = string.Empty;
                 da._ID = rrm_LocalDatabase.instance.rrm_supplierextras[i].supplierextraid;
+                da._start = rrm_LocalDatabase.instance.rrm_supplierextras[i].projectdataid;
                 da.transform.SetParent(_ppPREFAB.transform.parent, false);
                 da.gameObject.SetActive(true);
                 _projectplanninglist.Add(da);
@@ -470,7 +471,7 @@ public class panelsupplies : panel
 					StartCoroutine (GetImageDimensions (imageName));
 				} else {
 					rr_manager.instance.DebugLog ("LETS DOWNLOAND IMAGE AND GET IMAGE DIMENSIONS");
-					StartCoroutine (partners.instance.GetImage (_pdfCreator.currentfolder, _pdfCreator.currentlogo, null,"partners",true));
+					StartCoroutine (partners.instance.GetImage (_pdfCreator.currentfolder, _pdfCreator.currentlogo, gameObject.AddComponent<contentCell>(),"partners",true));
 				}
 			}
         }

@@ -20,12 +20,12 @@ public class panelsweetspot : panel
 
     /// <summary>
     /// Predicted figure = holding cost of plan v minus that plan's total minus the purchase price,
-    /// e.g. 500000 - 80000 - 350000 = 70000. It is always written to the first text, whatever v is.
+    /// e.g. 500000 - 80000 - 350000 = 70000. It is written to plan v's own text.
     /// </summary>
     public void ProcessPredicted(int v)
     {
         float a = _predictedCostHC[v]._cost - _totalcost[v]-_purchaseprice;
-        _predictedCostTXT[0].text = "$"+a.ToString("n2");
+        _predictedCostTXT[v].text = "$"+a.ToString("n2");
     }
 
     public void Setup ()

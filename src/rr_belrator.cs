@@ -103,7 +103,7 @@ public class rr_belrator : MonoBehaviour {
 							string itemSCode = StripProduct (element [8]);
 							float itemSPrice = StripPrice (element [9]);
 							string itemSURL = StripProduct (element [10]);
-							int productID = rrm_guestlocal.instance.AddProduct (tradeIDs, "1", new productdata (supplier,itemS, itemSCode, itemSPrice, itemSURL));
+							int productID = rrm_guestlocal.instance.AddProduct ("1", tradeIDs, new productdata (supplier,itemS, itemSCode, itemSPrice, itemSURL));
 							for (int e = 0; e < elementIDs.Length; e++) {
 								rrm_guestlocal.instance.AddElementProduct (elementIDs[e], productID, 0, 0);
 							}

@@ -925,9 +925,9 @@ public class rr_manager : MonoBehaviour {
 
 
 
-			// The replaced file is removed only after this upload has started. A failed load keeps
-			// the old file.
-			if (!string.IsNullOrEmpty (orig)) {
+			// A replaced file under another name is removed only after this upload has started. A
+			// failed load keeps the old file.
+			if (!string.IsNullOrEmpty (orig) && orig != img) {
 				RemoveReplacedPhoto (orig);
 			}
 				
@@ -940,8 +940,8 @@ public class rr_manager : MonoBehaviour {
 
     public void RemoveReplacedPhoto(string img)
     {
-		if (File.Exists (img)) {
-			File.Delete (img);
+		if (File.Exists (Path.Combine (_userPath, img))) {
+			File.Delete (Path.Combine (_userPath, img));
 		}
 		StartCoroutine (rrm_Database.instance.DeleteImage (img));
     }
