@@ -1,0 +1,77 @@
+// Stands in for what Unity's scene files say beyond plain wiring: the one table of scene facts a line of the app needs.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+static partial class scene
+{
+    // The importers play in their own scenes (--scene), never in scene 1.
+    static readonly Type[] tools = { typeof(rr_all), typeof(rr_plants), typeof(rr_belrator), typeof(rrm_guest), typeof(imprtblog), typeof(imprtmember) };
+
+    // A tool scene also holds the catalogue manager: rr_all.cs:77 reaches it through rrm_guestlocal.instance.
+    static Type[] ToolScene(Type tool)
+    {
+        return new[] { typeof(rrm_guestlocal), tool };
+    }
+
+    // Object names the code compares.
+    static readonly Dictionary<Type, string> names = new Dictionary<Type, string>
+    {
+        [typeof(panelprovider)] = "Panel_Provider", // rr_manager.cs:639
+        [typeof(panelhome)] = "panel_ataglance", // rr_manager.cs:378
+    };
+
+    static readonly string[] regions = { "Select Region", "Australia", "New Zealand", "Canada", "United States", "United Kingdom", "Europe", "Rest of World" };
+
+    // Applied after an object of the class is wired (scene objects and fresh cells alike).
+    static readonly Dictionary<Type, Action<object>> facts = Table(
+        // rr_manager.cs:99, :101: the server addresses keep their path and take --server's scheme, host and port
+        Fact<rr_manager>(m => { m.appurl = Server(m.appurl); m.rapidrenomatappeurl = Server(m.rapidrenomatappeurl); }),
+        Fact<loading>(l => l.apiurl = Server(l.apiurl)), // loading.cs:20
+        Fact<imprtblog>(b => b.appdetailsurl = Server(b.appdetailsurl)), // imprtblog.cs:16
+        Fact<imprtmember>(b => b.ralleniaappeurl = Server(b.ralleniaappeurl)), // imprtmember.cs:18
+        Fact<rrm_guest>(b => b.appdetailsurl = Server(b.appdetailsurl)), // rrm_guest.cs:33
+        // loading.cs:25, :125: the CanvasGroup sits on a child of the splash; loading.cs:75 shows the logo image only for a provider
+        Fact<loading>(l => { Child("Canvas", l).gameObject.AddComponent<CanvasGroup>(); l._image.gameObject.SetActive(false); }),
+        // panel.cs:58: the login panel is shown first and sets itself up
+        Fact<panellogin>(p => p.loadfirst = true),
+        // panellogin.cs:22, :73, rr_manager.cs:137-190: region entries 0 (none) to 7, each change runs OnRegionSelected
+        Fact<panellogin>(p => { p._regionDD.options = Options(regions); p._regionDD.onValueChanged.AddListener(v => rr_manager.instance.OnRegionSelected(p._regionDD)); }),
+        Fact<panelsettings>(p => { p._regionDD.options = Options(regions); p._regionDD.onValueChanged.AddListener(v => rr_manager.instance.OnRegionSelected(p._regionDD)); }), // panelsettings.cs:42
+        // rr_manager.cs:349-353, :470: setting the project dropdown's value relies on ProjectChanged running
+        Fact<rr_manager>(m => m._projectsDD.onValueChanged.AddListener(v => m.ProjectChanged())),
+        // paneladdproject.cs:52-59, :72, :79: the budget banner's two texts (each on its own banner object) and the two scroll sizes
+        Fact<panelbudget>(p => { p._bannerTXT = Many<Text>(p, "_bannerTXT", 2); foreach (Text t in p._bannerTXT) t.transform.SetParent(Child("banner", p), false); }),
+        Fact<paneladdproject>(p => p._scrollSize = new Vector2[2]),
+        // paneladdappointment.cs:162, :332-333: two alert slots, empty at -1 and -2; :121, :190-203 read the unit names by index (0 minutes to 3 weeks)
+        Fact<paneladdappointment>(p => { p._alertCells = Many<alertCell>(p, "_alertCells", 2); p._alertCells[0]._resetDuration = -1; p._alertCells[1]._resetDuration = -2; p._alertunitDD.options = Options("Minutes", "Hours", "Days", "Weeks"); }),
+        // panelextension.cs:13-17, estimateCell.cs:17: rates per square metre for options 0 (none) to 7, flat figures from option 8; one estimate line on the panel
+        Fact<panelextension>(p => { p._ratePerMeter = new float[] { 0, 2200, 2600, 3500, 3000, 2400, 2000, 1200 }; p._flatRate = new float[] { 15000, 9000 }; Many<estimateCell>(p, "estimateCell", 1); }),
+        Fact<estimateCell>(c => c._spacesDD.options = Options("Select Space", "Bedroom", "Bathroom", "Kitchen", "Living", "Dining", "Laundry", "Garage", "Deck", "Carport")),
+        // holdingCostCell.cs:17: each cost field runs EditCost(true) when its edit ends
+        Fact<holdingCostCell>(c => c._costIF.onEndEdit.AddListener(v => c.EditCost(true))),
+        // DrawingCanvas.cs:34, :132: the eraser clears to transparent over the photo
+        Fact<DrawingCanvas>(d => d.eraseColor = new Color(0, 0, 0, 0)),
+        // the database files: rrm_localdatabase.cs:55, rrm_appDetailsDB.cs:34, rrm_guestlocal.cs:147
+        Fact<rrm_LocalDatabase>(d => d.dynamicDB.databaseName = "realrenoapp_local.bytes"),
+        Fact<rrm_appDetailsDB>(d => d.dynamicDB.databaseName = "realrenoapp_local.bytes"),
+        Fact<rrm_guestlocal>(d => d.dynamicDB.databaseName = "ellatix_guest_db.bytes")
+    );
+
+    static KeyValuePair<Type, Action<object>> Fact<T>(Action<T> set)
+    {
+        return new KeyValuePair<Type, Action<object>>(typeof(T), o => set((T)o));
+    }
+
+    static Dictionary<Type, Action<object>> Table(params KeyValuePair<Type, Action<object>>[] rows)
+    {
+        var d = new Dictionary<Type, Action<object>>();
+        foreach (var r in rows)
+        {
+            Action<object> before;
+            d[r.Key] = d.TryGetValue(r.Key, out before) ? before + r.Value : r.Value;
+        }
+        return d;
+    }
+}
