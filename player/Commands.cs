@@ -153,7 +153,12 @@ static class commands
 
     static object Convert(string a, Type t)
     {
-        if (typeof(UnityEngine.Object).IsAssignableFrom(t)) return a.Contains(".") ? Field(a) : Target(a);
+        if (typeof(UnityEngine.Object).IsAssignableFrom(t))
+        {
+            object o = a.Contains(".") ? Field(a) : Target(a);
+            // A scene hands a plain Object parameter the GameObject (paneladdproject.cs:230 reads it as one).
+            return t == typeof(UnityEngine.Object) && o is Component ? ((Component)o).gameObject : o;
+        }
         a = Unquote(a);
         if (t == typeof(string)) return a;
         if (t == typeof(bool)) return a == "true" || a == "on";

@@ -39,11 +39,17 @@ static partial class scene
         // panellogin.cs:22, :73, rr_manager.cs:137-190: region entries 0 (none) to 7, each change runs OnRegionSelected
         Fact<panellogin>(p => { p._regionDD.options = Options(regions); p._regionDD.onValueChanged.AddListener(v => rr_manager.instance.OnRegionSelected(p._regionDD)); }),
         Fact<panelsettings>(p => { p._regionDD.options = Options(regions); p._regionDD.onValueChanged.AddListener(v => rr_manager.instance.OnRegionSelected(p._regionDD)); }), // panelsettings.cs:42
+        // navButtonManager.cs:34-76, :50-56, :307-400: five toolbar buttons with their backgrounds, two background sprites, ten Track and More images
+        Fact<navButtonManager>(n => { n._buttons = Many<Button>(n, "_buttons", 5); n._buttonBG = Many<Image>(n, "_buttonBG", 5); n._bgIMG = new[] { new Sprite(), new Sprite() }; n._trackIMG = Many<Image>(n, "_trackIMG", 10); }),
         // rr_manager.cs:349-353, :470: setting the project dropdown's value relies on ProjectChanged running
         Fact<rr_manager>(m => m._projectsDD.onValueChanged.AddListener(v => m.ProjectChanged())),
         // paneladdproject.cs:52-59, :72, :79: the budget banner's two texts (each on its own banner object) and the two scroll sizes
         Fact<panelbudget>(p => { p._bannerTXT = Many<Text>(p, "_bannerTXT", 2); foreach (Text t in p._bannerTXT) t.transform.SetParent(Child("banner", p), false); }),
         Fact<paneladdproject>(p => p._scrollSize = new Vector2[2]),
+        // rr_manager.cs:251-258 reads the colour and finish by name; paneladdproject.cs:119-146 finds each saved text among the options
+        Fact<paneladdproject>(p => { p._typeDD.options = Options("Renovation", "Extension"); p._colourDD.options = Options("GREY", "TAUPE"); p._guestcolourDD.options = Options("GREY", "TAUPE"); p._finishDD.options = Options("GOOD", "BETTER", "BEST"); p._styleDD.options = Options("Modern", "Classic"); }),
+        // paneladdproject.cs:49 reads partner row 0 before the first download ends: the scene holds one blank row
+        Fact<partners>(p => { object r = new partners.partner.partnerRows(); Wire(r, new List<Type>()); p._partners.partnerrow = new[] { (partners.partner.partnerRows)r }; }),
         // paneladdappointment.cs:162, :332-333: two alert slots, empty at -1 and -2; :121, :190-203 read the unit names by index (0 minutes to 3 weeks)
         Fact<paneladdappointment>(p => { p._alertCells = Many<alertCell>(p, "_alertCells", 2); p._alertCells[0]._resetDuration = -1; p._alertCells[1]._resetDuration = -2; p._alertunitDD.options = Options("Minutes", "Hours", "Days", "Weeks"); }),
         // panelextension.cs:13-17, estimateCell.cs:17: rates per square metre for options 0 (none) to 7, flat figures from option 8; one estimate line on the panel

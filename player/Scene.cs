@@ -66,6 +66,14 @@ static partial class scene
             if (f.FieldType == typeof(string[])) f.SetValue(objects[t], files);
             else if (f.FieldType == typeof(string) && f.Name.EndsWith("file") && files.Length > 0) f.SetValue(objects[t], files[0]);
         }
+        // imprtblog.cs:19 reads the list's entry 9, so the given files start there; :33 reads seven fields of a row.
+        imprtblog blog = objects[t] as imprtblog;
+        if (blog != null) { blog._blogFile = new string[9 + files.Length]; Array.Fill(blog._blogFile, ""); files.CopyTo(blog._blogFile, 9); blog.columns = 7; }
+        // The catalogue filled is the app's: a data folder without one gets it from the app's StreamingAssets, not the tool's (--streaming).
+        string given = PlayerHost.StreamingAssetsPath;
+        PlayerHost.StreamingAssetsPath = System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        ((rrm_guestlocal)objects[typeof(rrm_guestlocal)]).GetUnits();
+        PlayerHost.StreamingAssetsPath = given;
         PlayerHost.ActivateScene();
     }
 

@@ -82,6 +82,25 @@ public sealed class PlayerRun : IDisposable
         _server = null;
     }
 
+    // A new user (Australia, the region's default provider) signs up and adds a first project, as the app asks.
+    public const string SignUp = @"pick panellogin._regionDD 1
+tap panellogin.SignUp
+type panelwelcome._nameIF Ann Builder
+type panelwelcome._emailIF ann@example.com
+type panelwelcome._postcodeIF 2000
+type panelwelcome._passwordIF secret123
+type panelwelcome._confirmpasswordIF secret123
+tap panelwelcome.SaveNewUser
+";
+    public const string AddProject = @"type paneladdproject._nameIF Cottage
+tap paneladdproject.OnStartDate paneladdproject._startdateTXT
+date 2027-01-10
+tap paneladdproject.OnEndDate paneladdproject._enddateTXT
+date 2027-03-20
+tap paneladdproject.Add
+popup Later
+";
+
     // Runs the player on this run's data folder with the script typed in; returns what it printed.
     public string Play(string script)
     {
