@@ -99,6 +99,8 @@ static class commands
     // "Class" is the scene's object of that class (else its first live one); "Class[i]" the i-th live object.
     static Component Target(string s)
     {
+        // "Class.field": the component a screen holds (e.g. its own photomanager).
+        if (s.Contains(".")) return (Component)Field(s);
         int b = s.IndexOf('[');
         Type t = typeof(rr_manager).Assembly.GetType(b < 0 ? s : s.Substring(0, b)) ?? typeof(Text).Assembly.GetType("UnityEngine.UI." + s);
         if (t == null) throw new Exception("no class " + s);

@@ -52,11 +52,30 @@ static partial class scene
         Fact<partners>(p => { object r = new partners.partner.partnerRows(); Wire(r, new List<Type>()); p._partners.partnerrow = new[] { (partners.partner.partnerRows)r }; }),
         // paneladdappointment.cs:162, :332-333: two alert slots, empty at -1 and -2; :121, :190-203 read the unit names by index (0 minutes to 3 weeks)
         Fact<paneladdappointment>(p => { p._alertCells = Many<alertCell>(p, "_alertCells", 2); p._alertCells[0]._resetDuration = -1; p._alertCells[1]._resetDuration = -2; p._alertunitDD.options = Options("Minutes", "Hours", "Days", "Weeks"); }),
+        // paneladdappointment.cs:83, :158: no alert slot is open until PressedAlert sets one
+        Fact<paneladdappointment>(p => { UnityEngine.Object.Destroy(p._currentAlertCell.gameObject); p._currentAlertCell = null; }),
+        // scrollappointments.cs:137: the date header prefab sits in the list, so its copies go between the rows
+        Fact<scrollappointments>(s => s._date_prefab.transform.SetParent(s._appPRT, false)),
+        // bdg_providerpanel.cs:41, :91 and panelabout.cs:22, :103, :108: the cell template sits hidden in the list its copies join
+        Fact<bdg_providerpanel>(b => b._pcPrefab.transform.SetParent(Child("list", b), false)),
+        Fact<panelabout>(p => p._aboutCellPrefab.transform.SetParent(Child("list", p), false)),
+        // panelprovider.cs:121-135: clearing a search field runs its EndEdit
+        Fact<panelprovider>(p => { p._nearbyIF.onEndEdit.AddListener(v => p.EndEditNearby()); p._nameIF.onEndEdit.AddListener(v => p.EndEditName()); }),
+        // panel.cs:112, panelprovider.cs:96: the sign-up and provider screens have a back button, so from sign-up the provider list is two screens deep
+        Fact<panelwelcome>(p => p.showbackBTN = true),
+        Fact<panelprovider>(p => p.showbackBTN = true),
+        // aboutCell.cs:22-25, aboutContentCell.cs:17: the content text sits inside _hideme, which the heading opens and closes
+        Fact<aboutContentCell>(c => c._contentTXT.transform.SetParent(c._hideme.transform, false)),
         // panelextension.cs:13-17, estimateCell.cs:17: rates per square metre for options 0 (none) to 7, flat figures from option 8; one estimate line on the panel
         Fact<panelextension>(p => { p._ratePerMeter = new float[] { 0, 2200, 2600, 3500, 3000, 2400, 2000, 1200 }; p._flatRate = new float[] { 15000, 9000 }; Many<estimateCell>(p, "estimateCell", 1); }),
         Fact<estimateCell>(c => c._spacesDD.options = Options("Select Space", "Bedroom", "Bathroom", "Kitchen", "Living", "Dining", "Laundry", "Garage", "Deck", "Carport")),
         // holdingCostCell.cs:17: each cost field runs EditCost(true) when its edit ends
         Fact<holdingCostCell>(c => c._costIF.onEndEdit.AddListener(v => c.EditCost(true))),
+        // panelnewcollectdata.cs:569-665: each size field hands its text over when its edit ends (metres one by one, feet and inches by pair)
+        Fact<panelnewcollectdata>(p => { p._floorLIF.onEndEdit.AddListener(v => p.ChangeLFloor(p._floorLIF)); p._floorWIF.onEndEdit.AddListener(v => p.ChangeWFloor(p._floorWIF)); p._ceilingHIF.onEndEdit.AddListener(v => p.ChangeHCeiling(p._ceilingHIF));
+            foreach (InputField f in new[] { p._floorLIF_ft, p._floorLIF_in }) f.onEndEdit.AddListener(v => p.ChangeLFloor_ft_in());
+            foreach (InputField f in new[] { p._floorWIF_ft, p._floorWIF_in }) f.onEndEdit.AddListener(v => p.ChangeWFloor_ft_in());
+            foreach (InputField f in new[] { p._ceilingHIF_ft, p._ceilingHIF_in }) f.onEndEdit.AddListener(v => p.ChangeHCeiling_ft_in()); }),
         // DrawingCanvas.cs:34, :132: the eraser clears to transparent over the photo
         Fact<DrawingCanvas>(d => d.eraseColor = new Color(0, 0, 0, 0)),
         // the database files: rrm_localdatabase.cs:55, rrm_appDetailsDB.cs:34, rrm_guestlocal.cs:147

@@ -101,10 +101,10 @@ tap paneladdproject.Add
 popup Later
 ";
 
-    // Runs the player on this run's data folder with the script typed in; returns what it printed.
-    public string Play(string script)
+    // Runs the player on this run's data folder with the script typed in (and more player arguments, e.g. a tool scene); returns what it printed.
+    public string Play(string script, string args = "")
     {
-        using (Process p = Start(Built("player", "Player", "player.dll"), "--data \"" + Data + "\" --server " + Url))
+        using (Process p = Start(Built("player", "Player", "player.dll"), "--data \"" + Data + "\" --server " + Url + " " + args))
         {
             Task<string> output = p.StandardOutput.ReadToEndAsync();
             Task<string> errors = p.StandardError.ReadToEndAsync();

@@ -1,6 +1,5 @@
 // Stands in for the device plug-in's camera/library pick, local notifications and mail sharing: printed, picks answered by the player.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -77,24 +76,25 @@ public class UM_Camera : SA.Common.Pattern.Singleton<UM_Camera>
 
 public class UM_NotificationController : SA.Common.Pattern.Singleton<UM_NotificationController>
 {
-    // The notifications scheduled in this run, by id.
-    public static readonly Dictionary<int, string> _scheduled = new Dictionary<int, string>();
-
-    // Ids keep increasing across runs (the last is kept in PlayerPrefs), as the device's do.
+    // Ids keep increasing across runs and scheduled notifications stay until cancelled (both kept in PlayerPrefs), as the device's do.
     public int ScheduleLocalNotification(string title, string message, int seconds)
     {
         int id = PlayerPrefs.GetInt("UM_LastNotificationId") + 1;
         PlayerPrefs.SetInt("UM_LastNotificationId", id);
+        PlayerPrefs.SetString("UM_Scheduled", PlayerPrefs.GetString("UM_Scheduled") + " " + id + " ");
         PlayerPrefs.Save();
-        _scheduled[id] = title + ": " + message;
         Console.WriteLine("[notification " + id + "] at " + DateTime.Now.AddSeconds(seconds).ToString("yyyy-MM-dd HH:mm") + " " + title + ": " + message);
         return id;
     }
 
     public void CancelLocalNotification(int id)
     {
-        if (_scheduled.Remove(id))
-            Console.WriteLine("[notification " + id + "] cancelled");
+        string scheduled = PlayerPrefs.GetString("UM_Scheduled");
+        if (!scheduled.Contains(" " + id + " "))
+            return;
+        PlayerPrefs.SetString("UM_Scheduled", scheduled.Replace(" " + id + " ", ""));
+        PlayerPrefs.Save();
+        Console.WriteLine("[notification " + id + "] cancelled");
     }
 }
 
