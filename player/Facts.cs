@@ -69,6 +69,14 @@ static partial class scene
         // panelextension.cs:13-17, estimateCell.cs:17: rates per square metre for options 0 (none) to 7, flat figures from option 8; one estimate line on the panel
         Fact<panelextension>(p => { p._ratePerMeter = new float[] { 0, 2200, 2600, 3500, 3000, 2400, 2000, 1200 }; p._flatRate = new float[] { 15000, 9000 }; Many<estimateCell>(p, "estimateCell", 1); }),
         Fact<estimateCell>(c => c._spacesDD.options = Options("Select Space", "Bedroom", "Bathroom", "Kitchen", "Living", "Dining", "Laundry", "Garage", "Deck", "Carport")),
+        // panelnewplanning.cs:192, :865: each dropdown change walks down the chain (space, element, action, product, option); the quantity and price fields reprice; :974 the own product's cost
+        Fact<panelnewplanning>(p => { p._spacesDD.onValueChanged.AddListener(v => p.SelectedSpace()); p._elementsDD.onValueChanged.AddListener(v => p.SelectedElement()); p._actionDD.onValueChanged.AddListener(v => p.SelectedAction()); p._productDD.onValueChanged.AddListener(v => p.SelectedProduct()); p._optionDD.onValueChanged.AddListener(v => p.SelectedOption()); }),
+        Fact<panelnewplanning>(p => { p._quantityIF.onValueChanged.AddListener(v => p.ChangePrice()); p._priceIF.onValueChanged.AddListener(v => p.ChangePriceValue()); p._priceIF.onEndEdit.AddListener(v => p.EndChangePriceValue()); p._addBespokeCostIF.onEndEdit.AddListener(v => p.EnterBespokeCOST()); }),
+        // panelbudget.cs:119, :554: the room dropdowns run their handlers; :454 the trade field's text change runs EnterTrade; the cost fields parse as typed
+        Fact<panelbudget>(p => { p._spacesDD.onValueChanged.AddListener(v => p.SeletcedSpaceDD()); p._spacesTradeDD.onValueChanged.AddListener(v => p.SeletcedSpaceTradeDD()); p._addTradeDD.onValueChanged.AddListener(v => p.SelectTrade()); p._addTradeIF.onValueChanged.AddListener(v => p.EnterTrade()); p._addTradeCostIF.onValueChanged.AddListener(v => p.EnterTradeCOST()); p._addExtraCostIF.onValueChanged.AddListener(v => p.EnterExtraCOST()); }),
+        // panelprogress.cs:46, panelprogressgrapgh.cs:54: picking a room shows its lines or bars
+        Fact<panelprogress>(p => p._spacesDD.onValueChanged.AddListener(v => p.SelectedSpace())),
+        Fact<panelprogressgrapgh>(p => p._spacesDD.onValueChanged.AddListener(v => p.SelectedSpace())),
         // holdingCostCell.cs:17: each cost field runs EditCost(true) when its edit ends
         Fact<holdingCostCell>(c => c._costIF.onEndEdit.AddListener(v => c.EditCost(true))),
         // panelnewcollectdata.cs:569-665: each size field hands its text over when its edit ends (metres one by one, feet and inches by pair)
