@@ -10,6 +10,9 @@ using UnityEngine.UI;
 
 static class commands
 {
+    static string lastPick;
+    static Vector2 pointer;
+
     public static void Run(TextReader input)
     {
         string line;
@@ -61,7 +64,10 @@ static class commands
             case "cancel": if (!NativePicker.Cancel() && !UM_Camera.AnswerPick(null)) throw new Exception("no picker open"); break;
             case "photo":
                 if (!File.Exists(Unquote(rest))) throw new Exception("no file " + rest);
+                // A hand takes over a second per pick, and photomanager.cs:128 names each picked photo by the second.
+                while (DateTime.Now.ToString("yyyyMMddHHmmss") == lastPick) System.Threading.Thread.Sleep(50);
                 if (!UM_Camera.AnswerPick(Path.GetFullPath(Unquote(rest)))) throw new Exception("no photo pick open");
+                lastPick = DateTime.Now.ToString("yyyyMMddHHmmss");
                 break;
             case "wait": player.Settle(int.TryParse(rest, out n) ? n : 0); return;
             case "show": Show(rest); return;
@@ -125,14 +131,16 @@ static class commands
         return list;
     }
 
-    // "Class.field" or "Class[i].field".
+    // "Class.field", "Class[i].field", or "Class.field[i]" for the i-th entry of a list field (e.g. a room's photo slots).
     static object Field(string s)
     {
         int dot = s.LastIndexOf('.');
+        string name = s.Substring(dot + 1);
+        int b = name.IndexOf('[');
         Component c = Target(s.Substring(0, dot));
-        FieldInfo f = c.GetType().GetField(s.Substring(dot + 1), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        FieldInfo f = c.GetType().GetField(b < 0 ? name : name.Substring(0, b), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         if (f == null) throw new Exception("no field " + s);
-        return f.GetValue(c);
+        return b < 0 ? f.GetValue(c) : ((IList)f.GetValue(c))[int.Parse(name.Substring(b + 1, name.Length - b - 2))];
     }
 
     static void Tap(List<string> args)
@@ -160,6 +168,15 @@ static class commands
             object o = a.Contains(".") ? Field(a) : Target(a);
             // A scene hands a plain Object parameter the GameObject (paneladdproject.cs:230 reads it as one).
             return t == typeof(UnityEngine.Object) && o is Component ? ((Component)o).gameObject : o;
+        }
+        // A pointer at "x,y" on the screen; its delta is the move from the pointer's last position.
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(t))
+        {
+            string[] xy = Unquote(a).Split(',');
+            Vector2 at = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+            var e = new UnityEngine.EventSystems.PointerEventData { position = at, delta = at - pointer };
+            pointer = at;
+            return e;
         }
         a = Unquote(a);
         if (t == typeof(string)) return a;

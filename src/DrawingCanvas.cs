@@ -220,8 +220,12 @@ public class DrawingCanvas : MonoBehaviour
         Debug.Log(offsetLocalPos.x + ":" + offsetLocalPos.y);
 		Color color = mode == Mode.Eraser ? eraseColor : drawingColor;
 
-		//Draw to the canvas
-
+		//Draw to the canvas; a sticker is laid centred where touched
+		if(mode == Mode.Sticker)
+		{
+			textureDrawingAux.DrawTexture(Mathf.RoundToInt(offsetLocalPos.x) - stickerTexture.width / 2, Mathf.RoundToInt(offsetLocalPos.y) - stickerTexture.height / 2, stickerTexture);
+			return;
+		}
 		textureDrawingAux.DrawCircleFill(Mathf.RoundToInt(offsetLocalPos.x), Mathf.RoundToInt(offsetLocalPos.y), drawingSize, color, mode == Mode.Eraser);
 	}
 	

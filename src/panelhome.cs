@@ -218,9 +218,10 @@ public class panelhome : panel
 
             dataappointments DATA2 = Instantiate(_spaceTimeDTA_prefab);
             DATA2.transform.SetParent(_spaceTimeDTA_prefab.transform.parent, false);
+            // Active first: an inactive copy finds no Image among its children.
+            DATA2.gameObject.SetActive(true);
             Image COLOUR = DATA2._contentRCT.GetComponentInChildren<Image>();
             COLOUR.color = hexToColor(_colors[i]);
-            DATA2.gameObject.SetActive(true);
             _spaceTimeDTA.Add(DATA2);
 
         }

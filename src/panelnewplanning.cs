@@ -1297,6 +1297,7 @@ public class panelnewplanning : panel
 			int quantity = rrm_LocalDatabase.instance.rrm_projectplannings[0].quantity;
 			_price = rrm_LocalDatabase.instance.rrm_projectplannings[0].price;
 			_actual = rrm_LocalDatabase.instance.rrm_projectplannings[0].actual;
+			_elementproductID = rrm_LocalDatabase.instance.rrm_projectplannings[0].elementproductid;
 			_quantityIF.text = quantity.ToString();
 			ChangePrice();
 			SetButtons(false, "UPDATE", true, false, true, true);

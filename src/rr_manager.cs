@@ -336,6 +336,7 @@ public class rr_manager : MonoBehaviour {
         rrm_LocalDatabase.instance.GetLocalProjects(false);
 
         DebugLog("AddProjectOptions "+setlast);
+        int pos = _projectsDD.value;
         _projectsDD.ClearOptions();
         List<string> names = new List<string>();
         for(int i=0; i<rrm_LocalDatabase.instance.rrm_projects.Count;i++)
@@ -351,6 +352,12 @@ public class rr_manager : MonoBehaviour {
                 DebugLog("FIRST PROJECT");
                 ProjectChanged();
             }
+        }
+        // ClearOptions sets the value to 0, so a refresh shows the chosen project again without
+        // reloading it.
+        else if(pos > 0 && pos < names.Count){
+            switchproject = false;
+            _projectsDD.value = pos;
         }
     }
 

@@ -123,7 +123,8 @@ public class rrm_LocalDatabase : MonoBehaviour {
 	public string GetLocalUserContactPhone(){
 		List<rrm_user> _rrm_users = dynamicDB.Select<rrm_user>("Select * from rrm_user");
 		if(_rrm_users.Count>0){
-			return _rrm_users[0].contactphone;
+			// No phone is stored at sign-up, so an unset phone reads as empty like a missing user.
+			return _rrm_users[0].contactphone ?? string.Empty;
 		}
 		return string.Empty;
 	}
@@ -1647,6 +1648,7 @@ rr_manager.instance._nevt.Back();
 					rr_manager.instance.LoadHome();
 				}
 				else{
+					rr_manager.instance._evnt.changeEvent(0);
 					rr_manager.instance._nevt.Back();
 				}
 			}
@@ -2199,7 +2201,7 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 	public void EditAlert(string uid, int alid, int apid, int pid, int d, int u, string date, int synced, string am, int asecs, int newalid = 0){
 		List<rrm_alert> _rrm_alerts = dynamicDB.Select<rrm_alert>("Select * from rrm_alert WHERE appointmentid = "+apid+" AND alertid = "+alid+" AND projectid = "+pid+" AND userid = '"+uid+"'");
 		if(_rrm_alerts.Count==1){
-			if(_rrm_alerts[0].date!=date || _rrm_alerts[0].duration != d || _rrm_alerts[0].unit != u){
+			if(newalid!=0 || _rrm_alerts[0].date!=date || _rrm_alerts[0].duration != d || _rrm_alerts[0].unit != u){
 				if(newalid==0){	
 					_rrm_alerts[0].date = date;
 					_rrm_alerts[0].duration = d;

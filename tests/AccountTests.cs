@@ -1,0 +1,144 @@
+using System.IO;
+using Xunit;
+
+// J4 sign up, J5 sign in, J6 forgot password, J7 welcome back, J8 settings, and their error popups, played through the player.
+public class AccountTests
+{
+    const string WithCode = "type panelwelcome._memberIF cornerbuild\n";
+    const string SignIn = @"tap panellogin.SignIn
+type panelsignin._emailIF ann@example.com
+type panelsignin._passwordIF secret123
+tap panelsignin.SignInUser
+";
+
+    // Leaves only the sign-in service's accounts file, which stands for the service beyond the device.
+    static void FreshDataFolder(PlayerRun run)
+    {
+        foreach (string f in Directory.GetFiles(run.Data))
+            if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
+        foreach (string d in Directory.GetDirectories(run.Data))
+            Directory.Delete(d, true);
+    }
+
+    [Fact]
+    public void SignUpWithCodeReachesWelcomeBackAndSignsInOnRestart()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp.Replace("tap panelwelcome.SaveNewUser", WithCode + "tap panelwelcome.SaveNewUser") + "show\npopup Ok\n" + PlayerRun.AddProject);
+            Assert.Contains("[topic] subscribe cornerbuild", o);
+            Assert.Contains("[popup] Welcome Ann Builder: Welcome to Real Renovation. Please add details for your first project.", o);
+            Assert.Contains("== paneladdproject", o);
+            Assert.DoesNotContain("Exception", o);
+            o = run.Play("show\n");
+            Assert.Contains("[popup] New to the App?", o);
+            Assert.Contains("== panelwelcomeback", o);
+            Assert.Contains("_welcomeTXT: WELCOME Ann Builder", o);
+        }
+    }
+
+    [Fact]
+    public void SignInOnFreshDataFolderDownloadsAccount()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            FreshDataFolder(run);
+            run.StopServer();
+            string o = run.Play(SignIn);
+            Assert.Contains("[popup] Database Error", o.Substring(o.IndexOf("SignInUser")));
+            run.StartServer();
+            o = run.Play(SignIn + "popup Later\nshow\nshow rr_manager\n");
+            Assert.Contains("_welcomeTXT: WELCOME Ann Builder", o);
+            Assert.Contains("._currentProjectName=Cottage", o);
+            Assert.Contains("_projectsDD [dropdown 0]: Cottage", o);
+            Assert.DoesNotContain("Exception", o);
+        }
+    }
+
+    [Fact]
+    public void ForgotPasswordSendsLink()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp);
+            string o = run.Play("tap panellogin.SignIn\ntap panelsignin.ForgotPassword panelsignin._signInBTN\npopup Ok\ntype panelsignin._emailIF ann@example.com\ntap panelsignin.ForgotPassword panelsignin._signInBTN\n");
+            Assert.Contains("[popup] Email Error: Please enter an email address for the change password link to be sent to.", o);
+            Assert.Contains("[mail] to ann@example.com: link to reset your password", o);
+            Assert.Contains("[popup] Password Reset: A link to change your password has been sent to ann@example.com.", o);
+        }
+    }
+
+    [Fact]
+    public void SettingsAreKeptAfterRestart()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject + @"tap navButtonManager.PressedBTN 13
+type panelsettings._contactemailIF ann.work@example.com
+tap panelsettings.SetContactEmail
+type panelsettings._contactphoneIF 0400 111 222
+tap panelsettings.SetContactPhone
+type panelsettings._postcodeIF 3121
+tap panelsettings.SetPostcode
+");
+            string o = run.Play("popup Later\ntap navButtonManager.PressedBTN 13\nshow\n");
+            Assert.Contains("_contactemailIF [input]: ann.work@example.com", o);
+            Assert.Contains("_contactphoneIF [input]: 0400 111 222", o);
+            Assert.Contains("_postcodeIF [input]: 3121", o);
+            Assert.Contains("[analytics] property postcode=3121", o);
+        }
+    }
+
+    [Fact]
+    public void SettingsChangeProvider()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + @"tap navButtonManager.PressedBTN 13
+type panelsettings._activationCodeIF ValleyTimber
+tap panelsettings.EndEditAC
+tap panelsettings.ChangeProvider
+popup Ok
+show
+show partners
+");
+            Assert.Contains("[popup] Provider Changed", o);
+            Assert.Contains("_activationCodeIF [input]: valleytimber", o);
+            Assert.Contains("_providerTXT: VALLEY TIMBER YARD", o);
+            Assert.DoesNotContain("db_realrenoau", File.ReadAllText(Path.Combine(run.Data, "playerprefs.json")));
+        }
+    }
+
+    [Theory]
+    [InlineData("type panelwelcome._passwordIF abc\ntype panelwelcome._confirmpasswordIF abc\n", "Password Error: Password needs to be at least 6 characters long.")]
+    [InlineData("type panelwelcome._confirmpasswordIF other123\n", "Password Error: Passwords do not match.")]
+    [InlineData("type panelwelcome._memberIF nosuchcode\n", "Activation Code Error")]
+    [InlineData("", "Sign Up Error: The email address is already in use by another account.")]
+    public void SignUpErrorShowsPopup(string change, string popup)
+    {
+        using (var run = new PlayerRun())
+        {
+            if (change.Length == 0) run.Play(PlayerRun.SignUp);
+            string o = run.Play(PlayerRun.SignUp.Replace("tap panelwelcome.SaveNewUser", change + "tap panelwelcome.SaveNewUser") + "show\n");
+            Assert.Contains("[popup] " + popup, o);
+            Assert.Contains("== panelwelcome", o);
+        }
+    }
+
+    [Theory]
+    [InlineData("type panelsignin._emailIF\n", "Email Error: Please enter your email")]
+    [InlineData("type panelsignin._passwordIF abc\n", "Password Error: Password needs to be at least 6 characters long")]
+    [InlineData("type panelsignin._passwordIF wrongpass\n", "Sign In Error: The password is invalid")]
+    public void SignInErrorShowsPopup(string change, string popup)
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp);
+            FreshDataFolder(run);
+            string o = run.Play(SignIn.Replace("tap panelsignin.SignInUser", change + "tap panelsignin.SignInUser") + "show\n");
+            Assert.Contains("[popup] " + popup, o);
+            Assert.Contains("== panelsignin", o);
+        }
+    }
+}
