@@ -43,8 +43,10 @@ static partial class scene
         Fact<navButtonManager>(n => { n._buttons = Many<Button>(n, "_buttons", 5); n._buttonBG = Many<Image>(n, "_buttonBG", 5); n._bgIMG = new[] { new Sprite(), new Sprite() }; n._trackIMG = Many<Image>(n, "_trackIMG", 10); }),
         // rr_manager.cs:349-353, :470: setting the project dropdown's value relies on ProjectChanged running
         Fact<rr_manager>(m => m._projectsDD.onValueChanged.AddListener(v => m.ProjectChanged())),
-        // panelhome.cs:221-222: a room's timeline bar holds the Image that takes the room's colour
-        Fact<panelhome>(p => Child("bar", p._spaceTimeDTA_prefab._contentRCT).gameObject.AddComponent<Image>()),
+        // panelhome.cs:212-224, :253-292: the rooms, timeline and budget templates sit hidden in the home's lists their copies join;
+        // :221-222, :313: a timeline row's layout group places its bar, which holds the Image that takes the room's colour
+        Fact<panelhome>(p => { foreach (dataappointments d in new[] { p._spaceDTA_prefab, p._spaceTimeDTA_prefab, p._combinedaDTA_prefab }) d.transform.SetParent(Child("list", p), false);
+            Child("bar", p._spaceTimeDTA_prefab._contentRCT).gameObject.AddComponent<Image>(); Child("row", p._spaceTimeDTA_prefab._contentLY).gameObject.AddComponent<HorizontalLayoutGroup>(); }),
         // paneladdproject.cs:52-59, :72, :79: the budget banner's two texts (each on its own banner object) and the two scroll sizes
         Fact<panelbudget>(p => { p._bannerTXT = Many<Text>(p, "_bannerTXT", 2); foreach (Text t in p._bannerTXT) t.transform.SetParent(Child("banner", p), false); }),
         Fact<paneladdproject>(p => p._scrollSize = new Vector2[2]),

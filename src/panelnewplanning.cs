@@ -902,10 +902,12 @@ public class panelnewplanning : panel
 
 	public void UpdatePP(int id)
 	{
-		// Setup resets the space dropdown, so it is restored afterwards. The add button is then
-		// turned off until the next selection.
+		// Setup resets the plan and the space dropdown, so both are restored afterwards. The add
+		// button is then turned off until the next selection.
 		int temp = _spacesDD.value;
+		int plan = _currentplan;
 		Setup();
+		ChangePlan(plan);
 		_spacesDD.value = temp;
 		Debug.Log("Setting ADD BUTTOn INTERACTABLE FALE");
 		_addeBTN.interactable = false;

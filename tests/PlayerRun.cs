@@ -62,10 +62,13 @@ public sealed class PlayerRun : IDisposable
         return Process.Start(p);
     }
 
+    // More server arguments for the next StartServer (e.g. "--catalogue FILE").
+    public string ServerArgs = "";
+
     // Starts the server on this run's port and waits until it listens.
     public void StartServer()
     {
-        _server = Start(Built(Path.Combine("stubs", "server"), "server", "server.dll"), "--port " + _port + " --data \"" + ServerData + "\"");
+        _server = Start(Built(Path.Combine("stubs", "server"), "server", "server.dll"), "--port " + _port + " --data \"" + ServerData + "\" " + ServerArgs);
         string line;
         while ((line = _server.StandardOutput.ReadLine()) != null && !line.Contains("Now listening on:")) { }
         if (line == null) throw new Exception("server did not start: " + _server.StandardError.ReadToEnd());

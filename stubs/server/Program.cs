@@ -95,8 +95,8 @@ class rr_server
                 }
             }
         }
-        // The logos the content names are served as blank images.
-        foreach (var r in Rows("SELECT code AS f, logo FROM partner UNION SELECT p.code, c.logo FROM campaign c JOIN partner p ON p.partnerid = c.partnerid UNION SELECT 'appimages', logo FROM category"))
+        // The logos the content names are served as blank images (a partner's also under partners/, where the order form asks: panelsupplies.cs:474).
+        foreach (var r in Rows("SELECT code AS f, logo FROM partner UNION SELECT 'partners/' || code, logo FROM partner UNION SELECT p.code, c.logo FROM campaign c JOIN partner p ON p.partnerid = c.partnerid UNION SELECT 'appimages', logo FROM category"))
         {
             string path = Under(files, (string)r["f"], (string)r["logo"]);
             if (path != null && !string.IsNullOrEmpty((string)r["logo"]) && !File.Exists(path))
