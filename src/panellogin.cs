@@ -61,6 +61,8 @@ public class panellogin : panel
             rr_manager.instance.CheckProjectImage();
         }
         rr_manager.instance.LoadWelcomeBack();
+        // The saved project is shown; a later pick in the dropdown switches project again.
+        rr_manager.instance.switchproject = true;
     }
 
     public void SignIn()

@@ -212,7 +212,7 @@ tap rr_manager.EditProject
 type paneladdproject._nameIF Cottage B
 tap paneladdproject.Add
 tap navButtonManager.PressedBTN 5
-tap panelcollectdata.EditData dataappointments[4]
+tap panelcollectdata.EditData dataappointments[17]
 type panelnewcollectdata._floorLIF 5
 tap panelnewcollectdata.AddData
 tap panelcollectdata.NewData
@@ -228,10 +228,9 @@ tap rr_manager.LoadNewEvent
 type panelnewevent._nameIF Frame up
 tap panelnewevent.Add
 tap navButtonManager.PressedBTN 10
-tap panelappointments.EditAppointment dataappointments[6]
+tap panelappointments.EditAppointment dataappointments[19]
 tap paneladdappointment.DeleteAppointment
 " + Appointment("Sparky", "03", "11"));
-            File.WriteAllText("/tmp/projects-work/j16.txt", o);
             Assert.Contains("[notification 1] cancelled", o);
             run.StartServer();
             run.Play("popup Later\n");

@@ -58,7 +58,7 @@ type panelreferenceblogs._searchIF benchtop
 tap panelreferenceblogs.EndSearchCriteria
 show
 tap panelreferenceblogs.ClearSearch
-tap blogCell[1].ClickedBlog
+tap blogCell[0].ClickedBlog
 tap panelreferenceblogs.PressedListItem rrlist[2]
 type panelreferenceblogs._addExtraCostIF 12.50
 tap panelreferenceblogs.EnterExtraCOST
