@@ -5,20 +5,6 @@ using Xunit;
 public class AccountTests
 {
     const string WithCode = "type panelwelcome._memberIF cornerbuild\n";
-    const string SignIn = @"tap panellogin.SignIn
-type panelsignin._emailIF ann@example.com
-type panelsignin._passwordIF secret123
-tap panelsignin.SignInUser
-";
-
-    // Leaves only the sign-in service's accounts file, which stands for the service beyond the device.
-    static void FreshDataFolder(PlayerRun run)
-    {
-        foreach (string f in Directory.GetFiles(run.Data))
-            if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
-        foreach (string d in Directory.GetDirectories(run.Data))
-            Directory.Delete(d, true);
-    }
 
     [Fact]
     public void SignUpWithCodeReachesWelcomeBackAndSignsInOnRestart()
@@ -43,12 +29,12 @@ tap panelsignin.SignInUser
         using (var run = new PlayerRun())
         {
             run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
-            FreshDataFolder(run);
+            run.FreshDataFolder();
             run.StopServer();
-            string o = run.Play(SignIn);
+            string o = run.Play(PlayerRun.SignIn);
             Assert.Contains("[popup] Database Error", o.Substring(o.IndexOf("SignInUser")));
             run.StartServer();
-            o = run.Play(SignIn + "popup Later\nshow\nshow rr_manager\n");
+            o = run.Play(PlayerRun.SignIn + "popup Later\nshow\nshow rr_manager\n");
             Assert.Contains("_welcomeTXT: WELCOME Ann Builder", o);
             Assert.Contains("._currentProjectName=Cottage", o);
             Assert.Contains("_projectsDD [dropdown 0]: Cottage", o);
@@ -135,8 +121,8 @@ show partners
         using (var run = new PlayerRun())
         {
             run.Play(PlayerRun.SignUp);
-            FreshDataFolder(run);
-            string o = run.Play(SignIn.Replace("tap panelsignin.SignInUser", change + "tap panelsignin.SignInUser") + "show\n");
+            run.FreshDataFolder();
+            string o = run.Play(PlayerRun.SignIn.Replace("tap panelsignin.SignInUser", change + "tap panelsignin.SignInUser") + "show\n");
             Assert.Contains("[popup] " + popup, o);
             Assert.Contains("== panelsignin", o);
         }

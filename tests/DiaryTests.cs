@@ -43,21 +43,6 @@ tap panelappointments.NewAppointment
 type paneladdappointment._typeIF Electrician
 ";
 
-    // The same user signs in on an emptied data folder (the sign-in service's accounts kept), so everything comes from the server.
-    static string SignInFresh(PlayerRun run, string then)
-    {
-        foreach (string f in Directory.GetFiles(run.Data))
-            if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
-        foreach (string d in Directory.GetDirectories(run.Data))
-            Directory.Delete(d, true);
-        return run.Play(@"pick panellogin._regionDD 1
-tap panellogin.SignIn
-type panelsignin._emailIF ann@example.com
-type panelsignin._passwordIF secret123
-tap panelsignin.SignInUser
-" + then);
-    }
-
     // The index of an appointment's row among the live rows, as printed by show dataappointments[].
     static int Row(string shown, int id)
     {
@@ -100,7 +85,7 @@ show");
             Assert.Matches(@"== panelappointments\n  _date_prefab\(Clone\)/_label: Sunday, 02 June 2030\n  _aptDTA_prefab\(Clone\)/_dateTXT: 13:00\n", o);
             Assert.DoesNotContain("Plumber visit\n", o.Substring(o.LastIndexOf("== panelappointments")));
 
-            o = SignInFresh(run, "tap rr_manager.LoadAppointment\nshow");
+            o = run.SignInFresh("tap rr_manager.LoadAppointment\nshow");
             Assert.Matches(@"\[notification 1\] at 2030-06-02 11:\d\d Real Renovation Appointment: Tiler quote at 13:00", o);
             Assert.DoesNotContain("Plumber", o);
             Assert.Matches(@"== panelappointments\n  _date_prefab\(Clone\)/_label: Sunday, 02 June 2030\n(.*\n)*.*_typeTXT: Tiler quote", o);
@@ -150,7 +135,7 @@ show panelhome");
             Assert.Contains("_eventDateTXT: Friday, 15 January 2027\n  _eventDescriptionTXT: Old walls removed\n", o.Substring(o.LastIndexOf("== panel_ataglance")));
             Assert.DoesNotContain("Exception", o);
 
-            o = SignInFresh(run, "tap rr_manager.PressedEvent\nshow");
+            o = run.SignInFresh("tap rr_manager.PressedEvent\nshow");
             Assert.Contains("== panelevent\n  _descriptionTXT: Old walls removed\n  _dateTXT: Friday, 15 January 2027\n  _countTXT: 1/1\n", o);
             Assert.Single(Directory.GetFiles(run.Data, "image_*.jpg", SearchOption.AllDirectories));
         }

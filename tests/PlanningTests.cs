@@ -52,21 +52,6 @@ tap panelbudget.AddTrade
 ";
     const string Actual = "type panelprogress._itemLines[{0}]._actualIF {1}\ntap panelprogress._itemLines[{0}].EnterActualCost true\n";
 
-    static string Root([System.Runtime.CompilerServices.CallerFilePath] string here = "")
-    {
-        return Path.GetDirectoryName(Path.GetDirectoryName(here));
-    }
-
-    // The same user signs in on an emptied data folder (the sign-in service's accounts kept), so everything comes from the server.
-    static string SignInFresh(PlayerRun run, string then)
-    {
-        foreach (string f in Directory.GetFiles(run.Data))
-            if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
-        foreach (string d in Directory.GetDirectories(run.Data))
-            Directory.Delete(d, true);
-        return run.Play("pick panellogin._regionDD 1\ntap panellogin.SignIn\ntype panelsignin._emailIF ann@example.com\ntype panelsignin._passwordIF secret123\ntap panelsignin.SignInUser\npopup Later\n" + then);
-    }
-
     static string After(string o, string mark)
     {
         return o.Substring(o.LastIndexOf(mark));
@@ -77,8 +62,8 @@ tap panelbudget.AddTrade
     {
         using (var run = new PlayerRun())
         {
-            string logo = Path.Combine(Root(), "src", "StreamingAssets", "rrm_logo_72.jpg");
-            string diary = Path.Combine(Root(), "tests", "data", "diary.png");
+            string logo = Path.Combine(PlayerRun.Root(), "src", "StreamingAssets", "rrm_logo_72.jpg");
+            string diary = Path.Combine(PlayerRun.Root(), "tests", "data", "diary.png");
             string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Rooms + Plan + FloorTiles + "show panelnewplanning\ntap panelnewplanning.GetNextProduct\nshow panelnewplanning\n" + Add + Budget
                 + Mirror + string.Format(Photo, logo) + "tap panelnewplanning.AddBespoke\n" + Add + Budget
                 + string.Format(Pick, 1, 3, 1, 1) + "type panelnewplanning._addBespokeNameIF Feature Wall\ntype panelnewplanning._addBespokeDetailIF Deep green\ntype panelnewplanning._addBespokeCostIF 45.5\n" + string.Format(Photo, diary) + "tap panelnewplanning.AddBespoke\n" + Add + Budget
@@ -230,7 +215,7 @@ pick panelprogress._spacesDD 1
             Assert.Contains("[topic] subscribe realrenoau_completed_Bathroom", After(o, "> type panelprogress._itemLines[3]"));
             Assert.DoesNotContain("Exception", o);
 
-            o = SignInFresh(run, "tap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress\n");
+            o = run.SignInFresh("popup Later\ntap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress\n");
             string shown = After(o, "> show panelprogress").Replace("\r", "").Replace("_itemLinePrefab(Clone)/", "");
             Assert.Contains("_itemTXT: Gloss Porcelain Floor Tile 600x600\nHT-FTG-601 x 12\n  _budgetTXT: $ 504.00\n  _actualIF [input]: 520", shown);
             Assert.Contains("_itemTXT: Grout and adhesive x 3\n  _budgetTXT: $ 75.00\n  _actualIF [input]: 80", shown);

@@ -44,7 +44,7 @@ public sealed class PlayerRun : IDisposable
     }
 
     // The repository (the server finds src/StreamingAssets from its working folder).
-    static string Root([CallerFilePath] string here = "")
+    public static string Root([CallerFilePath] string here = "")
     {
         return Path.GetDirectoryName(Path.GetDirectoryName(here));
     }
@@ -103,6 +103,28 @@ date 2027-03-20
 tap paneladdproject.Add
 popup Later
 ";
+
+    // The same user signs in again.
+    public const string SignIn = @"pick panellogin._regionDD 1
+tap panellogin.SignIn
+type panelsignin._emailIF ann@example.com
+type panelsignin._passwordIF secret123
+tap panelsignin.SignInUser
+";
+
+    // Leaves only the sign-in service's accounts in the data folder (they stand for the service beyond the device): a fresh device.
+    public void FreshDataFolder()
+    {
+        foreach (string f in Directory.GetFiles(Data)) if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
+        foreach (string d in Directory.GetDirectories(Data)) Directory.Delete(d, true);
+    }
+
+    // Signs in on a fresh device, then plays the rest of the script.
+    public string SignInFresh(string then)
+    {
+        FreshDataFolder();
+        return Play(SignIn + then);
+    }
 
     // Runs the player on this run's data folder with the script typed in (and more player arguments, e.g. a tool scene); returns what it printed.
     public string Play(string script, string args = "")

@@ -56,20 +56,7 @@ tap paneladdappointment.Add
         return m.Last().Groups[1].Value.Trim();
     }
 
-    // Leaves only the sign-in service's accounts in the data folder: a fresh install on the same account.
-    static void FreshInstall(PlayerRun run)
-    {
-        foreach (string f in Directory.GetFiles(run.Data)) if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
-        foreach (string d in Directory.GetDirectories(run.Data)) Directory.Delete(d, true);
-    }
-
-    const string SignIn = @"pick panellogin._regionDD 1
-tap panellogin.SignIn
-type panelsignin._emailIF ann@example.com
-type panelsignin._passwordIF secret123
-tap panelsignin.SignInUser
-popup Later
-";
+    const string SignIn = PlayerRun.SignIn + "popup Later\n";
 
     [Fact]
     public void EveryNavigationEntryOpensItsScreenAndBackReturns()
@@ -117,7 +104,7 @@ show rr_manager
             File.Delete(jpg);
             string image = Value(o, "_currentProjectImage");
             Assert.StartsWith("image_", image);
-            FreshInstall(run);
+            run.FreshDataFolder();
             o = run.Play(SignIn + "tap rr_manager.EditProject\nshow\nshow rr_manager\n");
             Assert.Contains("_nameIF [input]: Cottage", o);
             Assert.Contains("_typeDD [dropdown 1]: Extension", o);
@@ -146,7 +133,7 @@ show rr_manager
             Assert.Contains("[popup] DELETE PROJECT: Are you sure? [Delete|Cancel]", o);
             Assert.Contains("_projectsDD [dropdown 1]: Flat Two", o);
             Assert.Equal("Cottage", Value(o, "_currentProjectName"));
-            FreshInstall(run);
+            run.FreshDataFolder();
             o = run.Play(SignIn + "show rr_manager\n");
             Assert.Contains("_projectsDD [dropdown 0]: Cottage", o);
             Assert.DoesNotContain("Flat", o);

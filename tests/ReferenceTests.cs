@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.CompilerServices;
 using Xunit;
 
 // J30 reference articles, J31 backup and restore, J32 catalogue update, played through the player.
@@ -23,25 +22,6 @@ type panelnewcollectdata._ceilingHIF 2.4
     {
         int a = o.IndexOf(from);
         return o.Substring(a, o.IndexOf(to, a) - a);
-    }
-
-    // A fresh data folder: only the sign-in service's accounts stay.
-    static void FreshData(PlayerRun run)
-    {
-        foreach (string d in Directory.GetDirectories(run.Data)) Directory.Delete(d, true);
-        foreach (string f in Directory.GetFiles(run.Data)) if (Path.GetFileName(f) != "signin_accounts.json") File.Delete(f);
-    }
-
-    const string SignIn = @"pick panellogin._regionDD 1
-tap panellogin.SignIn
-type panelsignin._emailIF ann@example.com
-type panelsignin._passwordIF secret123
-tap panelsignin.SignInUser
-";
-
-    static string Repo([CallerFilePath] string here = "")
-    {
-        return Path.GetDirectoryName(Path.GetDirectoryName(here));
     }
 
     [Fact]
@@ -141,8 +121,8 @@ popup Delete
             Assert.Contains("[popup] : Backup success", o);
             Assert.Equal(3, Directory.GetFiles(Path.Combine(run.ServerData, "backups"), "image_*.jpg", SearchOption.AllDirectories).Length);
 
-            FreshData(run);
-            o = run.Play(SignIn + @"tap panelbackuprestore.Setup
+            run.FreshDataFolder();
+            o = run.Play(PlayerRun.SignIn + @"tap panelbackuprestore.Setup
 tap panelbackuprestore.Restore backupCell[0]
 popup YES
 popup Later
@@ -163,8 +143,8 @@ show panelbackuprestore
             Assert.Contains("_bcells0/_cellTXT: AVAILABLE", After(o, "show panelbackuprestore"));
             Assert.DoesNotContain("Exception", o);
             // The rows and photos reached the server again: another fresh device gets them from there.
-            FreshData(run);
-            o = run.Play(SignIn + "popup Later\nshow rr_manager._projectsDD\ntap rr_manager.LoadCollectData\nshow\ntap rr_manager.PressedEvent\n");
+            run.FreshDataFolder();
+            o = run.Play(PlayerRun.SignIn + "popup Later\nshow rr_manager._projectsDD\ntap rr_manager.LoadCollectData\nshow\ntap rr_manager.PressedEvent\n");
             Assert.Contains("_projectsDD [dropdown 0]: Cottage", o);
             Assert.Contains("_dateTXT: Bathroom", o);
             Assert.Equal(2, Directory.GetFiles(run.Data, "image_*.jpg", SearchOption.AllDirectories).Length);
@@ -198,7 +178,7 @@ show
 
             // The server's catalogue gains a product.
             string sql = Path.Combine(run.ServerData, "catalogue.sql");
-            File.WriteAllText(sql, File.ReadAllText(Path.Combine(Repo(), "src", "StreamingAssets", "ellatix_guest_db.sql")) + @"
+            File.WriteAllText(sql, File.ReadAllText(Path.Combine(PlayerRun.Root(), "src", "StreamingAssets", "ellatix_guest_db.sql")) + @"
 INSERT INTO data_productitem VALUES (7, 'Vinyl Sheet');
 INSERT INTO data_element VALUES (10, 1, 1, 1, 7, 0);
 INSERT INTO data_product VALUES (100, 1, 2, 'Cushioned Vinyl Sheet 2m', 'HT-VNS-200', 29.00, '3', '');

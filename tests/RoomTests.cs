@@ -96,11 +96,7 @@ date {1}
             string[] server = Files(Path.Combine(run.ServerData, "files"), "image_*.jpg");
             Assert.Single(server);
             Assert.Equal(server, Files(run.Data, "image_*.jpg"));
-            // A fresh data folder, keeping only the sign-in service's accounts.
-            foreach (string d in Directory.GetDirectories(run.Data)) Directory.Delete(d, true);
-            foreach (string f in Directory.GetFiles(run.Data)) if (!f.EndsWith("signin_accounts.json")) File.Delete(f);
-            o = run.Play("pick panellogin._regionDD 1\ntap panellogin.SignIn\ntype panelsignin._emailIF ann@example.com\ntype panelsignin._passwordIF secret123\ntap panelsignin.SignInUser\n"
-                + EditFirst + "show\n");
+            o = run.SignInFresh(EditFirst + "show\n");
             Assert.Contains("_commentsIF [input]: North light", o);
             Assert.Equal(server, Files(run.Data, "image_*.jpg"));
             Assert.DoesNotContain("Exception", o);
