@@ -4,12 +4,11 @@ using System.Collections.Generic;
 
 public class MNPopup
 {
-    // The dialogs on screen, the last on top; the player answers through Press and Dismiss.
+    // The dialogs on screen, the last on top; the player answers through Press.
     public static readonly List<MNPopup> _open = new List<MNPopup>();
 
     public readonly string title, message;
     readonly List<KeyValuePair<string, Action>> _actions = new List<KeyValuePair<string, Action>>();
-    Action _onDismiss;
 
     public MNPopup(string title, string message)
     {
@@ -22,9 +21,9 @@ public class MNPopup
         _actions.Add(new KeyValuePair<string, Action>(label, callback));
     }
 
+    // Only the player's Press closes a dialog here, so the dismiss callback is never called.
     public void AddDismissListener(Action callback)
     {
-        _onDismiss = callback;
     }
 
     public void Show()
@@ -53,17 +52,5 @@ public class MNPopup
             }
         }
         return false;
-    }
-
-    // Closes the top dialog without a button, as the back key does.
-    public static bool Dismiss()
-    {
-        if (_open.Count == 0)
-            return false;
-        MNPopup top = _open[_open.Count - 1];
-        _open.Remove(top);
-        if (top._onDismiss != null)
-            top._onDismiss();
-        return true;
     }
 }
