@@ -38,6 +38,7 @@ public class estimateCell : MonoBehaviour {
 		if (m <= 3) {
 			m = 0;
 			_meterIF.text = string.Empty;
+			rr_manager.instance._extn.CalculateEstimate(this);
 			rr_manager.instance.ShowPopup ("Measurement Error", "Measurement needs to be greater than 3m squared.");
 		} else {
 			// Option 0 means no space has been chosen yet, so the estimate is cleared.

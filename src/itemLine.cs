@@ -78,7 +78,7 @@ public class itemLine : MonoBehaviour
 			}
 			else
 			{
-				StartCoroutine(rrm_Database.instance.EditSupplierExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, _supplierid, p, _name, _budget, _actual, _quantity, null, false));
+				StartCoroutine(rrm_Database.instance.EditSupplierExtra(_id, rr_manager.instance._currentProjectID, _projectdataid, _supplierid, p, _name, _price, _actual, _quantity, null, false));
 			}
 		}
 		else

@@ -274,7 +274,7 @@ public class panelhome : panel
             {
                 if (rrm_LocalDatabase.instance.rrm_supplierextras[k].projectdataid == DATA._ID)
                 {
-                    DATA._price += rrm_LocalDatabase.instance.rrm_supplierextras[k].price;
+                    DATA._price += rrm_LocalDatabase.instance.rrm_supplierextras[k].price * rrm_LocalDatabase.instance.rrm_supplierextras[k].quantity;
                 }
             }
 

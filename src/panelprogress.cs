@@ -267,10 +267,9 @@ public class panelprogress : panel
                 {
                     il._itemTXT.text = il._itemTXT.text + " x " + rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity.ToString();
                 }
-                // A supplier extra's price is already a total, so it is not multiplied by
-                // quantity.
-                il._budgetTXT.text = "$ " + rrm_LocalDatabase.instance.rrm_supplierextras[i].price.ToString("n2");
-                il._budget = rrm_LocalDatabase.instance.rrm_supplierextras[i].price;
+                il._price = rrm_LocalDatabase.instance.rrm_supplierextras[i].price;
+                il._budget = il._price * rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;
+                il._budgetTXT.text = "$ " + il._budget.ToString("n2");
                 il._quantity = rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;
                 il._name = rrm_LocalDatabase.instance.rrm_supplierextras[i].product;
                 il._actual = rrm_LocalDatabase.instance.rrm_supplierextras[i].actual;

@@ -146,14 +146,14 @@ public class panelprogressgrapgh : panel
                 // extras with id 0 are counted.
                 if (rrm_LocalDatabase.instance.rrm_supplierextras[i].projectdataid == projectdataid || (entire && rrm_LocalDatabase.instance.rrm_supplierextras[i].projectdataid!=0))
                 {
-                    thiscost += rrm_LocalDatabase.instance.rrm_supplierextras[i].price;
+                    thiscost += rrm_LocalDatabase.instance.rrm_supplierextras[i].price * rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;
                     if (rrm_LocalDatabase.instance.rrm_supplierextras[i].actual > 0)
                     {
                         tracost += rrm_LocalDatabase.instance.rrm_supplierextras[i].actual;
                     }
                     else
                     {
-                        trevcost += rrm_LocalDatabase.instance.rrm_supplierextras[i].price;
+                        trevcost += rrm_LocalDatabase.instance.rrm_supplierextras[i].price * rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;
                     }
                 }
             }

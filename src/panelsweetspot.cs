@@ -19,12 +19,12 @@ public class panelsweetspot : panel
     public float[] _totalcost;
 
     /// <summary>
-    /// Predicted figure = holding cost of plan v minus that plan's total minus the purchase price,
-    /// e.g. 500000 - 80000 - 350000 = 70000. It is written to plan v's own text.
+    /// Predicted figure = predicted sale of plan v minus that plan's total, which already holds the
+    /// purchase price. It is written to plan v's own text.
     /// </summary>
     public void ProcessPredicted(int v)
     {
-        float a = _predictedCostHC[v]._cost - _totalcost[v]-_purchaseprice;
+        float a = _predictedCostHC[v]._cost - _totalcost[v];
         _predictedCostTXT[v].text = "$"+a.ToString("n2");
     }
 

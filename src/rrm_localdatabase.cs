@@ -732,9 +732,6 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 			}
 		}
 		rrm_projectplanning _rrm_projectplanning = new rrm_projectplanning();
-		if(!string.IsNullOrEmpty(_bespoketree)){
-			spid = 1;
-		}
 		_rrm_projectplanning.userid = rr_manager.instance._currentUserID;
 		_rrm_projectplanning.projectid = pid;
 		_rrm_projectplanning.projectdataid = pdid;

@@ -207,6 +207,7 @@ tap rr_manager.LoadBudget
 pick panelbudget._spacesDD 1
 tap panelbudget.UpdateExtraData panelbudget._extraDTA[1]
 type panelbudget._addExtraCostIF 18
+type panelbudget._addExtraQuantityIF 2
 tap panelbudget.AddExtra
 tap rr_manager.LoadProgress
 pick panelprogress._spacesDD 1
@@ -215,12 +216,16 @@ pick panelprogress._spacesDD 1
             Assert.Contains("[topic] subscribe realrenoau_completed_Bathroom", After(o, "> type panelprogress._itemLines[3]"));
             Assert.DoesNotContain("Exception", o);
 
-            o = run.SignInFresh("popup Later\ntap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress\n");
-            string shown = After(o, "> show panelprogress").Replace("\r", "").Replace("_itemLinePrefab(Clone)/", "");
+            o = run.SignInFresh("popup Later\ntap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress._itemLines[0]\nshow panelprogress\ntap panelprogressgrapgh.Setup\npick panelprogressgrapgh._spacesDD 2\nshow panelprogressgrapgh\n");
+            // The line keeps its supplier (Harbour Trade Supplies, 2) after its actual is saved.
+            Assert.Contains("._supplierproductid=2\n", o.Replace("\r", ""));
+            string shown = After(o.Replace("\r", ""), "> show panelprogress\n").Replace("_itemLinePrefab(Clone)/", "");
             Assert.Contains("_itemTXT: Gloss Porcelain Floor Tile 600x600\nHT-FTG-601 x 12\n  _budgetTXT: $ 504.00\n  _actualIF [input]: 520", shown);
             Assert.Contains("_itemTXT: Grout and adhesive x 3\n  _budgetTXT: $ 75.00\n  _actualIF [input]: 80", shown);
             Assert.Contains("_itemTXT: Tiler\n  _budgetTXT: $ 1,200.00\n  _actualIF [input]: 1250", shown);
-            Assert.Contains("_itemTXT: Tile trim 2.4m\n  _budgetTXT: $ 18.00\n  _actualIF [input]: 20", shown);
+            // A supplier extra counts its unit price times its quantity, and saving its actual keeps the unit price.
+            Assert.Contains("_itemTXT: Tile trim 2.4m x 2\n  _budgetTXT: $ 36.00\n  _actualIF [input]: 20", shown);
+            Assert.Contains("_spaceTXT: Bathroom\n  _gpPREFAB(Clone)/_actualamountTXT: $ 1,815.00", shown);
             Assert.DoesNotContain("Exception", o);
         }
     }

@@ -162,8 +162,8 @@ show
                 Assert.Contains("_netProfitHC/_costTXT: 30.38%", r);
                 Assert.Contains("_totalCostTXT2: Total Costs: 383,500.00", r);
                 Assert.Contains("_purchaseTXT1: Purchase Price: 350,000.00", r);
-                // Plan 2's own figure: 600,000 - 383,500 - 350,000.
-                Assert.Contains("_predictedCostTXT1: $-133,500.00", r);
+                // Plan 2's own figure: 600,000 less its total of 383,500, which holds the purchase price.
+                Assert.Contains("_predictedCostTXT1: $216,500.00", r);
                 Assert.DoesNotContain("_predictedCostTXT0", r);
                 Assert.DoesNotContain("Exception", r);
             }
@@ -195,9 +195,10 @@ show
     {
         using (var run = new PlayerRun())
         {
-            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Extension + "type estimateCell[0]._meterIF 3\ntap estimateCell[0].EnteredMeters\nshow\n");
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Extension + "type estimateCell[0]._meterIF 18\ntap estimateCell[0].EnteredMeters\ntype estimateCell[0]._meterIF 3\ntap estimateCell[0].EnteredMeters\nshow\n");
             Assert.Contains("[popup] Measurement Error: Measurement needs to be greater than 3m squared.", o);
             Assert.Contains("estimateCell0/_meterIF [input]: \n", o);
+            // The refused area clears the estimate the previous area gave.
             Assert.Contains("estimateCell0/_estimateTXT: $\n", o);
         }
     }
