@@ -71,6 +71,18 @@ static partial class scene
         // panel.cs:112, panelprovider.cs:96: the sign-up and provider screens have a back button, so from sign-up the provider list is two screens deep
         Fact<panelwelcome>(p => p.showbackBTN = true),
         Fact<panelprovider>(p => p.showbackBTN = true),
+        // rr_manager.cs:445-452, :503-509, panelprogressgrapgh.cs:49-52, panelsettings.cs:271-278: the article list, the room editor, the graph, settings' About and
+        // Disclaimer, the profit screen's sub-screens and backup are opened from another screen and have a back button to it
+        Fact<panelreferenceblogs>(p => p.showbackBTN = true),
+        Fact<panelnewcollectdata>(p => p.showbackBTN = true),
+        Fact<panelprogressgrapgh>(p => p.showbackBTN = true),
+        Fact<rr_manager>(m => { m._abut.showbackBTN = true; m._disc.showbackBTN = true; }),
+        Fact<panelbuyingholding>(p => p.showbackBTN = true),
+        Fact<panelsellingcosts>(p => p.showbackBTN = true),
+        Fact<panelprojectsummary>(p => p.showbackBTN = true),
+        Fact<panelsweetspot>(p => p.showbackBTN = true),
+        Fact<panelextension>(p => p.showbackBTN = true),
+        Fact<panelbackuprestore>(p => p.showbackBTN = true),
         // aboutCell.cs:22-25, aboutContentCell.cs:17: the content text sits inside _hideme, which the heading opens and closes
         Fact<aboutContentCell>(c => c._contentTXT.transform.SetParent(c._hideme.transform, false)),
         // panelabout.cs:108: a heading gets its content cell from AddContent, none from the scene

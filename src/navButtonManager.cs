@@ -409,7 +409,10 @@ public class navButtonManager : MonoBehaviour
     private void SetTrackButton()
     {
         // remove the on btn from current button
-        ButtonOFF(_currentBTN);
+        if(_currentBTN >=0 && _currentBTN <=4)
+        {
+            ButtonOFF(_currentBTN);
+        }
 
         // update current button
         _currentBTN = 10;

@@ -589,9 +589,9 @@ using System;
                     StartCoroutine(rrm_Database.instance.DeleteAppointment(_currentAppointmentData._ID, rr_manager.instance._currentProjectID, _delBTN, true));
 
       
-                // Only alerts that have a positive duration and a stored id are deleted alongside
-                // the appointment.
-                if ( (_alertCells[0]._duration > 0) && (_alertCells[0]._alertID != 0) )
+                // The alerts that AddAlerts saves (slot 0 from duration 0, slot 1 from 1) and that
+                // have a stored id are deleted alongside the appointment.
+                if ( (_alertCells[0]._duration >= 0) && (_alertCells[0]._alertID != 0) )
                 {
                     StartCoroutine(rrm_Database.instance.DeleteAlert(_alertCells[0]._alertID, _currentAppointmentData._ID, rr_manager.instance._currentProjectID, _delBTN));
                 }

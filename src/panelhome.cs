@@ -107,6 +107,8 @@ public class panelhome : panel
         }
         _appointments.AddScrollAppointments(true);
         _timelineGraphPNL.SetActive(false);
+        // A page load shows plan 1, as _selectPlan.Setup(0) lights it below.
+        if (loadpage) _currentplan = 1;
         GetRooms();
         StartCoroutine(rrm_Database.instance.GetData(rr_manager.instance._currentUserID, string.Empty, null, false));
 		if (loadpage){

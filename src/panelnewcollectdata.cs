@@ -146,13 +146,14 @@ public class panelnewcollectdata : panel
 			_floorWIF.text = string.Empty;
 			_ceilingHIF.text = string.Empty;
 
-			_floorLIF_ft.text = string.Empty;
-			_floorWIF_ft.text = string.Empty;
-			_ceilingHIF_ft.text = string.Empty;
+			// Feet and inches start at 0 0.00, so either field typed first parses with the other.
+			_floorLIF_ft.text = "0";
+			_floorWIF_ft.text = "0";
+			_ceilingHIF_ft.text = "0";
 	
-			_floorLIF_in.text = string.Empty;
-			_floorWIF_in.text = string.Empty;
-			_ceilingHIF_in.text = string.Empty;
+			_floorLIF_in.text = "0.00";
+			_floorWIF_in.text = "0.00";
+			_ceilingHIF_in.text = "0.00";
 
 			_commentsIF.text = string.Empty;
 

@@ -1188,7 +1188,12 @@ rr_manager.instance.DebugLog("NEED TO ADD SELL COST EXTRA");
 		nse = 0;
 		List<rrm_supplierextra> _rrm_supplierextras = dynamicDB.Select<rrm_supplierextra>("Select * from rrm_supplierextra WHERE userid = '"+rr_manager.instance._currentUserID+"'");
 		for (int i = 0; i < _rrm_supplierextras.Count; i++) {
-			if(_rrm_supplierextras[i].synced==2){
+			if(_rrm_supplierextras[i].synced==3){
+				nse++;
+				StartCoroutine(rrm_Database.instance.EditSupplierExtra(_rrm_supplierextras[i].supplierextraid, _rrm_supplierextras[i].projectid, _rrm_supplierextras[i].projectdataid, _rrm_supplierextras[i].supplierid,
+				_rrm_supplierextras[i].plan, _rrm_supplierextras[i].product, _rrm_supplierextras[i].price, _rrm_supplierextras[i].actual, _rrm_supplierextras[i].quantity, null, false));
+			}
+			else if(_rrm_supplierextras[i].synced==2){
 				nse++;
 				StartCoroutine(rrm_Database.instance.DeleteSupplierExtra(_rrm_supplierextras[i].supplierextraid,_rrm_supplierextras[i].projectid,_rrm_supplierextras[i].projectdataid,_rrm_supplierextras[i].supplierid,_rrm_supplierextras[i].plan, null,false));
 			}
@@ -2198,15 +2203,12 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 	public void EditAlert(string uid, int alid, int apid, int pid, int d, int u, string date, int synced, string am, int asecs, int newalid = 0){
 		List<rrm_alert> _rrm_alerts = dynamicDB.Select<rrm_alert>("Select * from rrm_alert WHERE appointmentid = "+apid+" AND alertid = "+alid+" AND projectid = "+pid+" AND userid = '"+uid+"'");
 		if(_rrm_alerts.Count==1){
-			if(newalid!=0 || _rrm_alerts[0].date!=date || _rrm_alerts[0].duration != d || _rrm_alerts[0].unit != u){
+			if(newalid!=0 || _rrm_alerts[0].date!=date || _rrm_alerts[0].duration != d || _rrm_alerts[0].unit != u || _rrm_alerts[0].message != am){
 				if(newalid==0){	
 					_rrm_alerts[0].date = date;
 					_rrm_alerts[0].duration = d;
 					_rrm_alerts[0].unit = u;
-					if(synced==3 && _rrm_alerts[0].synced==1){
-						synced = 1;
-					}
-					_rrm_alerts[0].synced = synced;
+					_rrm_alerts[0].message = am;
 					UM_NotificationController.Instance.CancelLocalNotification(_rrm_alerts[0].deviceid);
 					if(date.Length==12){
 						date = date + "00";
@@ -2219,13 +2221,19 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 						_rrm_alerts[0].deviceid = 0;
 					}
 					_rrm_alerts[0].seconds = asecs;
-					dynamicDB.UpdateRecord<rrm_alert>(_rrm_alerts[0]);
 				}
 				else{
 					DeleteAlert(uid, alid, apid, pid, 0, false);
 					AddAlert(uid, newalid, apid, pid, d, u, date, 0, am, asecs);
+					return;
 				}
 			}
+			// The sync state is stored whether or not the alert changed, so a pushed edit is not sent again.
+			if(synced==3 && _rrm_alerts[0].synced==1){
+				synced = 1;
+			}
+			_rrm_alerts[0].synced = synced;
+			dynamicDB.UpdateRecord<rrm_alert>(_rrm_alerts[0]);
 		}
 	}
 

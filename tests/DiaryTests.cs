@@ -43,6 +43,27 @@ tap panelappointments.NewAppointment
 type paneladdappointment._typeIF Electrician
 ";
 
+    // An appointment with an alert at its start time (slot 0, 0 minutes before).
+    const string Electrician = NewAppointment + @"tap paneladdappointment.OnDate paneladdappointment._dateTXT
+date 2030-05-20
+tap paneladdappointment.OnTime paneladdappointment._startTXT
+time 08:30
+tap paneladdappointment.OnTimeEnd paneladdappointment._endTXT
+time 10:00
+tap paneladdappointment.PressedAlert alertCell[0]
+type paneladdappointment._alertdurationIF 0
+tap paneladdappointment.AddAlert
+tap paneladdappointment.Add
+";
+    const string EditFirst = "tap panelappointments.EditAppointment dataappointments[{0}]\n";
+
+    // Adds the electrician and returns the script that opens it for edit.
+    static string AddElectrician(PlayerRun run)
+    {
+        run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Electrician);
+        return "popup Later\ntap rr_manager.LoadAppointment\n" + string.Format(EditFirst, Row(run.Play("tap rr_manager.LoadAppointment\nshow dataappointments[]"), 1));
+    }
+
     // The index of an appointment's row among the live rows, as printed by show dataappointments[].
     static int Row(string shown, int id)
     {
@@ -89,6 +110,34 @@ show");
             Assert.Matches(@"\[notification 1\] at 2030-06-02 11:\d\d Real Renovation Appointment: Tiler quote at 13:00", o);
             Assert.DoesNotContain("Plumber", o);
             Assert.Matches(@"== panelappointments\n  _date_prefab\(Clone\)/_label: Sunday, 02 June 2030\n(.*\n)*.*_typeTXT: Tiler quote", o);
+        }
+    }
+
+    [Fact]
+    public void ARenamedAppointmentsAlertCarriesTheNewTextAndIsSentOnce()
+    {
+        using (var run = new PlayerRun())
+        {
+            string edit = AddElectrician(run);
+            run.StopServer();
+            run.Play(edit + "type paneladdappointment._typeIF Electrician rough-in\ntap paneladdappointment.OnTime paneladdappointment._startTXT\ntime 09:00\ntap paneladdappointment.Add\n");
+            run.StartServer();
+            run.Play("popup Later\n");
+            using (var db = new SQLite.SQLiteConnection(Path.Combine(run.Data, "realrenoapp_local.bytes")))
+                Assert.Equal(0, db.ExecuteScalar<int>("SELECT synced FROM rrm_alert"));
+            string o = run.SignInFresh("");
+            Assert.Matches(@"\[notification 1\] at 2030-05-20 08:59 .*: Electrician rough-in at 09:00 on Monday, 20 May 2030", o);
+        }
+    }
+
+    [Fact]
+    public void DeletingAnAppointmentCancelsItsAlertAtTheStartTime()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(AddElectrician(run) + "tap paneladdappointment.DeleteAppointment\n");
+            Assert.Contains("[notification 1] cancelled", o);
+            Assert.DoesNotContain("[notification", run.SignInFresh(""));
         }
     }
 

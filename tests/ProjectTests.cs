@@ -78,6 +78,33 @@ tap paneladdappointment.Add
     }
 
     [Fact]
+    public void ScreensOpenedFromAnotherGoBackToIt()
+    {
+        using (var run = new PlayerRun())
+        {
+            string back = "tap rr_manager.Back\nshow\n";
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + "tap navButtonManager.PressedBTN 5\ntap panelcollectdata.NewData\n" + back
+                + "tap navButtonManager.PressedBTN 11\ntap categoryCell[1].LoadCategory\n" + back + "tap navButtonManager.PressedBTN 8\ntap panelprogressgrapgh.Setup\n" + back
+                + "tap navButtonManager.PressedBTN 13\ntap panelsettings.ShowAbout\n" + back + "tap panelsettings.ShowDiscalimer\n" + back + "tap panelbackuprestore.Setup\n" + back
+                + "tap navButtonManager.PressedBTN 14\ntap panelsweetspot.Setup\n" + back);
+            string[] shown = o.Split("> tap rr_manager.Back\n> show\n== ").Skip(1).Select(s => s.Split('\n', ':')[0]).ToArray();
+            Assert.Equal(new[] { "panelcollectdata", "panelreference", "panelprogress", "panelsettings", "panelsettings", "panelsettings", "panelprofit" }, shown);
+        }
+    }
+
+    [Fact]
+    public void AppointmentsButtonOpensFromWelcomeBackEveryTime()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            string o = run.Play("popup Later\ntap navButtonManager.LoadAppointments\nshow\ntap navButtonManager.LoadAppointments\nshow\n");
+            Assert.Equal(2, Regex.Matches(o, "== panelappointments").Count);
+            Assert.DoesNotContain("Exception", o);
+        }
+    }
+
+    [Fact]
     public void AddProjectWithPhotoComesBackOnAFreshInstall()
     {
         using (var run = new PlayerRun())
@@ -172,6 +199,19 @@ show rr_manager
         }
     }
 
+    [Fact]
+    public void HomeOpensOnPlanOne()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Room + "tap rr_manager.LoadBudget\npick panelbudget._spacesDD 1\ntap panelbudget.ShowAddExtra true\ntype panelbudget._addExtraDetailIF Skip bin\ntype panelbudget._addExtraCostIF 400\ntap panelbudget.AddExtra\n");
+            string o = run.Play("popup Later\ntap navButtonManager.PressedBTN 0\nshow panelhome\ntap panelhome.ChangePlan 2\ntap navButtonManager.PressedBTN 1\ntap navButtonManager.PressedBTN 0\nshow panelhome\n");
+            string[] homes = o.Split("== panel_ataglance").Skip(1).ToArray();
+            Assert.Equal(2, homes.Length);
+            foreach (string home in homes) Assert.Contains("_dateTXT: Bathroom \n  _combinedaDTA_prefab(Clone)/_timeTXT: $ 400.00", home.Replace("\r", ""));
+        }
+    }
+
     // The user's rows as the server holds them (login.php).
     static JObject ServerRows(PlayerRun run, string userid)
     {
@@ -229,6 +269,31 @@ tap paneladdappointment.DeleteAppointment
             Assert.Equal(new[] { "Sparky" }, rows["appointment"].Select(a => (string)a["type"]));
             int sparky = (int)rows["appointment"][0]["appointmentid"];
             Assert.Equal(new[] { sparky }, rows["alert"].Select(a => (int)a["appointmentid"]));
+        }
+    }
+
+    [Fact]
+    public void SupplierExtraEditedOfflineReachesTheServer()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Room + @"tap rr_manager.LoadSupplies
+popup No
+pick panelsupplies._supplierDD 2
+tap panelsupplies.SelectSupplier
+pick panelsupplies._spacesDD 1
+tap panelsupplies.SelectSpace
+tap panelsupplies.ShowSupplierExtra true
+type panelsupplies._supplierExtraIF Tile trim
+tap panelsupplies.AddSupplierExtra
+popup Ok
+show rr_manager
+");
+            run.StopServer();
+            run.Play("popup Later\ntap rr_manager.LoadBudget\npick panelbudget._spacesDD 1\ntap panelbudget.UpdateExtraData panelbudget._extraDTA[0]\ntype panelbudget._addExtraCostIF 21\ntap panelbudget.AddExtra\n");
+            run.StartServer();
+            run.Play("popup Later\n");
+            Assert.Equal(new[] { "Tile trim 21" }, ServerRows(run, Value(o, "_currentUserID"))["supplierextra"].Select(r => r["product"] + " " + r["price"]));
         }
     }
 }

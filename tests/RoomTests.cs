@@ -78,9 +78,9 @@ date {1}
             Assert.Single(local);
             Assert.Equal(local, server);
 
-            // Feet and inches are stored in metres: 10' 6" is 3.20 m.
-            o = run.Play(NewRoom + "pick panelnewcollectdata._spacesDD 1\ntype panelnewcollectdata._floorLIF_ft 10\ntype panelnewcollectdata._floorLIF_ft 10\ntype panelnewcollectdata._floorLIF_in 6\n"
-                + "type panelnewcollectdata._floorWIF_ft 8\ntype panelnewcollectdata._floorWIF_ft 8\ntype panelnewcollectdata._ceilingHIF_ft 9\ntype panelnewcollectdata._ceilingHIF_ft 9\n"
+            // Feet and inches, each typed once, are stored in metres: 10' 6" is 3.20 m.
+            o = run.Play(NewRoom + "pick panelnewcollectdata._spacesDD 1\ntype panelnewcollectdata._floorLIF_ft 10\ntype panelnewcollectdata._floorLIF_in 6\n"
+                + "type panelnewcollectdata._floorWIF_ft 8\ntype panelnewcollectdata._ceilingHIF_ft 9\n"
                 + "tap panelnewcollectdata.AddData\nshow\ntap rr_manager.LoadSettings\npick panelsettings._regionDD 1\ntap rr_manager.LoadCollectData\nshow\n");
             Assert.Contains("_timeTXT: 10' 6.00\" x 8' 0.00\"", o);
             Assert.Contains("_timeTXT: 3.20m x 2.44m", o);
