@@ -52,7 +52,7 @@ static partial class scene
         Fact<paneladdproject>(p => p._scrollSize = new Vector2[2]),
         // rr_manager.cs:251-258 reads the colour and finish by name; paneladdproject.cs:119-146 finds each saved text among the options
         Fact<paneladdproject>(p => { p._typeDD.options = Options("Renovation", "Extension"); p._colourDD.options = Options("GREY", "TAUPE"); p._guestcolourDD.options = Options("GREY", "TAUPE"); p._finishDD.options = Options("GOOD", "BETTER", "BEST"); p._styleDD.options = Options("Modern", "Classic"); }),
-        // paneladdproject.cs:49 reads partner row 0 before the first download ends: the scene holds one blank row
+        // paneladdproject.cs:49 reads partner row 0 before the first download ends: the scene holds one blank row (panelwelcomeback.cs:26 takes it for not loaded)
         Fact<partners>(p => { object r = new partners.partner.partnerRows(); Wire(r, new List<Type>()); p._partners.partnerrow = new[] { (partners.partner.partnerRows)r }; }),
         // paneladdappointment.cs:162, :332-333: two alert slots, empty at -1 and -2; :121, :190-203 read the unit names by index (0 minutes to 3 weeks)
         Fact<paneladdappointment>(p => { p._alertCells = Many<alertCell>(p, "_alertCells", 2); p._alertCells[0]._resetDuration = -1; p._alertCells[1]._resetDuration = -2; p._alertunitDD.options = Options("Minutes", "Hours", "Days", "Weeks"); }),

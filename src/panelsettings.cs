@@ -77,7 +77,7 @@ public class panelsettings : panel
     public void UnsubscribeProviderTopics()
     {
         rr_manager.instance._firebseAuth.UnSubscribeTopic(rr_manager.instance._currentActivationCode);
-        rr_manager.instance._firebseAuth.UnSubscribeTopic(rr_manager.instance._currentActivationCode + "_" + rr_manager.instance._currentPostcode);
+        rr_manager.instance._firebseAuth.UnSubscribeTopic(rr_manager.instance._currentActivationCode + "_" + rrm_LocalDatabase.instance.GetLocalUserPostcode());
 
         for(int i = 1; i< 10; i++)
         {

@@ -166,7 +166,10 @@ public class panelsignin : panel
 
 		docallback = false;
 
+		// The region picked on the login panel just before is kept.
+		int region = PlayerPrefs.GetInt("region");
 		PlayerPrefs.DeleteAll();
+		PlayerPrefs.SetInt("region", region);
 		PlayerPrefs.Save();
 
 		rr_manager.instance.DebugLog("FirebaseCallback " + rr_manager.instance._firebseAuth.displayName);

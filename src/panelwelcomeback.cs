@@ -22,8 +22,9 @@ public class panelwelcomeback : panel
     {
         _welcomeTXT.text = "WELCOME " + rr_manager.instance._currentUserName;
         rr_manager.instance.DebugLog("WELCOME BACK Setup "+rr_manager.instance._currentProjectID);
-        // When partners are not loaded yet, the logo is hidden and the partners are fetched.
-        if (partners.instance._partners.partnerrow.Length > 0)
+        // When partners are not loaded yet (none, or the scene's blank row), the logo is hidden and
+        // the partners are fetched.
+        if (partners.instance._partners.partnerrow.Length > 0 && !string.IsNullOrEmpty(partners.instance._partners.partnerrow[0].code))
         {
             partners.instance.LoadImage(partners.instance._partners.partnerrow[0].code, partners.instance._partners.partnerrow[0].logo, _providerLogo, string.Empty, true);
         }

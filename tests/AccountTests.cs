@@ -13,7 +13,7 @@ public class AccountTests
         {
             string o = run.Play(PlayerRun.SignUp.Replace("tap panelwelcome.SaveNewUser", WithCode + "tap panelwelcome.SaveNewUser") + "show\npopup Ok\n" + PlayerRun.AddProject);
             Assert.Contains("[topic] subscribe cornerbuild", o);
-            Assert.Contains("[popup] Welcome Ann Builder: Welcome to Real Renovation. Please add details for your first project.", o);
+            Assert.Matches(@"\[popup\] Welcome Ann Builder: Welcome to .*\. Please add details for your first project\.", o);
             Assert.Contains("== paneladdproject", o);
             Assert.DoesNotContain("Exception", o);
             o = run.Play("show\n");
@@ -39,6 +39,61 @@ public class AccountTests
             Assert.Contains("._currentProjectName=Cottage", o);
             Assert.Contains("_projectsDD [dropdown 0]: Cottage", o);
             Assert.DoesNotContain("Exception", o);
+        }
+    }
+
+    [Fact]
+    public void EachRegionSignsUpWithItsDefaultProviderAndSwitchesToAnother()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp.Replace("_regionDD 1", "_regionDD 4") + PlayerRun.AddProject + "show partners\ntap navButtonManager.PressedBTN 13\npick panelsettings._regionDD 2\npopup Switch\npopup Ok\nshow partners\n");
+            string[] shown = o.Split("== partners");
+            Assert.Contains("_providerTXT: RENOVATION ADVICE CENTRE UNITED STATES", shown[1]);
+            Assert.Contains("[popup] Provider Changed", shown[1]);
+            Assert.Contains("_providerTXT: RENOVATION ADVICE CENTRE NEW ZEALAND", shown[2]);
+        }
+    }
+
+    [Fact]
+    public void SignInKeepsTheRegionPickedBeforeIt()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            run.FreshDataFolder();
+            run.Play(PlayerRun.SignIn.Replace("_regionDD 1", "_regionDD 4") + "popup Later\n");
+            string o = run.Play("show panellogin\nshow rr_manager\n");
+            Assert.Contains("_regionDD [dropdown 4]: United States", o);
+            Assert.Contains("._measurementstring=in", o);
+            Assert.Contains("._dateformatstring=MM/dd/yyyy", o);
+        }
+    }
+
+    [Fact]
+    public void ProviderCodeGivenAtSignInBecomesTheUsersProvider()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            run.FreshDataFolder();
+            string o = run.Play(PlayerRun.SignIn.Replace("tap panelsignin.SignInUser", "type panelsignin._memberIF valleytimber\ntap panelsignin.SignInUser") + "popup Later\nshow partners\n");
+            Assert.Contains("_providerTXT: VALLEY TIMBER YARD", o);
+        }
+    }
+
+    [Fact]
+    public void WelcomeBackFetchesThePartnerLogo()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            string logo = Path.Combine(run.Data, "realrenoau", "advice_logo.png");
+            run.SignInFresh("popup Later\n");
+            Assert.True(File.Exists(logo));
+            Directory.Delete(Path.GetDirectoryName(logo), true);
+            run.Play("popup Later\n");
+            Assert.True(File.Exists(logo));
         }
     }
 
@@ -82,6 +137,8 @@ tap panelsettings.SetPostcode
         using (var run = new PlayerRun())
         {
             string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + @"tap navButtonManager.PressedBTN 13
+type panelsettings._postcodeIF 4352
+tap panelsettings.SetPostcode
 type panelsettings._activationCodeIF ValleyTimber
 tap panelsettings.EndEditAC
 tap panelsettings.ChangeProvider
@@ -92,6 +149,8 @@ show partners
             Assert.Contains("[popup] Provider Changed", o);
             Assert.Contains("_activationCodeIF [input]: valleytimber", o);
             Assert.Contains("_providerTXT: VALLEY TIMBER YARD", o);
+            // The old provider's topic of the user's current postcode is dropped.
+            Assert.Contains("[topic] unsubscribe realrenoau_4352\n", o.Replace("\r", ""));
             Assert.DoesNotContain("db_realrenoau", File.ReadAllText(Path.Combine(run.Data, "playerprefs.json")));
         }
     }

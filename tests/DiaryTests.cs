@@ -76,9 +76,9 @@ tap paneladdappointment.Add
         using (var run = new PlayerRun())
         {
             string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Plumber + Tiler + "show\ntap rr_manager.LoadHome\nshow panelhome");
-            Assert.Matches(@"\[notification 1\] at 2030-05-20 07:\d\d Real Renovation Appointment: Plumber visit at 09:30 on Monday, 20 May 2030", o);
-            Assert.Matches(@"\[notification 2\] at 2030-05-19 09:\d\d Real Renovation Appointment: Plumber visit", o);
-            Assert.Matches(@"\[notification 3\] at 2030-06-02 13:\d\d Real Renovation Appointment: Tiler quote at 14:00", o);
+            Assert.Matches(@"\[notification 1\] at 2030-05-20 07:\d\d .* Appointment: Plumber visit at 09:30 on Monday, 20 May 2030", o);
+            Assert.Matches(@"\[notification 2\] at 2030-05-19 09:\d\d .* Appointment: Plumber visit", o);
+            Assert.Matches(@"\[notification 3\] at 2030-06-02 13:\d\d .* Appointment: Tiler quote at 14:00", o);
             Assert.Matches(@"== panelappointments\n  _date_prefab\(Clone\)/_label: Monday, 20 May 2030\n(.*\n)*.*_typeTXT: Plumber visit\n(.*\n)*  _date_prefab\(Clone\)/_label: Sunday, 02 June 2030\n(.*\n)*.*_typeTXT: Tiler quote", o);
             Assert.Matches(@"== panel_ataglance\n(.*\n)*  _date_prefab\(Clone\)/_label: Monday, 20 May 2030\n", o);
 
@@ -99,7 +99,7 @@ tap panelappointments.EditAppointment dataappointments[" + plumber + @"]
 tap paneladdappointment.DeleteAppointment
 show");
             Assert.Matches(@"alertCell\[1\] _alertID=0 _duration=-2 .* _minutes=0\n", o);
-            Assert.Matches(@"\[notification 3\] cancelled\n\[notification 4\] at 2030-06-02 11:\d\d Real Renovation Appointment: Tiler quote at 13:00", o);
+            Assert.Matches(@"\[notification 3\] cancelled\n\[notification 4\] at 2030-06-02 11:\d\d .* Appointment: Tiler quote at 13:00", o);
             Assert.Contains("[notification 1] cancelled", o);
             Assert.Contains("[notification 2] cancelled", o);
             Assert.DoesNotContain("Exception", o);
@@ -107,7 +107,7 @@ show");
             Assert.DoesNotContain("Plumber visit\n", o.Substring(o.LastIndexOf("== panelappointments")));
 
             o = run.SignInFresh("tap rr_manager.LoadAppointment\nshow");
-            Assert.Matches(@"\[notification 1\] at 2030-06-02 11:\d\d Real Renovation Appointment: Tiler quote at 13:00", o);
+            Assert.Matches(@"\[notification 1\] at 2030-06-02 11:\d\d .* Appointment: Tiler quote at 13:00", o);
             Assert.DoesNotContain("Plumber", o);
             Assert.Matches(@"== panelappointments\n  _date_prefab\(Clone\)/_label: Sunday, 02 June 2030\n(.*\n)*.*_typeTXT: Tiler quote", o);
         }

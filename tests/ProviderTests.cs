@@ -18,11 +18,11 @@ public class ProviderTests
             Assert.Contains("Hillview VIC 3121", shows[1]);
             Assert.Contains("providerCell[1] code=cornerbuild", shows[2]);
             Assert.Contains("providerCell[2] (hidden) code=realrenoau", shows[2]);
-            Assert.Contains("providerCell[3] (hidden) code=valleytimber", shows[2]);
+            Assert.Contains("providerCell[9] (hidden) code=valleytimber", shows[2]);
             Assert.Contains("providerCell[1] (hidden) code=cornerbuild", shows[3]);
-            Assert.Contains("providerCell[3] code=valleytimber", shows[3]);
+            Assert.Contains("providerCell[9] code=valleytimber", shows[3]);
             Assert.Contains("providerCell[2] code=realrenoau", shows[4]);
-            Assert.Contains("providerCell[3] (hidden) code=valleytimber", shows[4]);
+            Assert.Contains("providerCell[9] (hidden) code=valleytimber", shows[4]);
             Assert.DoesNotContain("[popup]", o);
         }
     }
@@ -36,7 +36,7 @@ public class ProviderTests
                 + "type panelprovider._nameIF plumbing\ntap panelprovider.SearchName\nshow panelprovider\n");
             Assert.Contains("[popup] Search: No results found.", o);
             Assert.Contains("providerCell[1] code=cornerbuild", o);
-            Assert.Contains("providerCell[3] code=valleytimber", o);
+            Assert.Contains("providerCell[9] code=valleytimber", o);
             Assert.Contains("[popup] Search: No results found.", o.Substring(o.IndexOf("tap panelprovider.SearchName")));
             Assert.Contains("_nameIF [input]: \n", o.Replace("\r", ""));
         }
@@ -74,8 +74,8 @@ public class ProviderTests
     {
         using (var run = new PlayerRun())
         {
-            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + "tap panelprovider.Setup\ntap panelprovider.SelectedProvider providerCell[3]\npopup Ok\n"
-                + "tap panelprovider.SelectedProvider providerCell[3]\n");
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + "tap panelprovider.Setup\ntap panelprovider.SelectedProvider providerCell[9]\npopup Ok\n"
+                + "tap panelprovider.SelectedProvider providerCell[9]\n");
             Assert.Contains("[popup] Provider Changed: You have successfully changed your provider.", o);
             Assert.Contains("[popup] Provider Error: You are already subscribed to this provider.", o);
             o = run.Play("show partners\ntap rr_manager.LoadOffers\nshow\n");

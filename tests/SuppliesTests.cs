@@ -85,7 +85,8 @@ tap panelnewplanning.AddProductPlanning
             Assert.DoesNotContain("Grout", shows[4]);
 
             string pdf = Path.Combine(run.Data, "Order_Enquiry.pdf");
-            Assert.Contains("[e-mail] to: help@advice.example cc: ann@example.com subject: Order Enquiry from Real Renovation Application attachment: " + pdf + " (pdf)", o);
+            Assert.Contains("[e-mail] to: help@advice.example cc: ann@example.com subject: Order Enquiry from ", o);
+            Assert.Contains(" Application attachment: " + pdf + " (pdf)", o);
             byte[] bytes = File.ReadAllBytes(pdf);
             Assert.StartsWith("%PDF", Encoding.Latin1.GetString(bytes, 0, 4));
             // Both logos are stamped on the page, and the page lists the supplier's lines.

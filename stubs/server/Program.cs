@@ -176,6 +176,8 @@ class rr_server
                 Insert("users", f, true);
                 return Results.Text("1");
             case "login":
+                // A code given at sign-in (checked by the app with checkprovidercode.php) becomes the user's code first.
+                if (F("code") != "") Exec("UPDATE users SET activationcode = @p0 WHERE userid = @p1", F("code"), F("userid"));
                 return Results.Text(Login(F("userid")));
             case "updatepostcode":
                 return Results.Text(Exec("UPDATE users SET postcode = @p0 WHERE userid = @p1", F("postcode"), F("userid")) > 0 ? "1" : "");
