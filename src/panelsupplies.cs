@@ -317,14 +317,13 @@ public class panelsupplies : panel
 
 
             }
-            // A supplier extra always counts as quantity 1, and its stored price is shown as the
-            // total.
+            // A supplier extra shows its quantity and its unit price times that quantity.
             for (int i = 0; i < rrm_LocalDatabase.instance.rrm_supplierextras.Count; i++)
             {
                 dataappointments da = Instantiate(_ppPREFAB);
                 da._dateTXT.text = rrm_LocalDatabase.instance.rrm_supplierextras[i].product;
-                da._amountTXT.text = "$" + rrm_LocalDatabase.instance.rrm_supplierextras[i].price.ToString("n2");
-                da._timeTXT.text = "1";
+                da._amountTXT.text = "$" + (rrm_LocalDatabase.instance.rrm_supplierextras[i].price * rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity).ToString("n2");
+                da._timeTXT.text = rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity.ToString();
                 da._typeTXT.text = string.Empty;
                 da._ID = rrm_LocalDatabase.instance.rrm_supplierextras[i].supplierextraid;
                 da._start = rrm_LocalDatabase.instance.rrm_supplierextras[i].projectdataid;

@@ -216,7 +216,8 @@ pick panelprogress._spacesDD 1
             Assert.Contains("[topic] subscribe realrenoau_completed_Bathroom", After(o, "> type panelprogress._itemLines[3]"));
             Assert.DoesNotContain("Exception", o);
 
-            o = run.SignInFresh("popup Later\ntap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress._itemLines[0]\nshow panelprogress\ntap panelprogressgrapgh.Setup\npick panelprogressgrapgh._spacesDD 2\nshow panelprogressgrapgh\n");
+            o = run.SignInFresh("popup Later\ntap rr_manager.LoadProgress\npick panelprogress._spacesDD 1\nshow panelprogress._itemLines[0]\nshow panelprogress\ntap panelprogressgrapgh.Setup\npick panelprogressgrapgh._spacesDD 2\nshow panelprogressgrapgh\n"
+                + "tap rr_manager.LoadSupplies\npopup No\npick panelsupplies._supplierDD 2\ntap panelsupplies.SelectSupplier\npick panelsupplies._spacesDD 1\ntap panelsupplies.SelectSpace\nshow panelsupplies\n");
             // The line keeps its supplier (Harbour Trade Supplies, 2) after its actual is saved.
             Assert.Contains("._supplierproductid=2\n", o.Replace("\r", ""));
             string shown = After(o.Replace("\r", ""), "> show panelprogress\n").Replace("_itemLinePrefab(Clone)/", "");
@@ -226,6 +227,7 @@ pick panelprogress._spacesDD 1
             // A supplier extra counts its unit price times its quantity, and saving its actual keeps the unit price.
             Assert.Contains("_itemTXT: Tile trim 2.4m x 2\n  _budgetTXT: $ 36.00\n  _actualIF [input]: 20", shown);
             Assert.Contains("_spaceTXT: Bathroom\n  _gpPREFAB(Clone)/_actualamountTXT: $ 1,815.00", shown);
+            Assert.Contains("_dateTXT: Tile trim 2.4m\n  _ppPREFAB(Clone)/_amountTXT: $36.00\n  _ppPREFAB(Clone)/_timeTXT: 2\n", shown);
             Assert.DoesNotContain("Exception", o);
         }
     }
