@@ -211,9 +211,9 @@ public class DrawingCanvas : MonoBehaviour
 		}
 		Vector2 offsetLocalPos;
 		// Shifts from pivot-relative to bottom-left origin. With width 800 and pivot 0.5, local x
-		// -400 becomes 0.
-		offsetLocalPos.x = localPos.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width;
-		offsetLocalPos.y = localPos.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height;
+		// -400 becomes 0; then rect units are scaled to the drawing texture's pixels.
+		offsetLocalPos.x = (localPos.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width) * textureDrawingAux.Width / imageCanvas.rectTransform.rect.width;
+		offsetLocalPos.y = (localPos.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height) * textureDrawingAux.Height / imageCanvas.rectTransform.rect.height;
 
         Debug.Log(imageCanvas.rectTransform.pivot.x + ":" + imageCanvas.rectTransform.pivot.y); 
         Debug.Log(imageCanvas.rectTransform.rect.width + ":" + imageCanvas.rectTransform.rect.height);
@@ -250,11 +250,11 @@ public class DrawingCanvas : MonoBehaviour
 			return;
 		}
 		
-		pencilFrom.x = localPosPrev.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width;
-		pencilFrom.y = localPosPrev.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height;
+		pencilFrom.x = (localPosPrev.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width) * textureDrawingAux.Width / imageCanvas.rectTransform.rect.width;
+		pencilFrom.y = (localPosPrev.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height) * textureDrawingAux.Height / imageCanvas.rectTransform.rect.height;
 
-        pencilTo.x = localPos.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width;
-        pencilTo.y = localPos.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height;
+        pencilTo.x = (localPos.x + imageCanvas.rectTransform.pivot.x * imageCanvas.rectTransform.rect.width) * textureDrawingAux.Width / imageCanvas.rectTransform.rect.width;
+        pencilTo.y = (localPos.y + imageCanvas.rectTransform.pivot.y * imageCanvas.rectTransform.rect.height) * textureDrawingAux.Height / imageCanvas.rectTransform.rect.height;
 
         // Only recorded here; Update draws it.
         drawPencil = true;
