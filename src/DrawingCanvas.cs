@@ -37,8 +37,8 @@ public class DrawingCanvas : MonoBehaviour
         else
         {
             rr_manager.instance.DebugLog("SAVED FILE IS " + FILENAME); 
-            // Highlights the size 5 pencil, the same as the default drawingSize.
-            SelectPencilSelected(6); 
+            // Starts with the size 5 pencil, as at the first opening, and highlights it.
+            TogglePencilWithSize(5); 
 
         if (File.Exists(rr_manager.instance._userPath+"/"+FILENAME))
         {
@@ -50,6 +50,7 @@ public class DrawingCanvas : MonoBehaviour
             // Centres the saved sketch with integer halves, e.g. a 400x300 sketch on an 800x600
             // canvas starts at 200,150.
             textureDrawingAux.DrawTexture(textureDrawingAux.Width / 2 - tex.width / 2, textureDrawingAux.Height / 2 - tex.height / 2, tex);
+            Destroy(tex);
 
         }
 
