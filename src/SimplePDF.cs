@@ -336,6 +336,9 @@ public class SimplePDF : MonoBehaviour
 
         iTextSharp.text.pdf.PdfStamper stamper = new iTextSharp.text.pdf.PdfStamper(reader, new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate));
 
+        // Closed even when a logo cannot be read, so the files are not left open.
+        try {
+
         string imagePatha = System.IO.Path.Combine(image1path, image1);
 
 
@@ -399,9 +402,13 @@ public class SimplePDF : MonoBehaviour
             }
         }
 
+        } finally {
+
         stamper.Close();
 
         reader.Close();
+
+        }
 
         Debug.Log("FINISH " + inputFile);
 
