@@ -70,8 +70,14 @@ public class panelreference : panel
     public void SetupHelp()
     {
         rr_manager.instance._refb.RemoveBlogCells();
-        // This flag, not the calling screen, decides whether GetCategoryInfo goes on to open the
-        // help articles.
+        for (int i = 0; i < _categoryCells.Count; i++)
+        {
+            Destroy(_categoryCells[i].gameObject);
+        }
+
+        _categoryCells.Clear();
+        // This flag, not the calling screen, decides whether GetCategoryInfo skips the partner
+        // filter and goes on to open the help articles.
         autosearch = true;
         StartCoroutine(GetCategoryInfo());
     }
@@ -141,9 +147,8 @@ public class panelreference : panel
                 for (int i = 0; i < rows.categoryData.Length; i++)
                 {
                     // This is a substring test on the raw text, so a category name that appears
-                    // inside a longer listed name also passes. In help mode the list is empty, so
-                    // only a category with an empty name would match.
-                    if (partnercategorylist.Contains(rows.categoryData[i].name.ToLower()))
+                    // inside a longer listed name also passes. Help mode lists every category.
+                    if (autosearch || partnercategorylist.Contains(rows.categoryData[i].name.ToLower()))
                     {
                         rr_manager.instance.DebugLog(rows.categoryData[i].name);
 

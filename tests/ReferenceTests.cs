@@ -78,6 +78,20 @@ show
     }
 
     [Fact]
+    public void HelpListsEveryCategoryOnce()
+    {
+        using (var run = new PlayerRun())
+        {
+            string[] shows = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + "tap rr_manager.LoadReferenceHelp\nshow categoryCell[]\n"
+                + "tap rr_manager.LoadReference\ntap rr_manager.LoadReferenceHelp\ntap rr_manager.LoadReferenceHelp\nshow categoryCell[]\n").Split("> show categoryCell[]");
+            Assert.Contains("_categoryTXT: Kitchens", shows[1]);
+            Assert.Contains("_categoryTXT: Decking", shows[1]);
+            Assert.Contains("categoryCell[4]", shows[2]);
+            Assert.DoesNotContain("categoryCell[5]", shows[2]);
+        }
+    }
+
+    [Fact]
     public void SearchMatchingNothingShowsNoArticles()
     {
         using (var run = new PlayerRun())
