@@ -38,9 +38,8 @@ public class paneloffers : panel
     {
         rr_manager.instance._firebseAuth.SetPageView("offers");
 
-        // Indexes partnerrow[0] before the length check below, so an empty partner list throws
-        // here.
-        _headingSTR = "MY OFFERS " + partners.instance._partners.partnerrow[0].name;
+        // With no partner loaded the heading carries no name.
+        _headingSTR = "MY OFFERS " + (partners.instance._partners.partnerrow.Length > 0 ? partners.instance._partners.partnerrow[0].name : string.Empty);
         for (int i = 0; i < _offers.Count; i++)
         {
             Destroy(_offers[i].gameObject);

@@ -100,6 +100,19 @@ public class ProviderTests
     }
 
     [Fact]
+    public void OffersOpenWithNoPartnerLoaded()
+    {
+        using (var run = new PlayerRun())
+        {
+            // The code passes the provider check but finds no partner row.
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + "tap rr_manager.LoadSettings\ntype panelsettings._activationCodeIF \"cornerbuild \"\n"
+                + "tap panelsettings.ChangeProvider\npopup Ok\ntap rr_manager.LoadOffers\nshow\n");
+            Assert.Contains("== paneloffers: MY OFFERS", o);
+            Assert.DoesNotContain("Exception", o);
+        }
+    }
+
+    [Fact]
     public void AboutOpensOneSectionAtATime()
     {
         using (var run = new PlayerRun())
