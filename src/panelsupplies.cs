@@ -485,9 +485,13 @@ public class panelsupplies : panel
 	{
 		var www = new WWW ("file://" + imageName);
 		yield return www;
-		Debug.Log ("Adding Image Length " + www.bytes.Length +" HEIGTH :"+www.texture.height+ " WIDTH :"+www.texture.width);
+		// Each read of www.texture makes a new texture, so it is read once and destroyed after.
+		Texture2D tex = www.texture;
+		Debug.Log ("Adding Image Length " + www.bytes.Length +" HEIGTH :"+tex.height+ " WIDTH :"+tex.width);
 
-		_pdfCreator.width =www.texture.width;
-		_pdfCreator.height =www.texture.height;
+		_pdfCreator.width =tex.width;
+		_pdfCreator.height =tex.height;
+		Destroy (tex);
+		www.Dispose ();
 	}
 }
