@@ -1548,9 +1548,8 @@ public class panelnewplanning : panel
                 _unitTXT.text				 = rrm_guestlocal.instance.GetUnitName(rrm_guestlocal.instance.data_products[0].unitid);
 				_bespokeUnit				= _unitTXT.text;
                 rr_manager.instance.DebugLog("UNIT IS " + _unitTXT.text);
-				// Room sizes are used to estimate a quantity only when no saved plan line gave one
-				// (quant is 1). A saved quantity of exactly 1 is also re-estimated.
-				if (quant == 1)
+				// Room sizes are used to estimate a quantity only when no saved plan line gave one.
+				if (rrm_LocalDatabase.instance.rrm_projectplannings.Count == 0)
 				{
 					if (_unitTXT.text.Equals("per lineal metre"))
 					{

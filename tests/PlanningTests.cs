@@ -130,6 +130,21 @@ tap panelbudget.AddTrade
         }
     }
 
+    [Fact]
+    public void SavedQuantityOfOneIsKept()
+    {
+        using (var run = new PlayerRun())
+        {
+            // The saved line comes back when the supplier products are stepped through.
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Rooms + Plan + FloorTiles + "type panelnewplanning._quantityIF 1\n" + Add
+                + string.Format(Line, 0) + "tap panelnewplanning.GetNextProduct\nshow panelnewplanning._quantityIF\n" + Add + Budget);
+            string shown = After(o.Replace("\r", ""), "GetNextProduct");
+            Assert.Contains("_quantityIF [input]: 1\n", shown);
+            Assert.Contains("_budgetTXT: BUDGET: $42.00", shown);
+            Assert.DoesNotContain("Exception", o);
+        }
+    }
+
     [Theory]
     [InlineData("type panelnewplanning._addBespokeNameIF \"\"\n", "[popup] Input Error: Please add a name for the product.")]
     [InlineData("type panelnewplanning._addBespokeCostIF \"\"\n", "[popup] Input Error: Please enter a cost.")]
