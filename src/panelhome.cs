@@ -172,7 +172,11 @@ public class panelhome : panel
             if (isNewRoom)
             {
                 _rooms.Add(room);
+                _comments.Add(string.Empty);
+                _colors.Add("AAAAAA");
                 _roomsBudget.Add(budget);
+                _roomsStartDate.Add(0);
+                _roomsEndDate.Add(0);
                 _projectDataIDs.Add(DataID);
             }
         }
