@@ -506,7 +506,7 @@ public class panelnewplanning : panel
 	public void SelectedSpace()
 	{
 		rr_manager.instance.DebugLog("SelectedSpace " + selectedprojectplanning + ":" + _spacesDD.value);
-		if (_spacesDD.value == 0 && !selectedprojectplanning) 
+		if (_spacesDD.value == 0) 
 		{
 			ClearDD(true, true, true, true, true);
 			return; 
