@@ -1248,8 +1248,8 @@ public class panelnewplanning : panel
 		}
 		else 
 		{
-			// float.Parse throws on text that is not a number; an empty field counts as 0.
-			_bespokecost = float.Parse(_addBespokeCostIF.text);
+			// Text that is not a number counts as 0, as an empty field does.
+			float.TryParse(_addBespokeCostIF.text, out _bespokecost);
 		}
         _bespokeTXT.text = _bespokecost.ToString("n2");
     }
