@@ -41,9 +41,8 @@ public class panelprojectsummary : panel
 
     public void ProcessHours()
     {
-        // int.Parse throws on empty or non-numeric input; zero hours leaves the hourly rate
-        // unchanged.
-        _hours = int.Parse(_hoursHC._costIF.text);
+        // Empty or non-numeric input counts as zero hours, which leaves the hourly rate unchanged.
+        int.TryParse(_hoursHC._costIF.text, out _hours);
         if (_hours > 0)
         {
             // The hourly rate uses the stored _profit, so it is stale until SetupData has run.
