@@ -473,6 +473,11 @@ public class panelnewcollectdata : panel
 				rr_manager.instance.ShowPopup("Date Error","Estimated end date cannot be after Project end");
                 return;
 			}
+			if (_startdate > _enddate)
+			{
+				rr_manager.instance.ShowPopup("Date Error","Estimated start date cannot be after the end date");
+				return;
+			}
 		}
 		if (_spacesDD.value!=0)
 		{
