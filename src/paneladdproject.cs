@@ -89,7 +89,10 @@ public class paneladdproject : panel
             _startdateTXT.text = "START DATE";
             _enddateTXT.text = "END DATE";
             _typeDD.value = 0;
+            _guestcolourDD.value = 0;
+            _colourDD.value = 0;
             _finishDD.value = 0;
+            _styleDD.value = 0;
             _headingSTR = "PROJECT DETAILS";
             _addBTNTXT.text = "ADD";
             _deletBTN.SetActive(false);
