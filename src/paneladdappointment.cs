@@ -173,13 +173,6 @@ using System;
 
         void UpdateAlertSecs(alertCell ac)
         {
-            // An appointment id of 0 means a new appointment. Its alert times are computed in
-            // AddAlert instead, so nothing is recomputed here.
-            if (_currentAppointment == 0)
-           {
-               return;
-           }
-
             // A negative duration marks an empty alert slot, so there is no time to compute.
             if ( ac._duration < 0 )
            {
@@ -417,7 +410,7 @@ using System;
         {
             _headingSTR = "ADD APPOINTMENT";
             _dateTXT.text = "SELECT DATE" ;
-            // An id of 0 marks a new appointment for Add, UpdateAlertSecs and SetupData.
+            // An id of 0 marks a new appointment for Add and SetupData.
             _currentAppointment = 0;
 
 

@@ -142,6 +142,27 @@ show");
     }
 
     [Fact]
+    public void AnAlertDeletedAndAddedAgainInItsSlotIsScheduled()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(AddElectrician(run) + "tap paneladdappointment.PressedAlert alertCell[0]\ntap paneladdappointment.DeleteAlert\ntap paneladdappointment.PressedAlert alertCell[0]\ntype paneladdappointment._alertdurationIF 1\npick paneladdappointment._alertunitDD 1\ntap paneladdappointment.AddAlert\ntap paneladdappointment.Add\n");
+            Assert.Contains("[notification 1] cancelled", o);
+            Assert.Matches(@"\[notification 2\] at 2030-05-20 07:(29|30) .*: Electrician at 08:30 ", o);
+        }
+    }
+
+    [Fact]
+    public void ANewAppointmentsAlertMovesWithALaterStartTime()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Electrician.Replace("tap paneladdappointment.Add\n", "tap paneladdappointment.OnTime paneladdappointment._startTXT\ntime 09:30\ntap paneladdappointment.Add\n"));
+            Assert.Matches(@"\[notification 1\] at 2030-05-20 09:(29|30) .*: Electrician at 09:30 ", o);
+        }
+    }
+
+    [Fact]
     public void EventsAreAddedPagedEditedAndDeleted()
     {
         using (var run = new PlayerRun())
