@@ -149,14 +149,13 @@ public class panelsignin : panel
 
 	}
 
+	// The sign-in takes the member number together with the email, so entering one keeps the other.
 	public void EnteredEmail()
 	{
-		_memberIF.text = string.Empty;
 	}
 
 	public void EnteredMember()
 	{
-		_emailIF.text = string.Empty;
 	}
 
 	public void FirebaseCallback()

@@ -147,16 +147,14 @@ public class panelwelcome : panel
         rr_manager.instance._firebseAuth.DeleteUserAsync();
     }
     /// <summary>
-    /// Email and member number are mutually exclusive: entering one clears the other.
+    /// The sign-up takes the member number together with the email, so entering one keeps the other.
     /// </summary>
     public void EnteredEmail()
     {
-        _memberIF.text = string.Empty;
     }
 
     public void EnteredMember()
     {
-        _emailIF.text = string.Empty;
     }
 
     /// <summary>

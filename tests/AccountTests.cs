@@ -24,6 +24,16 @@ public class AccountTests
     }
 
     [Fact]
+    public void SignUpCodeEnteredAfterTheEmailKeepsTheEmail()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp.Replace("tap panelwelcome.SaveNewUser", "tap panelwelcome.EnteredEmail\n" + WithCode + "tap panelwelcome.EnteredMember\ntap panelwelcome.SaveNewUser"));
+            Assert.Contains("[topic] subscribe cornerbuild", o);
+        }
+    }
+
+    [Fact]
     public void SignInOnFreshDataFolderDownloadsAccount()
     {
         using (var run = new PlayerRun())
@@ -78,6 +88,21 @@ public class AccountTests
             run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
             run.FreshDataFolder();
             string o = run.Play(PlayerRun.SignIn.Replace("tap panelsignin.SignInUser", "type panelsignin._memberIF valleytimber\ntap panelsignin.SignInUser") + "popup Later\nshow partners\n");
+            Assert.Contains("_providerTXT: VALLEY TIMBER YARD", o);
+        }
+    }
+
+    // Each field's end of edit runs its handler, in either order.
+    [Theory]
+    [InlineData("type panelsignin._emailIF ann@example.com\ntap panelsignin.EnteredEmail\ntype panelsignin._memberIF valleytimber\ntap panelsignin.EnteredMember\n")]
+    [InlineData("type panelsignin._memberIF valleytimber\ntap panelsignin.EnteredMember\ntype panelsignin._emailIF ann@example.com\ntap panelsignin.EnteredEmail\n")]
+    public void ProviderCodeEnteredWithTheEmailSignsInWithIt(string entered)
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play(PlayerRun.SignUp + PlayerRun.AddProject);
+            run.FreshDataFolder();
+            string o = run.Play(PlayerRun.SignIn.Replace("type panelsignin._emailIF ann@example.com\n", entered) + "popup Later\nshow partners\n");
             Assert.Contains("_providerTXT: VALLEY TIMBER YARD", o);
         }
     }
