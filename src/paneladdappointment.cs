@@ -252,8 +252,12 @@ using System;
                 toMins = 10080;
             }
 
-            // This throws if the duration field is empty or not a number.
-            int durationValue = int.Parse(_alertdurationIF.text);
+            int durationValue;
+            if (!int.TryParse(_alertdurationIF.text, out durationValue))
+            {
+                rr_manager.instance.ShowPopup("Error", "Please enter a number for this alert.");
+                return;
+            }
             long longdate = (long)_date*10000+_start; 
 
             DateTime newDate = rr_manager.instance.getDateFromLong(longdate).AddMinutes(-durationValue * toMins);
@@ -477,8 +481,7 @@ using System;
         public void AddAlerts(int appointmentid)
         {
             rr_manager.instance.DebugLog("PART OF CALENDAR NOW");
-            // The first slot is saved when its duration is 0 or more. The second slot needs at
-            // least 1.
+            // Each slot is saved when its duration is 0 or more.
             if (_alertCells[0]._duration >= 0)
             {
                 // An id of 0 inserts a new alert, and any other id edits the stored one.
@@ -495,7 +498,7 @@ using System;
                 }
             }
 
-            if (_alertCells[1]._duration >= 1)
+            if (_alertCells[1]._duration >= 0)
             {
                 if (_alertCells[1]._alertID == 0)
                 {
@@ -582,14 +585,14 @@ using System;
                     StartCoroutine(rrm_Database.instance.DeleteAppointment(_currentAppointmentData._ID, rr_manager.instance._currentProjectID, _delBTN, true));
 
       
-                // The alerts that AddAlerts saves (slot 0 from duration 0, slot 1 from 1) and that
-                // have a stored id are deleted alongside the appointment.
+                // The alerts that AddAlerts saves (from duration 0) and that have a stored id are
+                // deleted alongside the appointment.
                 if ( (_alertCells[0]._duration >= 0) && (_alertCells[0]._alertID != 0) )
                 {
                     StartCoroutine(rrm_Database.instance.DeleteAlert(_alertCells[0]._alertID, _currentAppointmentData._ID, rr_manager.instance._currentProjectID, _delBTN));
                 }
 
-                if ( (_alertCells[1]._duration > 0) && (_alertCells[1]._alertID != 0) )
+                if ( (_alertCells[1]._duration >= 0) && (_alertCells[1]._alertID != 0) )
                 {
                     StartCoroutine(rrm_Database.instance.DeleteAlert(_alertCells[1]._alertID, _currentAppointmentData._ID, rr_manager.instance._currentProjectID, _delBTN));
                 }
