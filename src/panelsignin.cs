@@ -98,8 +98,6 @@ public class panelsignin : panel
 
         WWWForm form = new WWWForm();
 
-        _signInBTN.interactable = true;
-
         // 3. SEND OUT FORM DATA //
         form.AddField("activationcode", _memberIF.text);
         form.AddField("pass", rr_manager.instance.GetKey());       
@@ -115,6 +113,7 @@ public class panelsignin : panel
             rr_manager.instance.DebugLog(www.error);
 
             rr_manager.instance.DatabaseError();
+            _signInBTN.interactable = true;
         }
         else
         {     
@@ -127,6 +126,7 @@ public class panelsignin : panel
             else
             {              
                 rr_manager.instance.ShowPopup("Activation Code Error", "Oops!  It appears that our database is sleeping on the job, or you have entered a wrong code.  Please try again shortly.");
+                _signInBTN.interactable = true;
             }
         }
 

@@ -43,7 +43,6 @@ public class panelwelcome : panel
     {
         _signInBTN.interactable = false;
         WWWForm form = new WWWForm();
-        _signInBTN.interactable = true;
         form.AddField("activationcode", acccode);
         form.AddField("pass", rr_manager.instance.GetKey());
         WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "checkprovidercode.php", form);
@@ -58,12 +57,14 @@ public class panelwelcome : panel
             rr_manager.instance.DebugLog(www.error);
 
             rr_manager.instance.DatabaseError();
+            _signInBTN.interactable = true;
         }
         else
         {
             if (string.IsNullOrEmpty(www.text.Trim()))
             {
                 rr_manager.instance.ShowPopup("Activation Code Error", "Oops!  It appears that our database is sleeping on the job, or you have entered a wrong code.  Please try again shortly.");
+                _signInBTN.interactable = true;
 
 
             }
