@@ -169,8 +169,9 @@ public class scrollappointments : MonoBehaviour
 
 		_appDTA.Add (obj);
 
-		// Adds one row without rebuilding and does not refresh _posInList, then closes the add
-		// screen.
+		SortAndAssignPos ();
+
+		// Adds one row without rebuilding, then closes the add screen.
 		rr_manager.instance._aapt.Back ();
 	}
 
@@ -202,6 +203,7 @@ public class scrollappointments : MonoBehaviour
 		for (int i = 0; i < _appDTA.Count; i++) {
 			// Reorders the rows in the hierarchy to match the sorted list.
 			_appDTA [i].transform.SetSiblingIndex (i);
+			_appDTA [i]._posInList = i;
 		}
 	}
 
