@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Unity component over one SQLite store. Each list mirrors a table and is overwritten by whichever
@@ -456,9 +457,7 @@ public class rrm_guestlocal : MonoBehaviour
 		// There is no empty-name guard here. A null name throws at ToLower once the table has at
 		// least one row.
 		data_spaces = dynamicDB.Select<data_space>("Select * from data_space");
-		// Unlike the other add methods, this uses the row count itself, so the first space gets id
-		// 0. That is also the value GetSpaceID returns for "not found".
-		int c = data_spaces.Count;
+		int c = data_spaces.Count + 1;
 		bool e = true;
 
 		for (int i = 0; i < data_spaces.Count; i++)
@@ -581,9 +580,9 @@ public class rrm_guestlocal : MonoBehaviour
 		// 0.
 		if (string.IsNullOrEmpty(pd._code))
 		{
-			// The name is escaped for a double-quoted literal. The price is concatenated using the
-			// current culture's float formatting.
-			data_products = dynamicDB.Select<data_product>("Select * from data_product WHERE supplierid = " + supplierid + " AND product = \"" + EscapeSql(pd._product, "\"") + "\" AND price = " + pd._price);
+			// The name is escaped for a quoted literal. The price is written as the stored value
+			// exactly, with a decimal point whatever the culture.
+			data_products = dynamicDB.Select<data_product>("Select * from data_product WHERE supplierid = " + supplierid + " AND product = '" + EscapeSql(pd._product, "'") + "' AND price = " + ((double)pd._price).ToString("R", CultureInfo.InvariantCulture));
 		}
 		else
 		{
