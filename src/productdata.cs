@@ -34,13 +34,12 @@ public class productdata {
 			return string.Empty;
 		}
 		v = v.Trim();
-		// A value that is only a quote becomes empty after the first cut, so v[Length-1] then
-		// throws.
-		if (v[0].ToString().Equals("\""))
+		// Blanks alone, or a quote alone, leave nothing to cut.
+		if (v.Length > 0 && v[0].ToString().Equals("\""))
 		{
 			v = v.Substring(1, v.Length - 1);
 		}
-		if (v[(v.Length - 1)].ToString().Equals("\""))
+		if (v.Length > 0 && v[(v.Length - 1)].ToString().Equals("\""))
 		{
 			v = v.Substring(0, v.Length - 1);
 		}

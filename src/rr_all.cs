@@ -49,7 +49,7 @@ public class rr_all : MonoBehaviour {
 		yield return data;
 		if (string.IsNullOrEmpty (data.error)) {
 			string[] rows = data.text.Split ('~');
-			string[] elements = null;
+			string[] elements = new string[0];
 			string modtype = string.Empty;
 			string mod = string.Empty;
 			string item = string.Empty;
@@ -90,7 +90,7 @@ public class rr_all : MonoBehaviour {
 						}
 						// Column 0 may list several element names separated by ':', each added
 						// with the same type, item and option; if no row so far set column 0,
-						// elements is null here.
+						// there are none.
 						for (int e = 0; e < elements.Length; e++) {
 							int elementid = rrm_guestlocal.instance.AddElement (StripString(elements [e]), modtype, mod, item, option);
 							DebugLog (elementid + "::" + StripString(elements [e]) + "->" + modtype + "->" + mod + "->" + item + "->" + option);
@@ -99,6 +99,8 @@ public class rr_all : MonoBehaviour {
 				}
 			}
 		}
+		data.Dispose ();
+		data = null;
 
 		// Files are processed one after another; the next starts only once this one is done.
 		v++;

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using System.IO;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
+using System.Globalization;
 
 /// <summary>
 /// Like rr_all, but also reads trades, a supplier and a priced product for each row.
@@ -40,7 +41,7 @@ public class rr_belrator : MonoBehaviour {
 		if (string.IsNullOrEmpty (data.error)) {
 			string[] rows = data.text.Split ('~');
 			DebugLog (rows.Length.ToString ());
-			string[] elements = null;
+			string[] elements = new string[0];
 			string modtype = string.Empty;
 			string mod = string.Empty;
 			string item = string.Empty;
@@ -48,8 +49,11 @@ public class rr_belrator : MonoBehaviour {
 			string tradeIDs = string.Empty;
 			for (int i = 4; i < rows.Length; i++) {
 				string[] element = rows [i].Split ('|');
-				// Fields up to index 10 are read below, so a row with 6 to 10 fields throws.
 				if (element.Length >= 6) {
+					// Fields up to index 10 are read below; a row cut short reads blank in the rest.
+					if (element.Length < 11) {
+						element = (rows [i] + new string ('|', 11 - element.Length)).Split ('|');
+					}
 					bool valentries = false;
 					for (int e = 0; e < element.Length ; e++) {
 						if (!string.IsNullOrEmpty (element [e].Trim ())) {
@@ -82,16 +86,15 @@ public class rr_belrator : MonoBehaviour {
 						if (!string.IsNullOrEmpty (StripString (element [5]))) {
 							tradeIDs = StripString (element [5]);
 						}
-						// A missing supplier cell becomes "Local Supplier"; an unstripped check
-						// means whitespace alone is kept and stripped to empty.
+						// A blank supplier cell becomes "Local Supplier".
 						string supplier = "Local Supplier";
-						if (!string.IsNullOrEmpty (element [6])) {
+						if (!string.IsNullOrEmpty (element [6].Trim ())) {
 							supplier = StripString (element [6]);
 						}
 						rrm_guestlocal.instance.AddSupplier (supplier);
-						DebugLog (i+":"+StripString(elements [0]) + "->" + modtype + "->" + mod + "->" + item + "->" + option+":"+ tradeIDs);
+						DebugLog (i+":"+(elements.Length > 0 ? StripString(elements [0]) : string.Empty) + "->" + modtype + "->" + mod + "->" + item + "->" + option+":"+ tradeIDs);
 						// IDs are kept so the product below links to every element named in column
-						// 0.
+						// 0 (none before a row names one).
 						int[] elementIDs = new int[elements.Length];
 						for (int e = 0; e < elements.Length; e++) {							
 							elementIDs[e] = rrm_guestlocal.instance.AddElement (StripString(elements [e]), modtype, mod, item, option);
@@ -152,12 +155,12 @@ public class rr_belrator : MonoBehaviour {
 		if (v [0].ToString ().Equals ("\"")) {
 			v = v.Substring (1, v.Length - 1);
 		}
-		if (v [v.Length - 1].ToString ().Equals ("\"")) {
+		if (v.Length > 0 && v [v.Length - 1].ToString ().Equals ("\"")) {
 			v = v.Substring (0, v.Length - 1);
 		}
 		v = v.Trim ();
 		float price = 0f;
-		float.TryParse (v, out price);
+		float.TryParse (v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out price);
 		return price;
 	}
 
@@ -172,7 +175,7 @@ public class rr_belrator : MonoBehaviour {
 		if (v [0].ToString ().Equals ("\"")) {
 			v = v.Substring (1, v.Length - 1);
 		}
-		if (v [v.Length - 1].ToString ().Equals ("\"")) {
+		if (v.Length > 0 && v [v.Length - 1].ToString ().Equals ("\"")) {
 			v = v.Substring (0, v.Length - 1);
 		}
 		v = v.Trim ();

@@ -44,7 +44,7 @@ public class rr_plants : MonoBehaviour {
 		yield return data;
 		if (string.IsNullOrEmpty (data.error)) {
 			string[] rows = data.text.Split ('~');
-			string[] elements = null;
+			string[] elements = new string[0];
 			string modtype = string.Empty;
 			string mod = string.Empty;
 			string item = string.Empty;
@@ -93,6 +93,8 @@ public class rr_plants : MonoBehaviour {
 				}
 			}
 		}
+		data.Dispose ();
+		data = null;
 
 		// The next file starts only after this one finishes.
 		v++;

@@ -44,6 +44,18 @@ public class ToolTests
     }
 
     [Fact]
+    public void AllGoesOnPastAFirstRowWithNoSpace()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play("", "--scene rr_all nospace.txt rr_all.txt --streaming tests/data");
+            Assert.Contains("::Kitchen->Sink->Replace->Kitchen Sink->Granite", o);
+            Assert.Contains("::Living Room->Ceiling->Paint->Ceiling Paint->", o);
+            Assert.Contains("FIN FILES", o);
+        }
+    }
+
+    [Fact]
     public void PlantsAddsElements()
     {
         using (var run = new PlayerRun())
@@ -72,6 +84,24 @@ public class ToolTests
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT count(*) FROM data_elementproduct WHERE productid = ?", p[0].productid));
             }
             ImportedOnce(run, "rr_belrator");
+        }
+    }
+
+    // A first row with no space, a row cut short after its option, a product with no code and a lone quote for its link.
+    [Fact]
+    public void BelratorImportsShortAndCodelessRowsOnce()
+    {
+        using (var run = new PlayerRun())
+        {
+            run.Play("", "--scene rr_belrator nospace.txt --streaming tests/data");
+            Assert.Contains("FIN GetGuestPaint", run.Play("", "--scene rr_belrator nospace.txt --streaming tests/data"));
+            using (var db = new SQLiteConnection(Path.Combine(run.Data, "ellatix_guest_db.bytes")))
+            {
+                var p = db.Query<rrm_guestlocal.data_product>("SELECT * FROM data_product WHERE product = ?", "Granite Sink 45L");
+                Assert.Single(p);
+                Assert.Equal(189.95f, p[0].price);
+                Assert.Equal(1, db.ExecuteScalar<int>("SELECT count(*) FROM data_elementproduct WHERE productid = ?", p[0].productid));
+            }
         }
     }
 
