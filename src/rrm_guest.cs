@@ -5,6 +5,7 @@ using UnityEngine.UI;
 
 using System.IO;
 using System.Linq;
+using System.Globalization;
 /// <summary>
 /// Loads the bundled catalogue files into rrm_guestlocal and uploads its tables to the web service.
 /// Each loader handles one file per call and starts itself again with the next index, so files are
@@ -131,7 +132,7 @@ public class rrm_guest : MonoBehaviour
 			string[] lines = data.text.Split('~');
 			DebugLog(lines.Length.ToString());
 
-			string[] spaces = null;
+			string[] spaces = new string[0];
 			string element = string.Empty;
 			string action = string.Empty;
 			string productitem = string.Empty;
@@ -164,8 +165,8 @@ public class rrm_guest : MonoBehaviour
 					if (skip)
 					{
 						// A blank space, element, action or product-item cell carries the value
-						// from the row above. This lets a group of rows share one heading. The
-						// first processed row must fill column 0, because spaces starts as null.
+						// from the row above. This lets a group of rows share one heading. Before
+						// a row fills column 0 there are no spaces.
 						if (!string.IsNullOrEmpty(StripString(entries[0])))
 						{
 							// Several spaces are separated by ':'. For example, "Bathroom:Ensuite"
@@ -194,10 +195,10 @@ public class rrm_guest : MonoBehaviour
 							rrm_guestlocal.instance.AddProductItem(productitem);
 						}
 
-						// Brand is not carried over from the row above. A blank brand leaves
-						// brands null, and the brand loop below needs it to be set.
+						// Brand is not carried over from the row above. A blank brand gives one
+						// element with no option, as in the other loaders.
 						brand = StripString(entries[4]);
-						string[] brands = null;
+						string[] brands = new string[] { brand };
 						if (!string.IsNullOrEmpty(brand))
 						{
 							// Options are comma-separated. Each option gets its own element, with
@@ -881,8 +882,8 @@ public class rrm_guest : MonoBehaviour
 		{
 			string[] entries = lines[l].Split('|');
 
-			// Only fully empty lines are skipped. A line of blanks and '|' still counts as a row.
-			if (!string.IsNullOrEmpty(lines[l]))
+			// Only empty or blank lines are skipped. A line of blanks and '|' still counts as a row.
+			if (!string.IsNullOrEmpty(lines[l].Trim()))
 			{
 				if (!string.IsNullOrEmpty(entries[0].Trim()))
 				{
@@ -935,11 +936,8 @@ public class rrm_guest : MonoBehaviour
 						string code = entries[7 + 4 * q].Trim();
 						float price = StripPrice(entries[8 + 4 * q].Trim());
 
-						// Only the first non-empty style creates a product. Later styles on the
-						// same row reuse that product id, so the code and price of the later
-						// styles are not stored.
-						if (productid < 0)
-							productid = rrm_guestlocal.instance.AddProduct(unit, taxonomy.ToString(),new productdata(supplier,product,code,price,unitraw));
+						// Each non-empty style has its own product, code and price.
+						productid = rrm_guestlocal.instance.AddProduct(unit, taxonomy.ToString(),new productdata(supplier,product,code,price,unitraw));
 						
 						for (int s = 0; s < spaces.Length; s++)
 						{
@@ -1278,16 +1276,16 @@ public class rrm_guest : MonoBehaviour
 			v = v.Substring(1, v.Length - 1);
 		}
 
-		if (v[v.Length - 1].ToString().Equals("\""))
+		if (v.Length > 0 && v[v.Length - 1].ToString().Equals("\""))
 		{
 			v = v.Substring(0, v.Length - 1);
 		}
 
 		v = v.Trim();
 		float a = 0.0f;
-		// TryParse uses the current culture, so a decimal comma or point is read according to the
-		// device locale. A "$" or a thousands separator makes the price 0.
-		float.TryParse(v, out a);
+		// The files write prices with a decimal point, whatever the device locale. A "$" makes the
+		// price 0.
+		float.TryParse(v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out a);
 		return a;
 	}
 
@@ -1306,7 +1304,7 @@ public class rrm_guest : MonoBehaviour
 			v = v.Substring(1, v.Length - 1);
 		}
 
-		if (v[v.Length - 1].ToString().Equals("\""))
+		if (v.Length > 0 && v[v.Length - 1].ToString().Equals("\""))
 		{
 			v = v.Substring(0, v.Length - 1);
 		}

@@ -49,7 +49,7 @@ public sealed class PlayerRun : IDisposable
         return Path.GetDirectoryName(Path.GetDirectoryName(here));
     }
 
-    static Process Start(string dll, string args)
+    static Process Start(string dll, string args, string locale = null)
     {
         var p = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args)
         {
@@ -59,8 +59,12 @@ public sealed class PlayerRun : IDisposable
             RedirectStandardError = true,
             UseShellExecute = false,
         };
+        if (locale != null) p.Environment["LC_ALL"] = locale;
         return Process.Start(p);
     }
+
+    // The device's locale for the player's runs (e.g. "de_DE.UTF-8"); null keeps the machine's.
+    public string Locale;
 
     // More server arguments for the next StartServer (e.g. "--catalogue FILE").
     public string ServerArgs = "";
@@ -129,7 +133,7 @@ tap panelsignin.SignInUser
     // Runs the player on this run's data folder with the script typed in (and more player arguments, e.g. a tool scene); returns what it printed.
     public string Play(string script, string args = "")
     {
-        using (Process p = Start(Built("player", "Player", "player.dll"), "--data \"" + Data + "\" --server " + Url + " " + args))
+        using (Process p = Start(Built("player", "Player", "player.dll"), "--data \"" + Data + "\" --server " + Url + " " + args, Locale))
         {
             Task<string> output = p.StandardOutput.ReadToEndAsync();
             Task<string> errors = p.StandardError.ReadToEndAsync();

@@ -122,6 +122,31 @@ public class ToolTests
     }
 
     [Fact]
+    public void GuestDoorRowWithNoOptionsAddsItsProduct()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play("", "--scene rrm_guest doors_nooption.txt --streaming tests/data");
+            Assert.Contains("GREY TAUPE GOOD:Cavity Slider 820mm:$420:", o);
+            Assert.Contains("FIN BRABETO DOOR", o);
+        }
+    }
+
+    [Fact]
+    public void GuestPricesReadTheSameInACommaLocale()
+    {
+        using (var run = new PlayerRun { Locale = "de_DE.UTF-8" })
+        {
+            Tool(run, "rrm_guest");
+            using (var db = new SQLiteConnection(Path.Combine(run.Data, "ellatix_guest_db.bytes")))
+            {
+                Assert.Equal(89f, db.ExecuteScalar<float>("SELECT price FROM data_product WHERE code = ?", "HT-DR-820"));
+                Assert.Equal(349f, db.ExecuteScalar<float>("SELECT price FROM data_product WHERE code = ?", "VH-DR-820G"));
+            }
+        }
+    }
+
+    [Fact]
     public void BlogPostsArticlesTheReferenceReads()
     {
         using (var run = new PlayerRun())
