@@ -50,8 +50,9 @@ public class imprtmember : MonoBehaviour {
 					_names.Add (fullname);
 				}
 			}
-			// Starts at index 0 even when no line matched, so an empty list makes _email[0] throw.
-			StartCoroutine (registermember (0));
+			if (_names.Count > 0) {
+				StartCoroutine (registermember (0));
+			}
 		} else {
 			Debug.Log (data.error);
 		}
