@@ -59,10 +59,21 @@ public class panelbackuprestore : panel
             dbpath = Path.Combine(Application.streamingAssetsPath, "realrenoapp_local.bytes");
         }
 
+        if (!dbpath.Contains("file://"))
+            dbpath = "file://" + dbpath;
         WWW getData = new WWW(dbpath);
 
         yield return getData;
+        if (!string.IsNullOrEmpty(getData.error))
+        {
+            rr_manager.instance.DebugLog(getData.error);
+            getData.Dispose();
+            rr_manager.instance.DatabaseError();
+            _blocker.SetActive(false);
+            yield break;
+        }
         mydata = getData.bytes;
+        getData.Dispose();
         WWWForm form = new WWWForm();
         form.AddBinaryData("file", mydata, "realrenoapp_local.bytes", "raw/bytes");
         form.AddField("userid", rr_manager.instance._currentUserID);
@@ -258,7 +269,14 @@ public class panelbackuprestore : panel
             }
             else
             {
+                // A failed check stops the backup with the error, so no backup lacking this image
+                // is reported as a success.
                 rr_manager.instance.DebugLog("CheckImageUploaded:" + www.error);
+                www.Dispose();
+                rr_manager.instance.DatabaseError();
+                _blocker.SetActive(false);
+                rrm_Database.instance.SyncSetup(-1);
+                yield break;
             }
             www.Dispose();
             www = null;
@@ -288,10 +306,11 @@ public class panelbackuprestore : panel
         byte[] mydata = null;
         string userpath = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentUserID);
         string imagepath = Path.Combine(userpath, image);
-        WWW getData = new WWW(imagepath);
+        WWW getData = new WWW("file://" + imagepath);
 
         yield return getData;
         mydata = getData.bytes;
+        getData.Dispose();
         rr_manager.instance.DebugLog("UploadImage:" + image);
         StartCoroutine(rrm_Database.instance.UploadImagetoServer(image, mydata));
     }
