@@ -229,6 +229,7 @@ public class photomanager : MonoBehaviour {
 			yield break;
 		}
 		
+		rrm_Database.instance.SyncSetup(1);
 		string urlImage = Path.Combine(url, img);
 		if (string.IsNullOrEmpty(Path.GetExtension(urlImage)))
 		{
@@ -239,8 +240,9 @@ public class photomanager : MonoBehaviour {
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
-			float _ratio = (float)www.texture.width / (float)www.texture.height;
-			SetPhoto(www.texture);
+			Texture2D tex = www.texture;
+			float _ratio = (float)tex.width / (float)tex.height;
+			SetPhoto(tex);
 			if (_si != null)
 			{
 				string urlImageSketch = Path.Combine(url, _sketchSTR);
@@ -254,7 +256,7 @@ public class photomanager : MonoBehaviour {
 					if (ss.width < ss.height)
 					{
 						_si.transform.localScale = new Vector3(_ratio, _ratio, 1);
-						if (www.texture.width != www.texture.height){
+						if (_ratio != 1f){
 							_si.transform.eulerAngles = new Vector3(0,0,-90);
 						}
 					}
@@ -279,8 +281,6 @@ public class photomanager : MonoBehaviour {
 		}
 		www.Dispose();
 		www = null;
-        // This decrement has no matching increment in this method; it balances the one in
-        // CheckFileOnNet.
         rrm_Database.instance.SyncSetup(-1);
     }
 	public byte[] GetImageData()
