@@ -483,8 +483,9 @@ public class rrm_Database : MonoBehaviour
             rr_manager.instance.DebugLog("GetDataGetDataGetDataGetDataGetDataGetDataGetDataGetDataGetDataGetDataGetDataGetData TEXT\n"+www.text);
             if (!string.IsNullOrEmpty (www.text.Trim())) 
 			{
-                // Any exception in parsing or syncing is only logged. Tables after the failing one
-                // are then not synced, and the button and counter are still restored below.
+                // An exception in parsing or syncing is logged and takes the offline path. Tables
+                // after the failing one are then not synced, and the button and counter are still
+                // restored below.
                 try
                 {
                     _userrows = JsonUtility.FromJson<userRows>(www.text);
@@ -620,6 +621,7 @@ public class rrm_Database : MonoBehaviour
 				catch (System.Exception ex)
 				{
                     rr_manager.instance.DebugLog ("JSON ERRROR "+ex.ToString());
+                    HandleNoDatabaseConnection(setup);
 				}
                 
                
