@@ -257,7 +257,14 @@ tap panelnewevent.Add
 tap navButtonManager.PressedBTN 10
 tap panelappointments.EditAppointment dataappointments[19]
 tap paneladdappointment.DeleteAppointment
-" + Appointment("Sparky", "03", "11"));
+" + Appointment("Sparky", "03", "11") + @"tap rr_manager.LoadBudget
+pick panelbudget._spacesDD 1
+tap panelbudget.ShowAddExtra true
+type panelbudget._addExtraDetailIF Skip bin
+type panelbudget._addExtraCostIF 400
+type panelbudget._addExtraQuantityIF 3
+tap panelbudget.AddExtra
+");
             Assert.Contains("[notification 1] cancelled", o);
             run.StartServer();
             run.Play("popup Later\n");
@@ -268,16 +275,30 @@ tap paneladdappointment.DeleteAppointment
             Assert.Equal(new[] { "Demolition finished", "Frame up" }, rows["projectevent"].Select(e => (string)e["description"]).OrderBy(s => s));
             Assert.Equal(new[] { "Sparky" }, rows["appointment"].Select(a => (string)a["type"]));
             int sparky = (int)rows["appointment"][0]["appointmentid"];
-            Assert.Equal(new[] { sparky }, rows["alert"].Select(a => (int)a["appointmentid"]));
+            Assert.Equal(new[] { sparky + ":1" }, rows["alert"].Select(a => a["appointmentid"] + ":" + a["duration"]));
+            Assert.Equal(new[] { "Skip bin 3 0" }, rows["projectdataextra"].Select(r => r["details"] + " " + r["quantity"] + " " + r["type"]));
         }
     }
 
     [Fact]
-    public void SupplierExtraEditedOfflineReachesTheServer()
+    public void CostsEditedOfflineReachTheServer()
     {
         using (var run = new PlayerRun())
         {
-            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Room + @"tap rr_manager.LoadSupplies
+            const string costs = "tap panelbuyingholding.Setup\ntype panelbuyingholding._purchaseIF._costIF {0}\ntap panelbuyingholding.SaveHoldingCosts\n"
+                + "tap panelsellingcosts.Setup\ntype panelsellingcosts._salePriceIF._costIF {1}\ntap panelsellingcosts.SaveSellCosts\n";
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + string.Format(costs, 350000, 500000) + "show rr_manager\n");
+            run.StopServer();
+            run.Play("popup Later\n" + string.Format(costs, 360000, 510000));
+            run.StartServer();
+            run.Play("popup Later\n");
+            JObject rows = ServerRows(run, Value(o, "_currentUserID"));
+            Assert.Equal(new[] { 360000f }, rows["projectholdingcosts"].Select(r => (float)r["purchasecost"]));
+            Assert.Equal(new[] { 510000f }, rows["projectsellcosts"].Select(r => (float)r["saleprice"]));
+        }
+    }
+
+    const string SupplierExtra = @"tap rr_manager.LoadSupplies
 popup No
 pick panelsupplies._supplierDD 2
 tap panelsupplies.SelectSupplier
@@ -287,10 +308,31 @@ tap panelsupplies.ShowSupplierExtra true
 type panelsupplies._supplierExtraIF Tile trim
 tap panelsupplies.AddSupplierExtra
 popup Ok
-show rr_manager
-");
+";
+    const string PriceExtra = "tap rr_manager.LoadBudget\npick panelbudget._spacesDD 1\ntap panelbudget.UpdateExtraData panelbudget._extraDTA[0]\ntype panelbudget._addExtraCostIF 21\ntap panelbudget.AddExtra\n";
+
+    [Fact]
+    public void SupplierExtraEditedOfflineReachesTheServer()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Room + SupplierExtra + "show rr_manager\n");
             run.StopServer();
-            run.Play("popup Later\ntap rr_manager.LoadBudget\npick panelbudget._spacesDD 1\ntap panelbudget.UpdateExtraData panelbudget._extraDTA[0]\ntype panelbudget._addExtraCostIF 21\ntap panelbudget.AddExtra\n");
+            run.Play("popup Later\n" + PriceExtra);
+            run.StartServer();
+            run.Play("popup Later\n");
+            Assert.Equal(new[] { "Tile trim 21" }, ServerRows(run, Value(o, "_currentUserID"))["supplierextra"].Select(r => r["product"] + " " + r["price"]));
+        }
+    }
+
+    [Fact]
+    public void SupplierExtraAddedOfflineReachesTheServerWithItsPrice()
+    {
+        using (var run = new PlayerRun())
+        {
+            string o = run.Play(PlayerRun.SignUp + PlayerRun.AddProject + Room + "show rr_manager\n");
+            run.StopServer();
+            run.Play("popup Later\n" + SupplierExtra + PriceExtra);
             run.StartServer();
             run.Play("popup Later\n");
             Assert.Equal(new[] { "Tile trim 21" }, ServerRows(run, Value(o, "_currentUserID"))["supplierextra"].Select(r => r["product"] + " " + r["price"]));
