@@ -145,11 +145,14 @@ public class rrm_guest : MonoBehaviour
 			{
 				string[] entries = lines[l].Split('|');
 
-				// Rows with fewer than 6 fields are ignored. Higher indexes, up to 17, are still
-				// read below, so a kept row must have at least 18 fields or it throws
-				// IndexOutOfRange.
+				// Rows with fewer than 6 fields are ignored. Higher indexes, up to 17, are read
+				// below; a row cut short reads blank in the rest.
 				if (entries.Length >= 6)
 				{
+					if (entries.Length < 18)
+					{
+						entries = (lines[l] + new string('|', 18 - entries.Length)).Split('|');
+					}
 					// Despite its name, skip becomes true when the row has at least one non-blank
 					// cell. Only those rows are processed, so fully blank rows are dropped.
 					bool skip = false;
@@ -229,9 +232,7 @@ public class rrm_guest : MonoBehaviour
 						// The supplier falls back to "Local Supplier" when column 6 is empty. The
 						// fallback is reset for every row, so the supplier is never carried over.
 						supplier = "Local Supplier";
-						// This check is on the raw cell, so a cell holding only spaces or quotes
-						// passes it, and StripString then makes the supplier empty.
-						if (!string.IsNullOrEmpty(entries[6]))
+						if (!string.IsNullOrEmpty(entries[6].Trim()))
 						{
 							supplier = StripString(entries[6]);
 						}

@@ -122,11 +122,12 @@ public class ToolTests
     }
 
     [Fact]
-    public void GuestDoorRowWithNoOptionsAddsItsProduct()
+    public void GuestDoorRowsWithNoOptionsOrCutShortAddTheirProducts()
     {
         using (var run = new PlayerRun())
         {
             string o = run.Play("", "--scene rrm_guest doors_nooption.txt --streaming tests/data");
+            Assert.Contains("GREY TAUPE GOOD:Barn Door 900mm:$310:", o);
             Assert.Contains("GREY TAUPE GOOD:Cavity Slider 820mm:$420:", o);
             Assert.Contains("FIN BRABETO DOOR", o);
         }
