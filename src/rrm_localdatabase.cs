@@ -67,11 +67,11 @@ public class rrm_LocalDatabase : MonoBehaviour {
 		rrm_projectdatas = dynamicDB.Select<rrm_projectdata>("Select * from rrm_projectdata WHERE userid = '"+rr_manager.instance._currentUserID+"'");
 		for (int i = 0; i < rrm_projectdatas.Count; i++) {
 			if(!string.IsNullOrEmpty(rrm_projectdatas[i].image)){
-				string[] _imagesn = System.Text.RegularExpressions.Regex.Split(rrm_projectdatas[i].image, "\\:\\:");
-				for(int j=0;j<_imagesn.Length;j++){
-					_images.Add(_imagesn[j]);
+				string[] _imageNames = System.Text.RegularExpressions.Regex.Split(rrm_projectdatas[i].image, "\\:\\:");
+				for(int j=0;j<_imageNames.Length;j++){
+					_images.Add(_imageNames[j]);
 
-					string _png = System.IO.Path.ChangeExtension(_imagesn[j],".png");
+					string _png = System.IO.Path.ChangeExtension(_imageNames[j],".png");
 					_images.Add(_png);
 				}			
 			}
@@ -2363,16 +2363,16 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 			dynamicDB.UpdateRecord<rrm_supplierextra>(_rrm_suppliers[i]);
 		}
 
-		List<rrm_projectholdingcosts> _rrm_h = dynamicDB.Select<rrm_projectholdingcosts>("Select * from rrm_projectholdingcosts WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
-		for(int i=0;i<_rrm_h.Count;i++){
-			 _rrm_h[i].synced = 2;
-			dynamicDB.UpdateRecord<rrm_projectholdingcosts>(_rrm_h[i]);
+		List<rrm_projectholdingcosts> _rrm_holdingcosts = dynamicDB.Select<rrm_projectholdingcosts>("Select * from rrm_projectholdingcosts WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
+		for(int i=0;i<_rrm_holdingcosts.Count;i++){
+			 _rrm_holdingcosts[i].synced = 2;
+			dynamicDB.UpdateRecord<rrm_projectholdingcosts>(_rrm_holdingcosts[i]);
 		}
 
-		List<rrm_projectsellcosts> _rrm_s = dynamicDB.Select<rrm_projectsellcosts>("Select * from rrm_projectsellcosts WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
-		for(int i=0;i<_rrm_s.Count;i++){
-			 _rrm_s[i].synced = 2;
-			dynamicDB.UpdateRecord<rrm_projectsellcosts>(_rrm_s[i]);
+		List<rrm_projectsellcosts> _rrm_sellcosts = dynamicDB.Select<rrm_projectsellcosts>("Select * from rrm_projectsellcosts WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
+		for(int i=0;i<_rrm_sellcosts.Count;i++){
+			 _rrm_sellcosts[i].synced = 2;
+			dynamicDB.UpdateRecord<rrm_projectsellcosts>(_rrm_sellcosts[i]);
 		}
 
 	}
