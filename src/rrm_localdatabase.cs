@@ -1919,21 +1919,21 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 	public void AddProject(int pid, string n, string t, string c, string f, int sd, int ed, string img, string _style, string pd = "guest_db.bytes", bool setup=true){
 		List<rrm_project> _rrm_projects = dynamicDB.Select<rrm_project>("Select * from rrm_project WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
 		if(_rrm_projects.Count == 0){
-			rrm_project _guest = new rrm_project();
-			_guest.userid = rr_manager.instance._currentUserID;
-			_guest.projectid = pid;
-			_guest.name = n;
-			_guest.type = t;
-			_guest.style = _style;
-			_guest.colour = c;
-			_guest.finish = f;
-			_guest.startdate = sd;
-			_guest.enddate = ed;
-			_guest.image = img;
+			rrm_project _rrm_project = new rrm_project();
+			_rrm_project.userid = rr_manager.instance._currentUserID;
+			_rrm_project.projectid = pid;
+			_rrm_project.name = n;
+			_rrm_project.type = t;
+			_rrm_project.style = _style;
+			_rrm_project.colour = c;
+			_rrm_project.finish = f;
+			_rrm_project.startdate = sd;
+			_rrm_project.enddate = ed;
+			_rrm_project.image = img;
 			rr_manager.instance.DebugLog("ADDING LOCAL PROJECT "+pd);
-			_guest.projectdatabase = pd;
-			_guest.synced = 0;
-			dynamicDB.Insert<rrm_project>(_guest);
+			_rrm_project.projectdatabase = pd;
+			_rrm_project.synced = 0;
+			dynamicDB.Insert<rrm_project>(_rrm_project);
 
 			if(setup){
 				rr_manager.instance._currentProjectID = pid;
