@@ -876,7 +876,7 @@ public class rrm_Database : MonoBehaviour
             }
         }
         // Local sell cost edit; synced 3 keeps it queued when the server did not confirm.
-        rrm_LocalDatabase.instance.EditCellCost(pscid, uid, pid, sp, ed, sd, lf, cm, o, synced,setup,0);
+        rrm_LocalDatabase.instance.EditSellCost(pscid, uid, pid, sp, ed, sd, lf, cm, o, synced,setup,0);
 
         www.Dispose();
         www = null;

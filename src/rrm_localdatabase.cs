@@ -1111,7 +1111,7 @@ rr_manager.instance.DebugLog("AddSellCost:"+pscid);
 		}
 	}
 
-	public void EditCellCost(int pscid, string uid, int pid, float sp, string ed, string sd, float lf, int cm, float o, int synced, bool setup = true, int newpscid = 0){
+	public void EditSellCost(int pscid, string uid, int pid, float sp, string ed, string sd, float lf, int cm, float o, int synced, bool setup = true, int newpscid = 0){
 	List<rrm_projectsellcosts> _rrm_projectsellcostings = dynamicDB.Select<rrm_projectsellcosts>("Select * from rrm_projectsellcosts WHERE userid = '"+uid+"' AND projectid = "+pid+" AND projectsellcostid = "+pscid);
 		if(_rrm_projectsellcostings.Count>0){
 			if(newpscid==0){
@@ -1165,7 +1165,7 @@ rr_manager.instance.DebugLog("NEED TO ADD SELL COST EXTRA");
 			if(_rrm_projectsellcostings.Count==1){
 				if(_rrm_projectsellcostings[0].synced==0){
 
-					EditCellCost(pscid,uid, pid, sp, ed, sd, lf, cm, o, 0, false, 0);
+					EditSellCost(pscid,uid, pid, sp, ed, sd, lf, cm, o, 0, false, 0);
 				}
 			}
 		}
