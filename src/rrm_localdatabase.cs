@@ -353,8 +353,7 @@ GetLocalDatas(false);
 		List<string> _spaces = new List<string>();
 		_spaces.Add(extra);
 		for(int i=0;i<rrm_projectdatas.Count;i++){
-			string _lbl = rrm_guestlocal.instance.GetSpace(rrm_projectdatas[i].roomid);
-			string _space = _lbl;
+			string _space = rrm_guestlocal.instance.GetSpace(rrm_projectdatas[i].roomid);
 			if(!string.IsNullOrEmpty(rrm_projectdatas[i].comment)){
 				_space +=" ("+rrm_projectdatas[i].comment+")";
 			}
@@ -667,8 +666,7 @@ rr_manager.instance.DebugLog("NUMBER OF PLANNING IS "+rrm_projectplannings.Count
 	 				_sname = _sname+" ("+_rrm_projectdatas[0].comment +")";
 	 			}
 
-				int _intCount = rrm_projectplannings[i].quantity;
-				float _calc = rrm_projectplannings[i].price * _intCount;
+				float _calc = rrm_projectplannings[i].price * rrm_projectplannings[i].quantity;
 				float _act = rrm_projectplannings[i].actual;
 
 
