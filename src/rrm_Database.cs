@@ -1699,7 +1699,7 @@ public class rrm_Database : MonoBehaviour
         rrm_LocalDatabase.instance.npde--;
     }
     //project planning
-    public IEnumerator AddProjectPlanning (string bspkimage,string bspksupplier,string bskpunit, int pid, int pdid, int p, int epid, int spid, string pr, int q, string ed, float prc,string bs, float act,Button btn, bool setup = true, int oldid = 0, int restoreid = -1)
+    public IEnumerator AddProjectPlanning (string bspkimage,string bspksupplier,string bspkunit, int pid, int pdid, int p, int epid, int spid, string pr, int q, string ed, float prc,string bs, float act,Button btn, bool setup = true, int oldid = 0, int restoreid = -1)
     {
         if (btn != null)
         {
@@ -1722,7 +1722,7 @@ public class rrm_Database : MonoBehaviour
 		form.AddField ("supplierid", spid);
 		form.AddField ("product", pr);
 		form.AddField ("supplier", bspksupplier);
-		form.AddField ("unit", bskpunit);
+		form.AddField ("unit", bspkunit);
 		rr_manager.instance.DebugLog ("imageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimageimage " + bspkimage);
 		form.AddField ("image", bspkimage);
 		form.AddField ("quantity", q);
@@ -1767,13 +1767,13 @@ public class rrm_Database : MonoBehaviour
             }
             if (oldid == 0)
             {
-                rrm_LocalDatabase.instance.AddProjectPlanning(bspkimage, bspksupplier, bskpunit, newid, pid, pr, pdid, p, q, ed, prc,act, epid, bs, spid,synced,true);
+                rrm_LocalDatabase.instance.AddProjectPlanning(bspkimage, bspksupplier, bspkunit, newid, pid, pr, pdid, p, q, ed, prc,act, epid, bs, spid,synced,true);
             }
             else
             {
                 if (newid > 0)
                 {
-                    rrm_LocalDatabase.instance.EditProjectPlanning(bspkimage, bspksupplier, bskpunit, oldid, pid, pr, pdid, p, q, ed, prc,act, epid, bs, spid, synced,setup, newid);
+                    rrm_LocalDatabase.instance.EditProjectPlanning(bspkimage, bspksupplier, bspkunit, oldid, pid, pr, pdid, p, q, ed, prc,act, epid, bs, spid, synced,setup, newid);
                 }
             }  
         }
@@ -1782,7 +1782,7 @@ public class rrm_Database : MonoBehaviour
         SyncSetup(-1);
         rrm_LocalDatabase.instance.nppl--;
     }
-    public IEnumerator EditProjectPlanning (string bspkimage,string bspksupplier,string bskpunit,int ppid, int pid, int pdid, int p, int epid, int spid, string pr, int q, string ed, float prc, float act, string bs, Button btn,bool setup=true)
+    public IEnumerator EditProjectPlanning (string bspkimage,string bspksupplier,string bspkunit,int ppid, int pid, int pdid, int p, int epid, int spid, string pr, int q, string ed, float prc, float act, string bs, Button btn,bool setup=true)
     {
         if (btn != null)
         {
@@ -1799,7 +1799,7 @@ public class rrm_Database : MonoBehaviour
 		form.AddField ("supplierid", spid);
 		form.AddField ("product", pr);
 		form.AddField ("supplier", bspksupplier);
-		form.AddField ("unit", bskpunit);
+		form.AddField ("unit", bspkunit);
 		form.AddField ("image", bspkimage);
 		form.AddField ("quantity", q);
 		form.AddField ("sku", ed);
@@ -1829,7 +1829,7 @@ public class rrm_Database : MonoBehaviour
                 synced = 3;
             }
         }
-        rrm_LocalDatabase.instance.EditProjectPlanning(bspkimage, bspksupplier, bskpunit, ppid, pid, pr, pdid, p, q, ed, prc, act, epid, bs, spid, synced,setup,0);
+        rrm_LocalDatabase.instance.EditProjectPlanning(bspkimage, bspksupplier, bspkunit, ppid, pid, pr, pdid, p, q, ed, prc, act, epid, bs, spid, synced,setup,0);
         www.Dispose();
         www = null;
         SyncSetup(-1);
