@@ -270,7 +270,7 @@ public class panelbudget : panel
 		} _combinedaDTA.Clear ();
 
 		for (int i = 0; i < _rooms.Count; i++) {
-			dataappointments t = Instantiate(_combinedaDTA_prefab) as dataappointments;
+			dataappointments t = Instantiate(_combinedaDTA_prefab);
 			t._dateTXT.text = _rooms [i];
 			t._price = _roomsBudget [i];
 			t._ID = _projectDataIDs [i];
@@ -300,7 +300,7 @@ public class panelbudget : panel
 
 	public void AddExtraCell(int id, bool isexradata)
 	{
-		dataappointments t = Instantiate(_extraDTA_prefab) as dataappointments;
+		dataappointments t = Instantiate(_extraDTA_prefab);
 		t._dateTXT.text = _addExtraDetailIF.text;
 		t._timeTXT.text = "$ " + _extracost.ToString ("n2");
 		t._price = _extracost;
@@ -360,7 +360,7 @@ public class panelbudget : panel
 
 	public void AddTradeCell(int pdeid)
 	{
-		dataappointments t = Instantiate(_tradeDTA_prefab) as dataappointments;
+		dataappointments t = Instantiate(_tradeDTA_prefab);
 		t._dateTXT.text = _addTradeTXT.text;
 		t._timeTXT.text = "$ " + _tradecost.ToString ("n2");
 		t._price = _tradecost;
@@ -613,7 +613,7 @@ public class panelbudget : panel
 
 		for (int i = 0; i < rrm_LocalDatabase.instance.rrm_projectdataextras.Count; i++) {
 			if (rrm_LocalDatabase.instance.rrm_projectdataextras [i].type == 0) {
-				dataappointments t = Instantiate(_extraDTA_prefab) as dataappointments;
+				dataappointments t = Instantiate(_extraDTA_prefab);
 				t._dateTXT.text = rrm_LocalDatabase.instance.rrm_projectdataextras [i].details;
 				if (t._typeTXT) t._typeTXT.text = rrm_LocalDatabase.instance.rrm_projectdataextras [i].quantity.ToString ();
 				t._quantity = rrm_LocalDatabase.instance.rrm_projectdataextras [i].quantity;
@@ -626,7 +626,7 @@ public class panelbudget : panel
 				t._isextradata = true;
 				_extraDTA.Add(t);
 			} else if(rrm_LocalDatabase.instance.rrm_projectdataextras[i].type == 1) {
-				dataappointments t = Instantiate(_tradeDTA_prefab) as dataappointments;
+				dataappointments t = Instantiate(_tradeDTA_prefab);
 				t._dateTXT.text = rrm_LocalDatabase.instance.rrm_projectdataextras [i].details;
 					t._timeTXT.text = "$ " + rrm_LocalDatabase.instance.rrm_projectdataextras [i].cost.ToString ("n2");
 					t._price = rrm_LocalDatabase.instance.rrm_projectdataextras [i].cost;
@@ -644,7 +644,7 @@ public class panelbudget : panel
 			// request is sent for it and it is left out of the totals.
 			if (rrm_LocalDatabase.instance.DoesProjectDataExist(rrm_LocalDatabase.instance.rrm_supplierextras[i].userid , rrm_LocalDatabase.instance.rrm_supplierextras[i].projectid , rrm_LocalDatabase.instance.rrm_supplierextras[i].projectdataid))
 			{
-				dataappointments t = Instantiate (_extraDTA_prefab) as dataappointments;
+				dataappointments t = Instantiate (_extraDTA_prefab);
 				if (t._typeTXT) t._typeTXT.text = rrm_LocalDatabase.instance.rrm_supplierextras [i].quantity.ToString ();
 				t._dateTXT.text = rrm_LocalDatabase.instance.rrm_supplierextras [i].product;
 				t._price = rrm_LocalDatabase.instance.rrm_supplierextras [i].price * rrm_LocalDatabase.instance.rrm_supplierextras[i].quantity;

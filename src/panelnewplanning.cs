@@ -263,7 +263,7 @@ public class panelnewplanning : panel
 	}
 	public void AddSpaceProductData(int _elementID, int f, string pr, int u, float p, int epid, string _bespoketree, string ed, int ppid, int pdid, int spid)
 	{
-		dataappointments da 					= (dataappointments)Instantiate(_spaceProductDTA_prefab);
+		dataappointments da 					= Instantiate(_spaceProductDTA_prefab);
 		da._ID 									= _elementID;
 		da._supplierid 							= spid;
 		da._start								= ppid;
@@ -320,7 +320,7 @@ public class panelnewplanning : panel
 		}
 		if (!found)
 		{
-			dataappointments pp					= (dataappointments)Instantiate(_ppPrefab);
+			dataappointments pp					= Instantiate(_ppPrefab);
 			pp.transform.SetParent				(_ppPrefab.transform.parent, false);
 			pp._dateTXT.text					= s;
 			pp._price							= p;
