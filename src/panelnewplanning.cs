@@ -163,8 +163,7 @@ public class panelnewplanning : panel
         _bespokeUnit = string.Empty;
         _bespokeFinsh = -1;
         _projectplanningID = ppid;
-        string spaceproducts = _spaceProductsHeadingTXT.text;
-        rr_manager.instance.DebugLog("ReloadProduct SEARCHING FOR SPACE " + spaceproducts + ":" + selectedprojectplanning);
+        rr_manager.instance.DebugLog("ReloadProduct SEARCHING FOR SPACE " + _spaceProductsHeadingTXT.text + ":" + selectedprojectplanning);
         rr_manager.instance.DebugLog("ReloadProduct SelectedSpaceProduct " + bespoketree);
         if (!string.IsNullOrEmpty(bespoketree))
         {
@@ -219,8 +218,7 @@ public class panelnewplanning : panel
         _bespokeUnit = string.Empty;
         _bespokeFinsh = -1;
 		_projectplanningID = da._start;
-		string spaceproducts = _spaceProductsHeadingTXT.text;
-		rr_manager.instance.DebugLog("SEARCHING FOR SPACE " + spaceproducts + ":" + selectedprojectplanning);
+		rr_manager.instance.DebugLog("SEARCHING FOR SPACE " + _spaceProductsHeadingTXT.text + ":" + selectedprojectplanning);
 		rr_manager.instance.DebugLog("SelectedSpaceProduct " + da._bespoketree);
 		if (!string.IsNullOrEmpty(da._bespoketree))
 		{
@@ -696,8 +694,6 @@ public class panelnewplanning : panel
 		_productItemName			= _productDD.captionText.text;
 		if(_productDD.value > 1) _bespokeProductItemName = _productItemName;
 		_showProductTXT.text = _productDD.captionText.text;
-		int bespokeoption			= 0;
-		if (_optionItemID > 0) bespokeoption = _optionItemID;
 		// The bespoke tree has the form space:element:action:product:option:0:0. ReloadProduct and
 		// SelectedSpaceProduct split it on ':' and read fields 0 to 4, so a product or option name
 		// that contains ':' shifts the fields.
@@ -1555,8 +1551,7 @@ public class panelnewplanning : panel
 					{
 						// Lineal-metre estimate: floor area divided by 3.66; for a 4 x 3 room, 12
 						// / 3.66 = 3.28, which rounds up to 4.
-						float temp = (_l * _w) / 3.66f;
-                        quant = Mathf.CeilToInt(temp);
+                        quant = Mathf.CeilToInt((_l * _w) / 3.66f);
 					}
 					else if (!_unitTXT.text.ToLower().Contains("litre"))
 					{
@@ -1564,16 +1559,14 @@ public class panelnewplanning : panel
 						{
 							// Floor estimate is length times width rounded up; a 4.2 x 3 floor is
 							// 12.6, so 13.
-							float temp = _l * _w;
-                            quant = Mathf.CeilToInt(temp);
+                            quant = Mathf.CeilToInt(_l * _w);
                         }
 						else if (_elementsDD.captionText.text.ToLower().Equals("walls"))
 						{
 							// Wall area is the perimeter times the height, with the length wall
 							// and the width wall each counted twice; for 4 x 3 x 2.4 this gives
 							// 33.6, so 34.
-							float temp = _l * _h + _w * _h + _l * _h + _w * _h;
-                            quant = Mathf.CeilToInt(temp);
+                            quant = Mathf.CeilToInt(_l * _h + _w * _h + _l * _h + _w * _h);
 						}
 					}
 					
