@@ -224,23 +224,23 @@ public class panelsupplies : panel
     {
         if (_supplierDD.value <= 0) return;
 
-        // Index 1 is treated as the local supplier. For it, ls stays "Local Supplier"; for higher
-        // indexes ls is the chosen supplier's name. b is options[2]'s text whenever that option
-        // exists.
-        string ls = "Local Supplier";
-        string b = "TTTTTTTTTTT";
+        // Index 1 is treated as the local supplier. For it, suppliername stays "Local Supplier"; for
+        // higher indexes suppliername is the chosen supplier's name. providername is options[2]'s text
+        // whenever that option exists.
+        string suppliername = "Local Supplier";
+        string providername = "TTTTTTTTTTT";
         if (_supplierDD.options.Count > 2)
         {
-            b = _supplierDD.options[2].text;
+            providername = _supplierDD.options[2].text;
         }
         
         if (_supplierDD.value > 1)
         {
             rr_manager.instance.DebugLog("_selectedSupplier " + _selectedSupplier);
             rr_manager.instance.DebugLog("SUPPLIER NAME IS  "+_supplierDD.options[_supplierDD.value].text);
-            ls = _supplierDD.options[_supplierDD.value].text;
+            suppliername = _supplierDD.options[_supplierDD.value].text;
         }
-		rrm_LocalDatabase.instance.GetProjectPlanningProjectDataSupplier(b,_selectedProjectData,_currentplan,ls);
+		rrm_LocalDatabase.instance.GetProjectPlanningProjectDataSupplier(providername,_selectedProjectData,_currentplan,suppliername);
         rrm_LocalDatabase.instance.GetSupplierExtra(_selectedSupplier, _selectedProjectData, _currentplan);
 
         // Project-data extras are cleared first and reloaded only for the local supplier, so they
@@ -271,12 +271,12 @@ public class panelsupplies : panel
                 dataappointments da = Instantiate(_ppPREFAB);
                 // Product name falls back to a lookup by element product id and sku when the full
                 // name is empty. Index i is passed, so it must line up with rrm_projectplannings.
-                string o = rrm_LocalDatabase.instance.GetFullProductName(i);
-                if (string.IsNullOrEmpty(o))
+                string productname = rrm_LocalDatabase.instance.GetFullProductName(i);
+                if (string.IsNullOrEmpty(productname))
                 {
-                    o = rrm_guestlocal.instance.GetProductNameFromElementProductID(rrm_LocalDatabase.instance.rrm_projectplannings[i].elementproductid, rrm_LocalDatabase.instance.rrm_projectplannings[i].sku);
+                    productname = rrm_guestlocal.instance.GetProductNameFromElementProductID(rrm_LocalDatabase.instance.rrm_projectplannings[i].elementproductid, rrm_LocalDatabase.instance.rrm_projectplannings[i].sku);
                 }
-                da._dateTXT.text =o;
+                da._dateTXT.text =productname;
 				da._timeTXT.text =  rrm_LocalDatabase.instance.rrm_projectplannings[i].quantity.ToString();
 				// Line total is quantity times unit price, e.g. 3 x 12.5 shows "$37.50".
 				da._amountTXT.text = "$" +(rrm_LocalDatabase.instance.rrm_projectplannings[i].quantity*rrm_LocalDatabase.instance.rrm_projectplannings[i].price).ToString("n2");
@@ -290,7 +290,7 @@ public class panelsupplies : panel
                     {
                         // A sku of the form "x|CODE" shows only CODE. Any other sku is shown
                         // whole, with the row's supplier on the line above when that supplier
-                        // differs from ls.
+                        // differs from suppliername.
                         string[] bits = sku.Split('|');
                         if (bits.Length == 2)
                         {
@@ -302,7 +302,7 @@ public class panelsupplies : panel
 
                             da._typeTXT.text = sku;
                             if (!string.IsNullOrEmpty(rrm_LocalDatabase.instance.rrm_projectplannings[i].supplier)
-                                && !ls.Equals(rrm_LocalDatabase.instance.rrm_projectplannings[i].supplier))
+                                && !suppliername.Equals(rrm_LocalDatabase.instance.rrm_projectplannings[i].supplier))
                             {
                                 da._typeTXT.text = rrm_LocalDatabase.instance.rrm_projectplannings[i].supplier + "\n" + sku;
                             }
@@ -411,11 +411,11 @@ public class panelsupplies : panel
         {
             _selectedSupplier = rrm_guestlocal.instance.GetSupplierID(_supplierDD.options[_supplierDD.value].text);
 
-            string n = _supplierDD.captionText.text;
+            string suppliername = _supplierDD.captionText.text;
             // The analytics event is skipped for any supplier whose caption contains "local".
-            if (!n.ToLower().Contains("local"))
+            if (!suppliername.ToLower().Contains("local"))
             {
-                rr_manager.instance._firebseAuth.SetEvent("selected_supplier", n, rr_manager.instance._currentUserEmail);
+                rr_manager.instance._firebseAuth.SetEvent("selected_supplier", suppliername, rr_manager.instance._currentUserEmail);
             }
             GetProjectPlannings();
 
