@@ -298,7 +298,7 @@ public class panelbudget : panel
 		}
 	}
 
-	public void AddExtraCell(int id, bool isexradata)
+	public void AddExtraCell(int id, bool isextradata)
 	{
 		dataappointments t = Instantiate(_extraDTA_prefab);
 		t._dateTXT.text = _addExtraDetailIF.text;
@@ -307,7 +307,7 @@ public class panelbudget : panel
 		t._ID = id;
 		t.transform.SetParent(_extraDTA_prefab.transform.parent, false);
 		t.gameObject.SetActive(true);
-		t._isextradata = isexradata;
+		t._isextradata = isextradata;
 		_extraDTA.Add(t);
 		UpdateExtraDataPosInList ();
 		ShowAddExtra (false);
