@@ -259,7 +259,7 @@ public class panelnewplanning : panel
 			_bespokeUnit = rrm_LocalDatabase.instance.rrm_projectplannings[0].unit;
 		}
 	}
-	public void AddSpaceProductData(int _elementID, int f, string pr, int u, float p, int epid, string _bespoketree, string ed, int ppid, int pdid, int spid)
+	public void AddSpaceProductData(int _elementID, int f, string product, int quantity, float price, int epid, string _bespoketree, string sku, int ppid, int pdid, int spid)
 	{
 		dataappointments da 					= Instantiate(_spaceProductDTA_prefab);
 		da._ID 									= _elementID;
@@ -269,18 +269,18 @@ public class panelnewplanning : panel
 		da._date 								= epid;
 		da._end									= pdid;
 		da._bespoketree							= _bespoketree;
-		if (!string.IsNullOrEmpty(ed))
+		if (!string.IsNullOrEmpty(sku))
 		{
-			// Only the part of ed before the first '|' is shown under the product name.
-			string[] samplearray = ed.Split ("|" [0]);
-			pr										+= "\n" + samplearray[0];
+			// Only the part of sku before the first '|' is shown under the product name.
+			string[] skuparts = sku.Split ("|" [0]);
+			product									+= "\n" + skuparts[0];
 		}
-		rr_manager.instance.DebugLog("AddSpaceProductData " + pr + ":" + bespoketree);
-		da._dateTXT.text 						= pr;
-		da._timeTXT.text						= u.ToString();
-		da._typeTXT.text 						= "$ " + p.ToString("n2");
+		rr_manager.instance.DebugLog("AddSpaceProductData " + product + ":" + bespoketree);
+		da._dateTXT.text 						= product;
+		da._timeTXT.text						= quantity.ToString();
+		da._typeTXT.text 						= "$ " + price.ToString("n2");
 		// The line total is quantity times unit price, for example 3 x 12.50 = 37.50.
-		da._commentTXT.text						= "$ "+ (u * p).ToString("n2");
+		da._commentTXT.text						= "$ "+ (quantity * price).ToString("n2");
 		da.transform.SetParent					(_spaceProductDTA_prefab.transform.parent, false);
 		da.gameObject.SetActive					(true);
 		StartCoroutine(da.resizeCell());
