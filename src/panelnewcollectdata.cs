@@ -209,12 +209,12 @@ public class panelnewcollectdata : panel
 			rr_manager.instance.DebugLog("IMages "+rrm_LocalDatabase.instance.rrm_projectdatas[_currentData].image+":");
 			// The image field holds file names joined by "::", in the same order AddData builds
 			// it; empty entries are skipped so a trailing separator adds no blank photo.
-			string [] temp = Regex.Split(rrm_LocalDatabase.instance.rrm_projectdatas[_currentData].image, @"\:\:");
-			for (int i = 0; i<temp.Length;i++)
+			string [] images = Regex.Split(rrm_LocalDatabase.instance.rrm_projectdatas[_currentData].image, @"\:\:");
+			for (int i = 0; i<images.Length;i++)
 			{
-                if (!string.IsNullOrEmpty(temp[i]))
+                if (!string.IsNullOrEmpty(images[i]))
                 {
-                    AddPhoto(temp[i]);
+                    AddPhoto(images[i]);
 
                 }
 
@@ -291,7 +291,6 @@ public class panelnewcollectdata : panel
 						}
 			}
 
-			string testing = Path.ChangeExtension(_photos[_currentphoto]._imageSTR, "png");
 			_photos[_currentphoto].Show();
 			
 			if (string.IsNullOrEmpty(_photos[_currentphoto]._imageSTR))
@@ -327,37 +326,37 @@ public class panelnewcollectdata : panel
 		}
 
 		_currentphoto = _photos.Count;
-		photomanager temp = Instantiate(_pmPrefab) as photomanager;
-		temp.transform.SetParent(_photoTRN, false);
-		temp.gameObject.SetActive(true);
+		photomanager photo = Instantiate(_pmPrefab);
+		photo.transform.SetParent(_photoTRN, false);
+		photo.gameObject.SetActive(true);
 		// Each slot takes the next temp number, so no two slots share an rrmtemp_N file, even
 		// after a delete.
-		temp.tempimage = @"rrmtemp_"+(_tempcount++).ToString();
+		photo.tempimage = @"rrmtemp_"+(_tempcount++).ToString();
 		
 		if (string.IsNullOrEmpty(img))
 		{
-			temp._origimageSTR = string.Empty;
-			temp._imageSTR = string.Empty;
-			temp._sketchSTR = string.Empty;
+			photo._origimageSTR = string.Empty;
+			photo._imageSTR = string.Empty;
+			photo._sketchSTR = string.Empty;
 
 			_sketchButton.interactable = false;
 			// A blank slot added by the user goes straight to photo capture; the first blank slot
 			// made by Setup does not.
 			if (_photos.Count != 0)
 			{
-				temp.PressedPhoto();
+				photo.PressedPhoto();
 			}
 		}
 		else
 		{
 			rr_manager.instance.DebugLog("ADDING IMAGE "+img+":");
 
-			temp._origimageSTR = img;
-			temp._imageSTR = img;
+			photo._origimageSTR = img;
+			photo._imageSTR = img;
 			// The sketch overlay shares the image's base name with a png extension.
-			temp._sketchSTR = Path.ChangeExtension(img, "png");
+			photo._sketchSTR = Path.ChangeExtension(img, "png");
 
-			string tempfilename = Path.Combine(rr_manager.instance._userPath,  temp.tempimage+@".png");
+			string tempfilename = Path.Combine(rr_manager.instance._userPath,  photo.tempimage+@".png");
 			// A stale temp file left from an earlier session under the same slot name is removed
 			// so it is not shown for this image.
 			if (File.Exists(tempfilename))
@@ -369,13 +368,13 @@ public class panelnewcollectdata : panel
 			// Setup loads them.
 			if (_photos.Count != 0)
 			{
-				temp.gameObject.SetActive(false);
+				photo.gameObject.SetActive(false);
 			}
 		}
 						
-		_photos.Add(temp);
+		_photos.Add(photo);
 		// The newest slot is moved to the front of the sibling order under the photo parent.
-		temp.transform.SetAsFirstSibling();
+		photo.transform.SetAsFirstSibling();
 		
 		_photoTXT.text = _photos.Count.ToString()+"/"+_photos.Count.ToString();
 	}
@@ -602,20 +601,20 @@ public class panelnewcollectdata : panel
 
 	public void ChangeLFloor_ft_in()
 	{
-		float temp;
-		int tempint;
-		if (int.TryParse(_floorLIF_ft.text, out tempint))
+		float inches;
+		int feet;
+		if (int.TryParse(_floorLIF_ft.text, out feet))
 		{
-			if (float.TryParse(_floorLIF_in.text, out temp))
+			if (float.TryParse(_floorLIF_in.text, out inches))
 			{
 				// An inch value of 12 or more rolls into one more foot and the inches reset to 0,
 				// e.g. 5 ft 13 in becomes 6 ft 0 in, not 6 ft 1 in.
-				if (temp >= 12)
+				if (inches >= 12)
 				{
-					temp = 0;
-					tempint++;
+					inches = 0;
+					feet++;
 				}
-				_floorL = (tempint*12f)+(temp);
+				_floorL = (feet*12f)+(inches);
 			}	
 		}
 
@@ -627,18 +626,18 @@ public class panelnewcollectdata : panel
 
 	public void ChangeWFloor_ft_in()
 	{
-		float temp;
-		int tempint;
-		if (int.TryParse(_floorWIF_ft.text, out tempint))
+		float inches;
+		int feet;
+		if (int.TryParse(_floorWIF_ft.text, out feet))
 		{
-			if (float.TryParse(_floorWIF_in.text, out temp))
+			if (float.TryParse(_floorWIF_in.text, out inches))
 			{
-				if (temp >= 12)
+				if (inches >= 12)
 				{
-					temp = 0;
-					tempint++;
+					inches = 0;
+					feet++;
 				}
-				_floorW = (tempint*12f)+(temp);
+				_floorW = (feet*12f)+(inches);
 			}	
 		}
 		
@@ -649,18 +648,18 @@ public class panelnewcollectdata : panel
 
 	public void ChangeHCeiling_ft_in()
 	{
-		float temp;
-		int tempint;
-		if (int.TryParse(_ceilingHIF_ft.text, out tempint))
+		float inches;
+		int feet;
+		if (int.TryParse(_ceilingHIF_ft.text, out feet))
 		{
-			if (float.TryParse(_ceilingHIF_in.text, out temp))
+			if (float.TryParse(_ceilingHIF_in.text, out inches))
 			{
-				if (temp >= 12)
+				if (inches >= 12)
 				{
-					temp = 0;
-					tempint++;
+					inches = 0;
+					feet++;
 				}
-				_ceilingH = (tempint*12f)+(temp);
+				_ceilingH = (feet*12f)+(inches);
 			}	
 		}
 		_ceilingHIF_ft.text =((int)_ceilingH/12).ToString();
