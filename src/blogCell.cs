@@ -50,11 +50,11 @@ public class blogCell : MonoBehaviour {
 			_listPNL.SetActive(true);
 
 			_listPFB.gameObject.SetActive(false);
-			string[] seperateitem = _items.Split('~');
-			for(int j = 0;j < seperateitem.Length;++j){
-				rrlist r = (rrlist)Instantiate(_listPFB);
-				if(!seperateitem[j].Contains("|")){
-					rrm_LocalDatabase.instance.GetProjectDataExtraFromName(seperateitem[j],1);
+			string[] separateItems = _items.Split('~');
+			for(int j = 0;j < separateItems.Length;++j){
+				rrlist r = Instantiate(_listPFB);
+				if(!separateItems[j].Contains("|")){
+					rrm_LocalDatabase.instance.GetProjectDataExtraFromName(separateItems[j],1);
 					// Quantity and cost are filled in only when exactly one product matches the
 					// name; no match, or more than one, leaves the row unlinked with id 0.
 					if(rrm_LocalDatabase.instance.rrm_projectdataextras.Count == 1){
@@ -69,9 +69,9 @@ public class blogCell : MonoBehaviour {
 						r._quantity.text = string.Empty;
 						r.id = 0;
 					}
-					r._name.text = "\t"+bullet+" "+seperateitem[j];
+					r._name.text = "\t"+bullet+" "+separateItems[j];
 				}else{
-					r._name.text = seperateitem[j].Replace('|',' ').Trim();
+					r._name.text = separateItems[j].Replace('|',' ').Trim();
 					r._button.interactable = false;
 				}
 				// No worldPositionStays argument is passed here, unlike the other SetParent calls
@@ -130,7 +130,6 @@ public class blogCell : MonoBehaviour {
 	/// </summary>
 	public void SearchCell(string s){
 		s = s.ToLower ();
-		bool found = false;
 		if (_title.ToLower ().Contains (s)) {
 			++_result;
 			return;
