@@ -15,7 +15,7 @@ public class contentCell : MonoBehaviour {
 	/// The default-provider codes always show the _smtorGO panel instead of the partner image. With
 	/// no _smtorGO assigned, a code is never treated as a default.
 	/// </summary>
-	private bool IsDefaultProvder(string c){
+	private bool IsDefaultProvider(string c){
 		if (_smtorGO == null)
 			return false;
 		if (c.Equals ("ellatixau")) {
@@ -48,7 +48,7 @@ public class contentCell : MonoBehaviour {
 	public void Setup(string u, string c, string t = ""){
 		rr_manager.instance.DebugLog ("______________________Setup CONTENT CELL");
 		_text.text = c;
-		if (!IsDefaultProvder (rr_manager.instance._currentActivationCode)) {
+		if (!IsDefaultProvider (rr_manager.instance._currentActivationCode)) {
 			if (string.IsNullOrEmpty (t)) {
 				_image.gameObject.SetActive (false);
 				if (_smtorGO != null) {
@@ -79,7 +79,7 @@ public class contentCell : MonoBehaviour {
 			if (_smtorGO != null)
 				_smtorGO.SetActive(false);
 		} else {
-			if (!IsDefaultProvder (rr_manager.instance._currentActivationCode)) {
+			if (!IsDefaultProvider (rr_manager.instance._currentActivationCode)) {
 				_image.gameObject.SetActive (true);
 				if (_smtorGO != null)
 					_smtorGO.SetActive (false);
