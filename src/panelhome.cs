@@ -9,8 +9,6 @@ using UnityEngine.SceneManagement;
 using System.Globalization;
 using UnityEngine.Networking;
 using System.Net.Mail;
-#if UNITY_ANDROID
-#endif
 #if UNITY_IOS
 using UnityEngine.iOS;
 #endif
@@ -215,20 +213,20 @@ public class panelhome : panel
         _spaceTimeDTA.Clear();
         for (int i = 1; i < _rooms.Count; i++)
         {
-            dataappointments DATA = Instantiate(_spaceDTA_prefab);
-            DATA._dateTXT.text = _rooms[i];
-            DATA._timeTXT.text = _comments[i];
-            DATA.transform.SetParent(_spaceDTA_prefab.transform.parent, false);
-            DATA.gameObject.SetActive(true);
-            _spaceDTA.Add(DATA);
+            dataappointments spaceRow = Instantiate(_spaceDTA_prefab);
+            spaceRow._dateTXT.text = _rooms[i];
+            spaceRow._timeTXT.text = _comments[i];
+            spaceRow.transform.SetParent(_spaceDTA_prefab.transform.parent, false);
+            spaceRow.gameObject.SetActive(true);
+            _spaceDTA.Add(spaceRow);
 
-            dataappointments DATA2 = Instantiate(_spaceTimeDTA_prefab);
-            DATA2.transform.SetParent(_spaceTimeDTA_prefab.transform.parent, false);
+            dataappointments spaceTimeRow = Instantiate(_spaceTimeDTA_prefab);
+            spaceTimeRow.transform.SetParent(_spaceTimeDTA_prefab.transform.parent, false);
             // Active first: an inactive copy finds no Image among its children.
-            DATA2.gameObject.SetActive(true);
-            Image COLOUR = DATA2._contentRCT.GetComponentInChildren<Image>();
+            spaceTimeRow.gameObject.SetActive(true);
+            Image COLOUR = spaceTimeRow._contentRCT.GetComponentInChildren<Image>();
             COLOUR.color = hexToColor(_colors[i]);
-            _spaceTimeDTA.Add(DATA2);
+            _spaceTimeDTA.Add(spaceTimeRow);
 
         }
 
@@ -257,49 +255,49 @@ public class panelhome : panel
         }
         for (int i=0;i< _rooms.Count; i++)
         {
-            dataappointments DATA = Instantiate(_combinedaDTA_prefab);
-			DATA._dateTXT.text = _rooms[i]+" "+ _comments[i];
-			DATA._price = _roomsBudget[i];
-			DATA._ID = _projectDataIDs[i];
+            dataappointments combinedRow = Instantiate(_combinedaDTA_prefab);
+			combinedRow._dateTXT.text = _rooms[i]+" "+ _comments[i];
+			combinedRow._price = _roomsBudget[i];
+			combinedRow._ID = _projectDataIDs[i];
 
             for (int k = 0; k < rrm_LocalDatabase.instance.rrm_projectdataextras.Count; k++)
 			{
-				if (rrm_LocalDatabase.instance.rrm_projectdataextras[k].projectdataid == DATA._ID && rrm_LocalDatabase.instance.rrm_projectdataextras[k].type == 0)
+				if (rrm_LocalDatabase.instance.rrm_projectdataextras[k].projectdataid == combinedRow._ID && rrm_LocalDatabase.instance.rrm_projectdataextras[k].type == 0)
                 {
                     if (rrm_LocalDatabase.instance.rrm_projectdataextras[k].quantity <= 1)
                     {
-                        DATA._price += rrm_LocalDatabase.instance.rrm_projectdataextras[k].cost;
+                        combinedRow._price += rrm_LocalDatabase.instance.rrm_projectdataextras[k].cost;
                     } else
                     {
-                        DATA._price += rrm_LocalDatabase.instance.rrm_projectdataextras[k].cost * rrm_LocalDatabase.instance.rrm_projectdataextras[k].quantity;
+                        combinedRow._price += rrm_LocalDatabase.instance.rrm_projectdataextras[k].cost * rrm_LocalDatabase.instance.rrm_projectdataextras[k].quantity;
                     }
                 }
 			}
 
             for (int k = 0; k < rrm_LocalDatabase.instance.rrm_supplierextras.Count; k++)
             {
-                if (rrm_LocalDatabase.instance.rrm_supplierextras[k].projectdataid == DATA._ID)
+                if (rrm_LocalDatabase.instance.rrm_supplierextras[k].projectdataid == combinedRow._ID)
                 {
-                    DATA._price += rrm_LocalDatabase.instance.rrm_supplierextras[k].price * rrm_LocalDatabase.instance.rrm_supplierextras[k].quantity;
+                    combinedRow._price += rrm_LocalDatabase.instance.rrm_supplierextras[k].price * rrm_LocalDatabase.instance.rrm_supplierextras[k].quantity;
                 }
             }
 
             float otherprice = 0f;
 			for (int k = 0; k < rrm_LocalDatabase.instance.rrm_projectdataextras.Count; k++)
 			{
-				if (rrm_LocalDatabase.instance.rrm_projectdataextras[k].projectdataid == DATA._ID && rrm_LocalDatabase.instance.rrm_projectdataextras[k].type == 1)
+				if (rrm_LocalDatabase.instance.rrm_projectdataextras[k].projectdataid == combinedRow._ID && rrm_LocalDatabase.instance.rrm_projectdataextras[k].type == 1)
 				{
 					otherprice += rrm_LocalDatabase.instance.rrm_projectdataextras[k].cost;
 				}
             }
-			DATA._timeTXT.text = "$ " + DATA._price.ToString("n2");
-			DATA._typeTXT.text = "$ " + otherprice.ToString("n2");
-            TotalBudget += (DATA._price + otherprice);
-			DATA._commentTXT.text = "$ " + (DATA._price + otherprice).ToString("n2");
-			DATA.transform.SetParent(_combinedaDTA_prefab.transform.parent, false);
-			DATA.gameObject.SetActive(true);
-			StartCoroutine(DATA.resizeCell());
-			_combinedaDTA.Add(DATA);
+			combinedRow._timeTXT.text = "$ " + combinedRow._price.ToString("n2");
+			combinedRow._typeTXT.text = "$ " + otherprice.ToString("n2");
+            TotalBudget += (combinedRow._price + otherprice);
+			combinedRow._commentTXT.text = "$ " + (combinedRow._price + otherprice).ToString("n2");
+			combinedRow.transform.SetParent(_combinedaDTA_prefab.transform.parent, false);
+			combinedRow.gameObject.SetActive(true);
+			StartCoroutine(combinedRow.resizeCell());
+			_combinedaDTA.Add(combinedRow);
         }
 		if (TotalBudget == 0f)
 		{
