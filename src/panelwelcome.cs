@@ -19,7 +19,7 @@ public class panelwelcome : panel
     public InputField _confirmpasswordIF;
     public Button _signInBTN;
     public bool docallback = true;
-    string acccode=string.Empty;
+    string activationCode=string.Empty;
 
     /// <summary>
     /// Any existing Firebase session is signed out first. docallback is re-armed, so the next
@@ -43,7 +43,7 @@ public class panelwelcome : panel
     {
         _signInBTN.interactable = false;
         WWWForm form = new WWWForm();
-        form.AddField("activationcode", acccode);
+        form.AddField("activationcode", activationCode);
         form.AddField("pass", rr_manager.instance.GetKey());
         WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "checkprovidercode.php", form);
 
@@ -90,7 +90,7 @@ public class panelwelcome : panel
 
 
 		WWWForm form = new WWWForm();
-        form.AddField("activationcode", acccode);
+        form.AddField("activationcode", activationCode);
         form.AddField("email", _emailIF.text);
         form.AddField("pass", rr_manager.instance.GetKey());
 		WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "checkmember.php", form);
@@ -178,7 +178,7 @@ public class panelwelcome : panel
         }
         rr_manager.instance._currentUserID = rr_manager.instance._firebseAuth.userID;
         rr_manager.instance._currentUserEmail = _emailIF.text;
-        StartCoroutine(rrm_Database.instance.register(_emailIF.text, rr_manager.instance._currentUserName, _postcodeIF.text, rr_manager.instance._currentUserID,_signInBTN,acccode));
+        StartCoroutine(rrm_Database.instance.register(_emailIF.text, rr_manager.instance._currentUserName, _postcodeIF.text, rr_manager.instance._currentUserID,_signInBTN,activationCode));
     }
 
 
@@ -221,23 +221,23 @@ public class panelwelcome : panel
         }
         if (string.IsNullOrEmpty(_memberIF.text))
         {
-            acccode = rr_manager.instance._defaultCode;
+            activationCode = rr_manager.instance._defaultCode;
         }
         else
         {
-            acccode = _memberIF.text;
+            activationCode = _memberIF.text;
         }
         StartCoroutine(CheckProviderCode());
     }
     bool VerifyEmailAddress(string address)
     {
-        string[] split = address.Split(@"@"[0]);
-        if (split.Length == 2)
+        string[] parts = address.Split(@"@"[0]);
+        if (parts.Length == 2)
         {
-            string[] split2 = split[1].Split(@"."[0]);
-            if (split2.Length >= 2)
+            string[] domainParts = parts[1].Split(@"."[0]);
+            if (domainParts.Length >= 2)
             {
-                if (split2[split2.Length - 1].Length == 0) return false;
+                if (domainParts[domainParts.Length - 1].Length == 0) return false;
                 return true;
             }
             else
