@@ -38,25 +38,25 @@ public class panellogin : panel
         rr_manager.instance.DebugLog("Lets load the welcome back page " + rrm_LocalDatabase.instance.rrm_projects.Count);
         if (rrm_LocalDatabase.instance.rrm_projects.Count > 0)
         {
-            int v = 0;
+            int projectIndex = 0;
             if (PlayerPrefs.HasKey("currentproject"))
             {
-                v = PlayerPrefs.GetInt("currentproject");
+                projectIndex = PlayerPrefs.GetInt("currentproject");
             }
-            if (v >= rrm_LocalDatabase.instance.rrm_projects.Count)
+            if (projectIndex >= rrm_LocalDatabase.instance.rrm_projects.Count)
             {
-                v = 0;
+                projectIndex = 0;
             }
             rr_manager.instance.switchproject = false;
-            rr_manager.instance.SetCurrentStartDate(rrm_LocalDatabase.instance.rrm_projects[v].startdate);
-            rr_manager.instance.SetCurrentEndDate(rrm_LocalDatabase.instance.rrm_projects[v].enddate);
-            rr_manager.instance._currentProjectID = rrm_LocalDatabase.instance.rrm_projects[v].projectid;
-            rr_manager.instance._currentProjectStyle = rrm_LocalDatabase.instance.rrm_projects[v].style;
-            rr_manager.instance._currentProjectName = rrm_LocalDatabase.instance.rrm_projects[v].name;
-            rr_manager.instance._currentProjectImage = rrm_LocalDatabase.instance.rrm_projects[v].image;
+            rr_manager.instance.SetCurrentStartDate(rrm_LocalDatabase.instance.rrm_projects[projectIndex].startdate);
+            rr_manager.instance.SetCurrentEndDate(rrm_LocalDatabase.instance.rrm_projects[projectIndex].enddate);
+            rr_manager.instance._currentProjectID = rrm_LocalDatabase.instance.rrm_projects[projectIndex].projectid;
+            rr_manager.instance._currentProjectStyle = rrm_LocalDatabase.instance.rrm_projects[projectIndex].style;
+            rr_manager.instance._currentProjectName = rrm_LocalDatabase.instance.rrm_projects[projectIndex].name;
+            rr_manager.instance._currentProjectImage = rrm_LocalDatabase.instance.rrm_projects[projectIndex].image;
             rr_manager.instance.DebugLog("CURRENT PROJECT IMAGE IS " + rr_manager.instance._currentProjectImage);
-            rr_manager.instance.DebugLog(rrm_LocalDatabase.instance.rrm_projects[v].name + ":" + rrm_LocalDatabase.instance.rrm_projects[v].colour + ":" + rrm_LocalDatabase.instance.rrm_projects[v].finish);
-            rr_manager.instance.UpdateColourFinish(rrm_LocalDatabase.instance.rrm_projects[v].colour, rrm_LocalDatabase.instance.rrm_projects[v].finish);
+            rr_manager.instance.DebugLog(rrm_LocalDatabase.instance.rrm_projects[projectIndex].name + ":" + rrm_LocalDatabase.instance.rrm_projects[projectIndex].colour + ":" + rrm_LocalDatabase.instance.rrm_projects[projectIndex].finish);
+            rr_manager.instance.UpdateColourFinish(rrm_LocalDatabase.instance.rrm_projects[projectIndex].colour, rrm_LocalDatabase.instance.rrm_projects[projectIndex].finish);
             rr_manager.instance.AddProjectOptions(false);
             rr_manager.instance.CheckProjectImage();
         }
@@ -74,10 +74,10 @@ public class panellogin : panel
     {
         if (_regionDD.value == 0)
         {
-            MNPopup mNPopup = new MNPopup("Select Region", "Please select a region from the drop down list below.");
-            mNPopup.AddAction("Ok", () => {; });
-            mNPopup.AddDismissListener(() => { ; });
-            mNPopup.Show();
+            MNPopup popup = new MNPopup("Select Region", "Please select a region from the drop down list below.");
+            popup.AddAction("Ok", () => { });
+            popup.AddDismissListener(() => { });
+            popup.Show();
             return;
         }
         rr_manager.instance._snup.Setup(false);

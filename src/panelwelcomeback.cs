@@ -43,9 +43,9 @@ public class panelwelcomeback : panel
             {
 				// The saved "currentproject" value is used both as the project to load and as the
 				// dropdown index.
-				int a = PlayerPrefs.GetInt ("currentproject");
-                rrm_LocalDatabase.instance.GetLocalProject(a);
-				rr_manager.instance._projectsDD.value = a;
+				int currentProject = PlayerPrefs.GetInt ("currentproject");
+                rrm_LocalDatabase.instance.GetLocalProject(currentProject);
+				rr_manager.instance._projectsDD.value = currentProject;
             }
 
             if (!loading.instance)
