@@ -45,15 +45,15 @@ public class panelsettings : panel
 
         _versionTXT.text = "VERSION " + Application.version;
 
-        string c_email = rrm_LocalDatabase.instance.GetLocalUserContactEmail();
+        string contactEmail = rrm_LocalDatabase.instance.GetLocalUserContactEmail();
 
-        if (string.IsNullOrEmpty(c_email))
+        if (string.IsNullOrEmpty(contactEmail))
         {
-            c_email = rrm_LocalDatabase.instance.GetLocalUserEmail();
+            contactEmail = rrm_LocalDatabase.instance.GetLocalUserEmail();
         }
 
         _postcodeIF.text = rrm_LocalDatabase.instance.GetLocalUserPostcode();
-        _contactemailIF.text = c_email;
+        _contactemailIF.text = contactEmail;
         _contactphoneIF.text = rrm_LocalDatabase.instance.GetLocalUserContactPhone();
 
         setPosition(true, true, false);
@@ -95,12 +95,12 @@ public class panelsettings : panel
         }
 
     }
-    public IEnumerator CheckProviderCode(string accode)
+    public IEnumerator CheckProviderCode(string activationCode)
     {
         _changeProviderBTN.interactable = false;
 
         WWWForm form = new WWWForm();
-        form.AddField("activationcode", accode);
+        form.AddField("activationcode", activationCode);
         form.AddField("pass", rr_manager.instance.GetKey());
 
         WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "checkprovidercode.php", form);
@@ -123,7 +123,7 @@ public class panelsettings : panel
                 rr_manager.instance.DebugLog("OK TO GO CheckProviderCode:" + www.text.Trim());
 
                 UnsubscribeProviderTopics();
-                StartCoroutine(UpdateUserCode(accode));
+                StartCoroutine(UpdateUserCode(activationCode));
             }
             else
             {
@@ -140,12 +140,12 @@ public class panelsettings : panel
         _changeProviderBTN.interactable = true;
     }
 
-    IEnumerator UpdateUserCode(string accode)
+    IEnumerator UpdateUserCode(string activationCode)
     {
         WWWForm form = new WWWForm();
 
         form.AddField("key", rr_manager.instance.GetKey());
-        form.AddField("code", accode);
+        form.AddField("code", activationCode);
         form.AddField("userid", rr_manager.instance._currentUserID);
 
         WWW www = new WWW(rr_manager.instance.Get_LanranoAppurl() + "update_user_code.php", form);
@@ -170,21 +170,21 @@ public class panelsettings : panel
             }
             else
             {
-                string fullfilename = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentActivationCode);
-                rr_manager.instance.DeleteDirectory(fullfilename);
+                string providerFolder = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentActivationCode);
+                rr_manager.instance.DeleteDirectory(providerFolder);
 
                 rr_manager.instance._oldActivationCode = rr_manager.instance._currentActivationCode;
-                rr_manager.instance._currentActivationCode = accode;
+                rr_manager.instance._currentActivationCode = activationCode;
                 rr_manager.instance._firebseAuth.SetProperty("activationcode", rr_manager.instance._currentActivationCode);
 
-                _activationCodeIF.text = accode;
+                _activationCodeIF.text = activationCode;
 
                 rrm_LocalDatabase.instance.UpdateLocalUserCode();
 
                 PlayerPrefs.DeleteKey("code");
                 PlayerPrefs.DeleteKey("logo");
                 PlayerPrefs.DeleteKey("db_" + rr_manager.instance._oldActivationCode);
-                PlayerPrefs.DeleteKey("db_" + accode);
+                PlayerPrefs.DeleteKey("db_" + activationCode);
 
                 PlayerPrefs.Save();
 
@@ -242,9 +242,7 @@ public class panelsettings : panel
     }
     public void EmailLink()
     {       
-        string stringb = "I would like to contact someone about this app?";            
-
-        NativeToolkit.SendEmail("Real Renovation App", stringb, string.Empty, "hello@renocoach.example", string.Empty, string.Empty, string.Empty);
+        NativeToolkit.SendEmail("Real Renovation App", "I would like to contact someone about this app?", string.Empty, "hello@renocoach.example", string.Empty, string.Empty, string.Empty);
     }
     public void RateApp()
     {
