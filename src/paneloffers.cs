@@ -51,8 +51,7 @@ public class paneloffers : panel
 
         if (partners.instance._partners.partnerrow.Length > 0)
         {
-            string s = partners.instance._partners.partnerrow[0].campaignloop;
-            np = s.Split(new Char[] { ':' }).Length;
+            np = partners.instance._partners.partnerrow[0].campaignloop.Split(new Char[] { ':' }).Length;
             partners.instance.LoadImage(partners.instance._partners.partnerrow[0].code, partners.instance._partners.partnerrow[0].logo, _providerLogo, string.Empty, _showLogo);
         }
 
@@ -88,15 +87,14 @@ public class paneloffers : panel
             {
                 if (!string.IsNullOrEmpty(partners.instance._partners.partnerrow[i].campaignloop))
                 {
-                    string[] sps = partners.instance._partners.partnerrow[i].campaignloop.Split(new Char[] { ':' });
-                    for (int x = 0; x < sps.Length; x++)
+                    string[] campaignIds = partners.instance._partners.partnerrow[i].campaignloop.Split(new Char[] { ':' });
+                    for (int x = 0; x < campaignIds.Length; x++)
                     {
                         // One tile per entry; int.Parse throws on a non-numeric entry, including
                         // an empty one from "3::9".
                         offer o = Instantiate(_offerPFB);
                         o.transform.SetParent(_offerPNL, false);
-                        int newid = partners.instance._partners.partnerrow[i].partnerid;
-                        o.Setup(partners.instance._partners.partnerrow[i].name, partners.instance._partners.partnerrow[i].code, partners.instance._partners.partnerrow[i].partnerid, int.Parse(sps[x]));
+                        o.Setup(partners.instance._partners.partnerrow[i].name, partners.instance._partners.partnerrow[i].code, partners.instance._partners.partnerrow[i].partnerid, int.Parse(campaignIds[x]));
                         _offers.Add(o);
                     }
                 }
