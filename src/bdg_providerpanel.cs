@@ -15,7 +15,7 @@ public class bdg_providerpanel : MonoBehaviour {
 	[System.Serializable]
 	public struct providerdataRow {
 		[System.Serializable]
-		public struct providerdatatRows {
+		public struct providerdataRows {
 			public string code;
 			public string name;
 			public string logo;
@@ -29,7 +29,7 @@ public class bdg_providerpanel : MonoBehaviour {
 			public float latitude;
 			public float longitude;
 		}	
-		public providerdatatRows[] providerData;
+		public providerdataRows[] providerData;
 	}
 
 	public providerCell _pcPrefab;
@@ -69,8 +69,7 @@ public class bdg_providerpanel : MonoBehaviour {
 	public IEnumerator getProviders(){
 		WWWForm form = new WWWForm();
 		form.AddField ("pass", rr_manager.instance.GetKey());
-		var url = rr_manager.instance.Get_LanranoAppurl()+"getproviders.php";
-		WWW www = new WWW (url, form);
+		WWW www = new WWW (rr_manager.instance.Get_LanranoAppurl()+"getproviders.php", form);
 		yield return www;
 		rr_manager.instance.DebugLog ("getProviders "+www.error+":"+www.text+":");
 		if (string.IsNullOrEmpty (www.error)) {
