@@ -51,11 +51,11 @@ public class partners : MonoBehaviour
         // Only the first row is read, so this throws if the array is empty; each '~' in the stored
         // text becomes a line break, e.g. "Mon~Tue" gives "Mon\nTue".
         string allExtras = _partners.partnerrow[0].openextra;
-        string[] arry = allExtras.Split('~');
-        allExtras = arry[0];
-        if(arry.Length > 1){
-            for(int i=1;i<arry.Length;i++){
-                allExtras += "\n" + arry[i];
+        string[] lines = allExtras.Split('~');
+        allExtras = lines[0];
+        if(lines.Length > 1){
+            for(int i=1;i<lines.Length;i++){
+                allExtras += "\n" + lines[i];
             }
         }
         return allExtras;
@@ -66,11 +66,11 @@ public class partners : MonoBehaviour
     public string GetProviderHours(){
         string allHours = _partners.partnerrow[0].opentime;
 
-        string[] arry = allHours.Split('~');
-        allHours = arry[0];
-        if(arry.Length > 1){
-            for(int i=1;i<arry.Length;i++){
-                allHours += "\n" + arry[i];
+        string[] lines = allHours.Split('~');
+        allHours = lines[0];
+        if(lines.Length > 1){
+            for(int i=1;i<lines.Length;i++){
+                allHours += "\n" + lines[i];
             }
         }
         return allHours;
@@ -80,11 +80,11 @@ public class partners : MonoBehaviour
     /// </summary>
     public string GetProviderDays(){
         string allDays = _partners.partnerrow[0].openday;
-        string[] arry = allDays.Split('~');
-        allDays = arry[0];
-        if(arry.Length > 1){
-            for(int i=1;i<arry.Length;i++){
-                allDays += "\n" + arry[i];
+        string[] lines = allDays.Split('~');
+        allDays = lines[0];
+        if(lines.Length > 1){
+            for(int i=1;i<lines.Length;i++){
+                allDays += "\n" + lines[i];
             }
         }
         return allDays;
@@ -96,16 +96,16 @@ public class partners : MonoBehaviour
     /// </summary>
     public string GetProviderAddress(string sep="\n",string tab="\t")
     {
-        string _address = _partners.partnerrow[0].address1;
+        string address = _partners.partnerrow[0].address1;
         // Suburb and state are always added even when empty, so a missing suburb still leaves a
         // separator.
         if (!string.IsNullOrEmpty(_partners.partnerrow[0].address2))
         {
-            _address += sep + _partners.partnerrow[0].address2;
+            address += sep + _partners.partnerrow[0].address2;
         }
-        _address += sep + _partners.partnerrow[0].suburb;
-        _address += sep + _partners.partnerrow[0].state + tab + _partners.partnerrow[0].postcode;
-        return _address;
+        address += sep + _partners.partnerrow[0].suburb;
+        address += sep + _partners.partnerrow[0].state + tab + _partners.partnerrow[0].postcode;
+        return address;
     }
 
     /// <summary>
@@ -367,12 +367,12 @@ public class partners : MonoBehaviour
 			{
 				Directory.CreateDirectory(folderpath);
 			}
-			string url = Path.Combine(folderpath,imagename); 
+			string imagepath = Path.Combine(folderpath,imagename); 
  
 			// An empty body is not written, so a failed fetch leaves no empty file in the cache.
 			if (!string.IsNullOrEmpty(www.text.Trim()))
 			{
-				File.WriteAllBytes(url, www.bytes);
+				File.WriteAllBytes(imagepath, www.bytes);
 				yield return null; 
                 if (logoCC._image != null)
                 {
@@ -416,7 +416,7 @@ public class partners : MonoBehaviour
         logoCC._image.texture = t;
         if (logoCC._arf != null)
         {
-            logoCC._arf.aspectRatio = (float)t.width / (float)t.height;
+            logoCC._arf.aspectRatio = (float)t.width / t.height;
         }
 		// Main logos keep their own visibility; other cells follow _showLogo.
 		if (!logoCC._mainLogo)
