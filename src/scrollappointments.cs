@@ -103,21 +103,21 @@ public class scrollappointments : MonoBehaviour
 
 		rrm_LocalDatabase.instance.GetLocalAppointments ();
 
-		int maxprojectscount = rrm_LocalDatabase.instance.rrm_appointments.Count;
+		int maxappointmentscount = rrm_LocalDatabase.instance.rrm_appointments.Count;
 
 		// A positive _maxAppointments caps the rows read, clamped to the number available; zero or
 		// negative shows all.
 		if (_maxAppointments > 0) {
 		
-			maxprojectscount = _maxAppointments;
+			maxappointmentscount = _maxAppointments;
 
-			if (maxprojectscount > rrm_LocalDatabase.instance.rrm_appointments.Count) {
+			if (maxappointmentscount > rrm_LocalDatabase.instance.rrm_appointments.Count) {
 			
-				maxprojectscount = rrm_LocalDatabase.instance.rrm_appointments.Count;
+				maxappointmentscount = rrm_LocalDatabase.instance.rrm_appointments.Count;
 			}
 		}
 
-		for (int f = 0; f < maxprojectscount; f++) {
+		for (int f = 0; f < maxappointmentscount; f++) {
 
 			if(rrm_LocalDatabase.instance.rrm_appointments[f].synced != 2){
 
