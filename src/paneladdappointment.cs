@@ -205,10 +205,10 @@ using System;
             DateTime newDate = rr_manager.instance.getDateFromLong(longdate).AddMinutes(-ac._duration * toMins);
             ac._date = rr_manager.instance.getStringFromDatetime(newDate);
 
-            System.TimeSpan diff1 = newDate - System.DateTime.Now;
+            System.TimeSpan untilAlert = newDate - System.DateTime.Now;
             // The seconds count is measured from now. It is negative when the alert time has
             // already passed, and the cast to int truncates the fraction.
-            ac._seconds = (int)diff1.TotalSeconds;
+            ac._seconds = (int)untilAlert.TotalSeconds;
 
             ac._minutes = ac._duration * toMins;
     
@@ -273,8 +273,8 @@ using System;
                 if(_currentAlertCell != null)
                 {
                     _currentAlertCell._date = rr_manager.instance.getStringFromDatetime(newDate);
-                    System.TimeSpan diff1 = newDate - System.DateTime.Now;
-                    _currentAlertCell._seconds = (int)diff1.TotalSeconds;
+                    System.TimeSpan untilAlert = newDate - System.DateTime.Now;
+                    _currentAlertCell._seconds = (int)untilAlert.TotalSeconds;
 
                     _currentAlertCell._minutes = durationValue * toMins;
                 }
