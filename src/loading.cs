@@ -31,7 +31,7 @@ public class loading : MonoBehaviour
 	/// Codes in this list keep the default splash; any other non-empty code with a logo shows that
 	/// provider's image.
 	/// </summary>
-	private bool IsDefaultProvder(string c)
+	private bool IsDefaultProvider(string c)
 	{
 		if(c.Equals("ellatixau"))
 		{
@@ -69,7 +69,7 @@ public class loading : MonoBehaviour
 		string code = PlayerPrefs.GetString("code");
 		string logo = PlayerPrefs.GetString("logo");
 		
-		if(!IsDefaultProvder(code) && !string.IsNullOrEmpty(code) && !string.IsNullOrEmpty(logo))
+		if(!IsDefaultProvider(code) && !string.IsNullOrEmpty(code) && !string.IsNullOrEmpty(logo))
 		{
 			_smtorGO.SetActive(false);
 			_image.gameObject.SetActive(true);
@@ -239,7 +239,7 @@ public class loading : MonoBehaviour
 		_image.texture = tex;
 		if(_arf!=null)
 		{
-			_arf.aspectRatio =  (float) tex.width / (float) tex.height;
+			_arf.aspectRatio =  (float) tex.width / tex.height;
 		}
 		
 	} // end of AddImage()
