@@ -166,7 +166,6 @@ public class photomanager : MonoBehaviour {
 
         rrm_Database.instance.SyncSetup(1);
         WWWForm form = new WWWForm();
-        string _type = type;
         if (string.IsNullOrEmpty(Path.GetExtension(imagename)))
         {
             imagename += "." + type;
@@ -189,7 +188,7 @@ public class photomanager : MonoBehaviour {
             {
                 rr_manager.instance.DebugLog("CheckFileOnNet " + www.text);
                 // A missing sketch falls back to the temp sketch name.
-                if (_type.Contains("png"))
+                if (type.Contains("png"))
                 {
                     _sketchSTR = tempimage + ".png";
                 }
@@ -205,8 +204,7 @@ public class photomanager : MonoBehaviour {
 
                 // After download, the image is reloaded through CheckImage, which now finds the
                 // local file.
-                string tidyName = Path.ChangeExtension(imagename, "jpg");
-                CheckImage(tidyName);
+                CheckImage(Path.ChangeExtension(imagename, "jpg"));
             }
         }
         www.Dispose();
@@ -241,22 +239,22 @@ public class photomanager : MonoBehaviour {
 		if (string.IsNullOrEmpty(www.error))
 		{
 			Texture2D tex = www.texture;
-			float _ratio = (float)tex.width / (float)tex.height;
+			float ratio = (float)tex.width / tex.height;
 			SetPhoto(tex);
 			if (_si != null)
 			{
 				string urlImageSketch = Path.Combine(url, _sketchSTR);
 				if (File.Exists(urlImageSketch))
 				{
-					byte[] s = File.ReadAllBytes(urlImageSketch);
-					Texture2D ss = new Texture2D(1, 1,TextureFormat.RGBA32, false);
-					ss.LoadImage(s);
+					byte[] sketchBytes = File.ReadAllBytes(urlImageSketch);
+					Texture2D sketch = new Texture2D(1, 1,TextureFormat.RGBA32, false);
+					sketch.LoadImage(sketchBytes);
 					// A portrait sketch over a non-square photo is scaled by the photo's ratio and
 					// turned -90°.
-					if (ss.width < ss.height)
+					if (sketch.width < sketch.height)
 					{
-						_si.transform.localScale = new Vector3(_ratio, _ratio, 1);
-						if (_ratio != 1f){
+						_si.transform.localScale = new Vector3(ratio, ratio, 1);
+						if (ratio != 1f){
 							_si.transform.eulerAngles = new Vector3(0,0,-90);
 						}
 					}
@@ -267,10 +265,10 @@ public class photomanager : MonoBehaviour {
 					}
 					if (_asi)
 					{
-						_asi.aspectRatio = (float)ss.width / (float)ss.height;
+						_asi.aspectRatio = (float)sketch.width / sketch.height;
 					}
 					_si.gameObject.SetActive(true);
-					_si.texture = ss;
+					_si.texture = sketch;
 				}
 				else if(!string.IsNullOrEmpty(_sketchSTR))
 				{
@@ -291,9 +289,8 @@ public class photomanager : MonoBehaviour {
 		}
 		if(_ri.texture != null)
 		{
-			Texture2D tex = (_ri.texture as Texture2D);
 			// JPEG quality is 70.
-			return tex.EncodeToJPG(70);
+			return (_ri.texture as Texture2D).EncodeToJPG(70);
 		}
 
 		return null;
@@ -302,19 +299,18 @@ public class photomanager : MonoBehaviour {
 	private void SetPhoto(Texture2D img, bool isSketch = false)
 	{
         _ri.gameObject.SetActive(true);
-		float width = (float)img.width;
-		_arl.aspectRatio = width / (float)img.height;
-		float biggest = (float)img.height;
+		_arl.aspectRatio = (float)img.width / img.height;
+		float biggest = img.height;
 		if (img.width > img.height)
 		{
-			biggest = (float)img.width; 
+			biggest = img.width; 
 		}
-		RectTransform r = base.GetComponent<RectTransform>();
+		RectTransform r = GetComponent<RectTransform>();
 		_photopanelheight = r.rect.size.y;
 		
 		// Scales so the longer side fits the panel height, e.g. 2000x1000 with a 500 panel gives
 		// 500x250.
-		float ratio = (_photopanelheight / biggest);
+		float ratio = _photopanelheight / biggest;
 		int newWidth = (int)(img.width * ratio);
 		int newHeight = (int)(img.height * ratio);
 
@@ -343,19 +339,19 @@ public class photomanager : MonoBehaviour {
                 string path = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentUserID.ToString());
                 // The picked file is moved to the user's folder as the temp image, replacing any
                 // older one.
-                string ts = Path.Combine(Application.persistentDataPath, "ellatix_tempimage.jpg");
-                if (File.Exists(ts))
+                string pickedPath = Path.Combine(Application.persistentDataPath, "ellatix_tempimage.jpg");
+                if (File.Exists(pickedPath))
                 {
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
                     }
-                    string tswap = Path.Combine(path, tempimage + ".jpg");
-                    if (File.Exists(tswap))
+                    string tempPath = Path.Combine(path, tempimage + ".jpg");
+                    if (File.Exists(tempPath))
 					{
-                        File.Delete(tswap);
+                        File.Delete(tempPath);
 					}
-                    File.Move(ts, tswap);
+                    File.Move(pickedPath, tempPath);
 					rr_manager.instance.DebugLog("FINISHED MOVING IMAGE TO " + tempimage + ".jpg");
                 }
 
@@ -366,7 +362,7 @@ public class photomanager : MonoBehaviour {
                 }
 				// Picking gives the image a new timestamped name, so it differs from _origimageSTR
 				// and GetImageData will encode it.
-				string imgSTR = GetSaveImageName();
+				GetSaveImageName();
 
 
             } else {
