@@ -309,9 +309,9 @@ public class rr_manager : MonoBehaviour {
 
 		// 1.7778 is 16:9. Screens taller than that match width, and wider or shorter ones match
 		// height, so the layout scales on the tighter axis.
-		float _screenratio = (float)Screen.height/Screen.width;
+		float screenRatio = (float)Screen.height/Screen.width;
 
-		if (_screenratio > 1.7778f)
+		if (screenRatio > 1.7778f)
             _cs.matchWidthOrHeight = 0;
         else
             _cs.matchWidthOrHeight = 1;
@@ -688,13 +688,13 @@ public class rr_manager : MonoBehaviour {
 			string path = Path.Combine (Application.persistentDataPath, folder);
 			if (!Directory.Exists (path))
 				Directory.CreateDirectory (path);
-			string urlip = Path.Combine (path, imageSTR);
-			if (!File.Exists (urlip)) {
+			string localPath = Path.Combine (path, imageSTR);
+			if (!File.Exists (localPath)) {
 				instance.DebugLog("NEED TO CHECK FILE ON NET " + imageSTR);
 				StartCoroutine (GetAppImageFromServer (folder, imageSTR, _image, _arf));
 			} else {
 				instance.DebugLog("LOAD LOCAL " + imageSTR);
-				StartCoroutine (GetImageFromLocal (urlip, _image, _arf));
+				StartCoroutine (GetImageFromLocal (localPath, _image, _arf));
 			}
 		}
     }
@@ -709,18 +709,18 @@ public class rr_manager : MonoBehaviour {
 			string path = Path.Combine (Application.persistentDataPath, folder);
 			if (!Directory.Exists (path))
 				Directory.CreateDirectory (path);
-			string urlip = Path.Combine (path, imageSTR);
-			if (!File.Exists (urlip)) {
+			string localPath = Path.Combine (path, imageSTR);
+			if (!File.Exists (localPath)) {
 				instance.DebugLog("DROPBOX NEED TO CHECK FILE ON NET " + imageSTR+":"+folder);
 
 				// With no local copy and no http address, nothing loads and no request is made.
 				if (url.ToLower().Contains ("http")) {
-					StartCoroutine (GetImageFromServer (url, urlip, _image, _arf));
+					StartCoroutine (GetImageFromServer (url, localPath, _image, _arf));
 				}
 			}
 			else {
 				instance.DebugLog("DROPBOX LOAD LOCAL " + imageSTR);
-				StartCoroutine (GetImageFromLocal (urlip, _image, _arf));
+				StartCoroutine (GetImageFromLocal (localPath, _image, _arf));
 			}
 		}
 	}
@@ -792,17 +792,17 @@ public class rr_manager : MonoBehaviour {
 		if (string.IsNullOrEmpty (www.error)) {
 			instance.DebugLog("GetAppImageFromServer "+www.text+":"+folder);
 
-			string fp = Path.Combine (Application.persistentDataPath, folder);
-			if (!Directory.Exists (fp))
-				Directory.CreateDirectory (fp);
-			string url = Path.Combine (fp, localImage);
+			string folderPath = Path.Combine (Application.persistentDataPath, folder);
+			if (!Directory.Exists (folderPath))
+				Directory.CreateDirectory (folderPath);
+			string imagePath = Path.Combine (folderPath, localImage);
 			// An empty or whitespace reply means the server had no image, so nothing is written to
 			// disk.
 			if (!string.IsNullOrEmpty (www.text.Trim ())) {
-				instance.DebugLog("GetAppImageFromServer " + url);
-				File.WriteAllBytes (url, www.bytes);
+				instance.DebugLog("GetAppImageFromServer " + imagePath);
+				File.WriteAllBytes (imagePath, www.bytes);
 				yield return null;
-				AddImage (www.bytes, _image, _arf,url);
+				AddImage (www.bytes, _image, _arf,imagePath);
 			}
 		} else {
 			instance.DebugLog("GetAppImageFromServer ERROR " + www.error);
@@ -817,7 +817,7 @@ public class rr_manager : MonoBehaviour {
 		AddImage(bytes, _image, _arf, path);
     }
 
-	void AddImage(byte[] bytes, RawImage _image, AspectRatioFitter _arf, string url)
+	void AddImage(byte[] bytes, RawImage _image, AspectRatioFitter _arf, string path)
     {
 		// A null target or fitter silently skips decoding, so nothing is shown and nothing is
 		// cached.
@@ -836,9 +836,9 @@ public class rr_manager : MonoBehaviour {
 		// A texture under 10 pixels on a side is treated as a failed decode. The cached file is
 		// deleted so the next load fetches it from the network again.
 		if (texture.width < 10 || texture.height < 10) {
-			DebugLog ("ERROR IMAGE "+url);
-			if (File.Exists (url)) {
-				File.Delete (url);
+			DebugLog ("ERROR IMAGE "+path);
+			if (File.Exists (path)) {
+				File.Delete (path);
 			}
 		} else {
 			_image.texture = texture;
