@@ -48,7 +48,7 @@ public class panelbackuprestore : panel
 
     public IEnumerator BackupUser(string f, List<string> images)
     {
-        byte[] mydata = null;
+        byte[] dbBytes = null;
         // Falls back to the bundled copy when no local database has been written yet; WWW is used
         // so the streaming assets path also reads on Android.
         string dbpath = Path.Combine(Application.persistentDataPath, "realrenoapp_local.bytes");
@@ -72,10 +72,10 @@ public class panelbackuprestore : panel
             _blocker.SetActive(false);
             yield break;
         }
-        mydata = getData.bytes;
+        dbBytes = getData.bytes;
         getData.Dispose();
         WWWForm form = new WWWForm();
-        form.AddBinaryData("file", mydata, "realrenoapp_local.bytes", "raw/bytes");
+        form.AddBinaryData("file", dbBytes, "realrenoapp_local.bytes", "raw/bytes");
         form.AddField("userid", rr_manager.instance._currentUserID);
         form.AddField("key", rr_manager.instance.GetKey());
         form.AddField("folder", f);
@@ -147,14 +147,14 @@ public class panelbackuprestore : panel
             string[] results = www.text.Split(' ');
             for (int t = 0; t < results.Length; t++)
             {
-                string fff = Path.GetFileName(results[t]);
-                rr_manager.instance.DebugLog(fff);
+                string folder = Path.GetFileName(results[t]);
+                rr_manager.instance.DebugLog(folder);
 
-                if (fff.Length == 12)
+                if (folder.Length == 12)
                 {
                     _bcells[t]._free = false;
-                    _bcells[t]._folder = fff;
-                    _bcells[t]._cellTXT.text = rr_manager.instance.getDatetimeFromString(fff).ToLongDateString() + "\n" + rr_manager.instance.getDatetimeFromString(fff).ToShortTimeString();
+                    _bcells[t]._folder = folder;
+                    _bcells[t]._cellTXT.text = rr_manager.instance.getDatetimeFromString(folder).ToLongDateString() + "\n" + rr_manager.instance.getDatetimeFromString(folder).ToShortTimeString();
                 }
             }
 
@@ -194,17 +194,17 @@ public class panelbackuprestore : panel
     /// </summary>
     public void Backup()
     {
-        bool check = false;
+        bool hasFreeSlot = false;
         for (int t = 0; t < _bcells.Length; t++)
         {
             if (_bcells[t]._free)
             {
-                check = true;
+                hasFreeSlot = true;
                 break;
             }
         }
 
-        if (!check)
+        if (!hasFreeSlot)
         {
             rr_manager.instance.ShowPopup("Backup Error", "There are no available slots.\nYou will need to DELETE a backup first.");
             return;
@@ -303,16 +303,16 @@ public class panelbackuprestore : panel
 
     IEnumerator UploadImage(string image)
     {
-        byte[] mydata = null;
+        byte[] imageBytes = null;
         string userpath = Path.Combine(Application.persistentDataPath, rr_manager.instance._currentUserID);
         string imagepath = Path.Combine(userpath, image);
         WWW getData = new WWW("file://" + imagepath);
 
         yield return getData;
-        mydata = getData.bytes;
+        imageBytes = getData.bytes;
         getData.Dispose();
         rr_manager.instance.DebugLog("UploadImage:" + image);
-        StartCoroutine(rrm_Database.instance.UploadImagetoServer(image, mydata));
+        StartCoroutine(rrm_Database.instance.UploadImagetoServer(image, imageBytes));
     }
 
     /// <summary>
