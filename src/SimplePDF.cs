@@ -29,7 +29,7 @@ public class SimplePDF : MonoBehaviour
     public int height;
 	public int _numberProducts;
 
-    internal string attacName = "orderformtemp.pdf";
+    internal string tempPdfName = "orderformtemp.pdf";
 
     public string currentfolder = string.Empty;
     public string currentlogo = string.Empty;
@@ -74,26 +74,26 @@ public class SimplePDF : MonoBehaviour
 	public IEnumerator CreatePDF(pdfDocument myDoc, int currentProduct)
 	{
 	
-		pdfPage myFirstPage = myDoc.addPage();
+		pdfPage myPage = myDoc.addPage();
 
-		myFirstPage.addText ("STORE:", 16, 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText ("STORE:", 16, 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
 
 		// With no store name the partner name is shown instead and the address and phone lines are
 		// left out.
 		if (string.IsNullOrEmpty(_store)) {
 
-			myFirstPage.addText (_partner.ToUpper (), 56 , 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+			myPage.addText (_partner.ToUpper (), 56 , 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
 		} else {
 
-			myFirstPage.addText (_store.ToUpper (), 56 , 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+			myPage.addText (_store.ToUpper (), 56 , 740, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-			myFirstPage.addText ("ADDRESS:", 16, 726, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-			myFirstPage.addText (_address1.ToUpper (), 70 , 726, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
-			myFirstPage.addText (_address2.ToUpper (), 70 , 714, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+			myPage.addText ("ADDRESS:", 16, 726, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText (_address1.ToUpper (), 70 , 726, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+			myPage.addText (_address2.ToUpper (), 70 , 714, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-			myFirstPage.addText ("PHONE:", 16, 702, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-			myFirstPage.addText (_phone.ToUpper (), 56 , 702, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+			myPage.addText ("PHONE:", 16, 702, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText (_phone.ToUpper (), 56 , 702, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
 		
 		}
@@ -145,7 +145,7 @@ public class SimplePDF : MonoBehaviour
 		orderTable.addRow (myRow1o);
 
 		// Rectangle behind the product column headings.
-		myFirstPage.drawRectangle (16, 480, 579, 80, new pdfColor (predefinedColor.Navy), new pdfColor (predefinedColor.Black), 0);
+		myPage.drawRectangle (16, 480, 579, 80, new pdfColor (predefinedColor.Navy), new pdfColor (predefinedColor.Black), 0);
 
 		pdfTable footerTable = new pdfTable ();
 
@@ -163,73 +163,73 @@ public class SimplePDF : MonoBehaviour
 		footerTable.tableHeader.addColumn(new pdfTableColumn(footerTXT, predefinedAlignment.Center, 563));
 		footerTable.tableHeaderStyle = new pdfTableRowStyle(predefinedFont.csHelveticaBold, 12, new pdfColor(predefinedColor.Black), new pdfColor(predefinedColor.Navy));
 
-		myFirstPage.addTable(myTable, 0, 690);
-		myFirstPage.addTable(customerTable, 16, 660);
-		myFirstPage.addTable(projectTable, 16, 590);
-		myFirstPage.addTable(orderTable, 16, 520);
-		myFirstPage.addTable(footerTable, 16, 40);
+		myPage.addTable(myTable, 0, 690);
+		myPage.addTable(customerTable, 16, 660);
+		myPage.addTable(projectTable, 16, 590);
+		myPage.addTable(orderTable, 16, 520);
+		myPage.addTable(footerTable, 16, 40);
 
-		myFirstPage.addText ("NAME:", 26, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (myname.ToUpper (), 62, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
-		myFirstPage.addText ("EMAIL:", 26, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (myemail.ToUpper (), 62, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("NAME:", 26, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (myname.ToUpper (), 62, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("EMAIL:", 26, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (myemail.ToUpper (), 62, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-		myFirstPage.addText ("PHONE:", 353, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (myphone.ToUpper (), 396, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
-		myFirstPage.addText ("POSTCODE:", 447, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (mypostcode.ToUpper (), 510, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("PHONE:", 353, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (myphone.ToUpper (), 396, 622, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("POSTCODE:", 447, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (mypostcode.ToUpper (), 510, 602, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-		myFirstPage.addText ("PROJECT NAME:", 26, 552, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (projectname.ToUpper (), 111, 552, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("PROJECT NAME:", 26, 552, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (projectname.ToUpper (), 111, 552, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
-		myFirstPage.addText ("SPACE:", 26, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
-		myFirstPage.addText (projectspace.ToUpper (), 65, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
+		myPage.addText ("SPACE:", 26, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Navy));
+		myPage.addText (projectspace.ToUpper (), 65, 532, predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue));
 
 		// Outside the "Local Supplier" case the third column is supplier/SKU; for the local
 		// supplier it is total cost.
 		if (!_partner.Equals ("Local Supplier")) {
 
-			myFirstPage.addText ("PRODUCT NAME", 26, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("PRODUCT NAME", 26, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 
-			myFirstPage.addText ("QTY", 370, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("QTY", 370, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 		
-			myFirstPage.addText ("SUPPLIER/SKU", 440, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("SUPPLIER/SKU", 440, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 
 			rr_manager.instance.DebugLog ("NOT Local Suppplier NUMBER OF PRODUCTS IS " + rr_manager.instance._spls._projectplanninglist.Count);
 
 			// Rows start at y 470 and step down 40, so nine rows end at 150, above the footer at
 			// 40.
-			int c = 470;
+			int rowY = 470;
 			for (int f = 0; f < 9 && currentProduct < _numberProducts; f++) {
 
-				pdfTable tK = new pdfTable ();
+				pdfTable nameTable = new pdfTable ();
 
-				tK.borderSize = 0;
-				tK.borderColor = new pdfColor (predefinedColor.Black);
+				nameTable.borderSize = 0;
+				nameTable.borderColor = new pdfColor (predefinedColor.Black);
 				// The product name, quantity and third column come from the row's date, time and
 				// type labels.
-				tK.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._dateTXT.text.ToUpper (), predefinedAlignment.Left, 340));
-				tK.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (tK, 22, c);
+				nameTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._dateTXT.text.ToUpper (), predefinedAlignment.Left, 340));
+				nameTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (nameTable, 22, rowY);
 
-				pdfTable t3 = new pdfTable ();
+				pdfTable quantityTable = new pdfTable ();
 
-				t3.borderSize = 0;
-				t3.borderColor = new pdfColor (predefinedColor.Black);
-				t3.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._timeTXT.text.ToUpper (), predefinedAlignment.Center, 40));
-				t3.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (t3, 362, c);
+				quantityTable.borderSize = 0;
+				quantityTable.borderColor = new pdfColor (predefinedColor.Black);
+				quantityTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._timeTXT.text.ToUpper (), predefinedAlignment.Center, 40));
+				quantityTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (quantityTable, 362, rowY);
 
 
-				pdfTable t4 = new pdfTable ();
+				pdfTable thirdTable = new pdfTable ();
 
-				t4.borderSize = 0;
-				t4.borderColor = new pdfColor (predefinedColor.Black);
-				t4.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._typeTXT.text.ToUpper (), predefinedAlignment.Center, 165));
-				t4.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (t4, 402, c);
+				thirdTable.borderSize = 0;
+				thirdTable.borderColor = new pdfColor (predefinedColor.Black);
+				thirdTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._typeTXT.text.ToUpper (), predefinedAlignment.Center, 165));
+				thirdTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (thirdTable, 402, rowY);
 
-				c -= 40;
+				rowY -= 40;
 				currentProduct++;
 
 				if (currentProduct >= _numberProducts) {
@@ -242,42 +242,42 @@ public class SimplePDF : MonoBehaviour
 
 		} else {
 			
-			myFirstPage.addText ("PRODUCT NAME", 26, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("PRODUCT NAME", 26, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 
-			myFirstPage.addText ("QTY", 370, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
-			myFirstPage.addText ("TOTAL COST", 450, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("QTY", 370, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
+			myPage.addText ("TOTAL COST", 450, 482, predefinedFont.csHelveticaOblique, 10, new pdfColor (predefinedColor.Navy));
 
 			rr_manager.instance.DebugLog ("NUMBER OF PRODUCTS IS " + rr_manager.instance._spls._projectplanninglist.Count);
 
-			int c = 470;
+			int rowY = 470;
 			for (int f = 0; f < 9 && currentProduct < _numberProducts; f++) {
 
-				pdfTable tK = new pdfTable ();
+				pdfTable nameTable = new pdfTable ();
 
-				tK.borderSize = 0;
-				tK.borderColor = new pdfColor (predefinedColor.Black);
-				tK.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._dateTXT.text.ToUpper (), predefinedAlignment.Left, 340));
-				tK.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (tK, 22, c);
+				nameTable.borderSize = 0;
+				nameTable.borderColor = new pdfColor (predefinedColor.Black);
+				nameTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._dateTXT.text.ToUpper (), predefinedAlignment.Left, 340));
+				nameTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (nameTable, 22, rowY);
 
-				pdfTable t3 = new pdfTable ();
+				pdfTable quantityTable = new pdfTable ();
 
-				t3.borderSize = 0;
-				t3.borderColor = new pdfColor (predefinedColor.Black);
-				t3.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._timeTXT.text.ToUpper (), predefinedAlignment.Center, 40));
-				t3.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (t3, 362, c);
+				quantityTable.borderSize = 0;
+				quantityTable.borderColor = new pdfColor (predefinedColor.Black);
+				quantityTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._timeTXT.text.ToUpper (), predefinedAlignment.Center, 40));
+				quantityTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (quantityTable, 362, rowY);
 
-				pdfTable t4 = new pdfTable ();
+				pdfTable thirdTable = new pdfTable ();
 
-				t4.borderSize = 0;
-				t4.borderColor = new pdfColor (predefinedColor.Black);
+				thirdTable.borderSize = 0;
+				thirdTable.borderColor = new pdfColor (predefinedColor.Black);
 				// Here the third column is taken from the amount label instead of the type label.
-				t4.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._amountTXT.text.ToUpper (), predefinedAlignment.Center, 165));
-				t4.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
-				myFirstPage.addTable (t4, 402, c);
+				thirdTable.tableHeader.addColumn (new pdfTableColumn (rr_manager.instance._spls._projectplanninglist [currentProduct]._amountTXT.text.ToUpper (), predefinedAlignment.Center, 165));
+				thirdTable.tableHeaderStyle = new pdfTableRowStyle (predefinedFont.csHelveticaBold, 10, new pdfColor (predefinedColor.Blue), new pdfColor (predefinedColor.Black));
+				myPage.addTable (thirdTable, 402, rowY);
 
-				c -= 40;
+				rowY -= 40;
 				currentProduct++;
 
 				if (currentProduct >= _numberProducts) {
@@ -304,10 +304,10 @@ public class SimplePDF : MonoBehaviour
 
             // The sharpPDF output is only an intermediate file; the stamped copy is what gets
             // sent.
-            string _path = System.IO.Path.Combine(Application.persistentDataPath, attacName);
+            string tempPath = System.IO.Path.Combine(Application.persistentDataPath, tempPdfName);
 
             
-			myDoc.createPDF (_path);
+			myDoc.createPDF (tempPath);
 
 			yield return new WaitForEndOfFrame ();
 
@@ -317,7 +317,7 @@ public class SimplePDF : MonoBehaviour
 			}
 
 
-            copyPDFFile (Application.persistentDataPath ,"rrm_logo_72.jpg", _path);
+            copyPDFFile (Application.persistentDataPath ,"rrm_logo_72.jpg", tempPath);
 
         }
 
@@ -327,7 +327,7 @@ public class SimplePDF : MonoBehaviour
     /// Stamps the app logo and, when a partner logo size is known, the partner logo on every page,
     /// then e-mails the result and removes the intermediate file.
     /// </summary>
-    private void copyPDFFile(string image1path, string image1, string inputFile)
+    private void copyPDFFile(string logoFolder, string logoName, string inputFile)
     {
 
 		string path = System.IO.Path.Combine(Application.persistentDataPath ,"Order_Enquiry.pdf");
@@ -339,19 +339,19 @@ public class SimplePDF : MonoBehaviour
         // Closed even when a logo cannot be read, so the files are not left open.
         try {
 
-        string imagePatha = System.IO.Path.Combine(image1path, image1);
+        string logoPath = System.IO.Path.Combine(logoFolder, logoName);
 
 
-        iTextSharp.text.Image img = iTextSharp.text.Image.GetInstance(imagePatha);
+        iTextSharp.text.Image logo = iTextSharp.text.Image.GetInstance(logoPath);
 
-        iTextSharp.text.Image img2 = null;
+        iTextSharp.text.Image partnerLogo = null;
 
         // A zero width or height means no partner logo is loaded or drawn.
         if (width != 0 && height != 0) {
 
-            string imagePath2 = System.IO.Path.Combine(Application.persistentDataPath, System.IO.Path.Combine(currentfolder, currentlogo));
+            string partnerLogoPath = System.IO.Path.Combine(Application.persistentDataPath, System.IO.Path.Combine(currentfolder, currentlogo));
 
-            img2 = iTextSharp.text.Image.GetInstance(imagePath2);
+            partnerLogo = iTextSharp.text.Image.GetInstance(partnerLogoPath);
         }
 
 
@@ -371,11 +371,11 @@ public class SimplePDF : MonoBehaviour
 
             float Y = reader.GetPageSize(i).Height - 90;
 
-			img.SetAbsolutePosition(X, Y);
+			logo.SetAbsolutePosition(X, Y);
 			// The app logo is always drawn at 204 by 73 points.
-			img.ScaleAbsolute(204, 73);
+			logo.ScaleAbsolute(204, 73);
 
-			stamper.GetOverContent(i).AddImage(img);
+			stamper.GetOverContent(i).AddImage(logo);
 
             rr_manager.instance.DebugLog("CHECKING=============="+ width + "========"+ height);
 
@@ -393,10 +393,10 @@ public class SimplePDF : MonoBehaviour
 
                 Y = reader.GetPageSize(i).Height - 90;
 
-                img2.SetAbsolutePosition(X, Y);
-                img2.ScaleAbsolute(width * ratio, height * ratio);
+                partnerLogo.SetAbsolutePosition(X, Y);
+                partnerLogo.ScaleAbsolute(width * ratio, height * ratio);
 
-                stamper.GetOverContent(i).AddImage(img2);
+                stamper.GetOverContent(i).AddImage(partnerLogo);
 
 
             }
@@ -437,9 +437,9 @@ public class SimplePDF : MonoBehaviour
         }
 
         // Removes the intermediate file once the stamped copy has been written.
-        if (System.IO.File.Exists (System.IO.Path.Combine(Application.persistentDataPath, attacName))) {
+        if (System.IO.File.Exists (System.IO.Path.Combine(Application.persistentDataPath, tempPdfName))) {
 
-			System.IO.File.Delete (System.IO.Path.Combine (Application.persistentDataPath, attacName));
+			System.IO.File.Delete (System.IO.Path.Combine (Application.persistentDataPath, tempPdfName));
 
 		}
 
