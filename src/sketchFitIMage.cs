@@ -13,10 +13,10 @@ public class sketchFitIMage : MonoBehaviour
 	/// Coroutine: assigns the texture, then waits a frame so the rect has its laid-out size before
 	/// measuring.
 	/// </summary>
-	public IEnumerator Setup(Texture2D _text = null)
+	public IEnumerator Setup(Texture2D tex = null)
 	{
 
-		_image.texture = _text;
+		_image.texture = tex;
 
 		yield return new WaitForEndOfFrame ();
 
@@ -31,7 +31,7 @@ public class sketchFitIMage : MonoBehaviour
 				// Landscape images are turned 90 degrees, so the image's height is sized to the
 				// frame height; e.g. 400x200 in a 300 high frame gives 300 by 150.
 				_image.transform.localEulerAngles = new Vector3 (0, 0, 90);
-				ratio = (float)_image.texture.height / (float)_image.texture.width;
+				ratio = (float)_image.texture.height / _image.texture.width;
 
 				_lyo [0].preferredWidth = h;
 				_lyo [0].preferredHeight = h * ratio;
@@ -39,7 +39,7 @@ public class sketchFitIMage : MonoBehaviour
 			} else {
 
 				_image.transform.localEulerAngles = new Vector3 (0, 0, 0);
-				ratio = (float)_image.texture.width / (float)_image.texture.height;
+				ratio = (float)_image.texture.width / _image.texture.height;
 			
 				// Square images take the frame width on both sides; portrait ones fill the height,
 				// e.g. 200x400 in a 300 high frame gives 150 by 300.
