@@ -677,8 +677,8 @@ public class rr_manager : MonoBehaviour {
 	/// Only the first 12 characters (yyyyMMddHHmm) are used, so seconds written by
 	/// getStringFromDatetime are dropped. For example, "20240315143059" parses as 14:30:00.
 	/// </summary>
-	public DateTime getDatetimeFromString(string srd){
-		string date = srd.Substring (0, 4) + "/" + srd.Substring (4, 2) + "/" + srd.Substring (6, 2) + " " + srd.Substring (8, 2) + ":" + srd.Substring (10, 2) + ":00";
+	public DateTime getDatetimeFromString(string s){
+		string date = s.Substring (0, 4) + "/" + s.Substring (4, 2) + "/" + s.Substring (6, 2) + " " + s.Substring (8, 2) + ":" + s.Substring (10, 2) + ":00";
 		return DateTime.Parse (date);
 	}
 
