@@ -904,7 +904,7 @@ public class rrm_guest : MonoBehaviour
 				if (!string.IsNullOrEmpty(entries[2].Trim()))
 				{
 					action = entries[2].Trim();
-					rrm_guestlocal.instance.AddActionItemm(action);
+					rrm_guestlocal.instance.AddActionItem(action);
 				}
 
 				if (!string.IsNullOrEmpty(entries[3].Trim()))
@@ -1030,7 +1030,7 @@ public class rrm_guest : MonoBehaviour
 					if (!string.IsNullOrEmpty(entries[2].Trim()))
 					{
 						action = entries[2].Trim();
-						rrm_guestlocal.instance.AddActionItemm(action);
+						rrm_guestlocal.instance.AddActionItem(action);
 					}
 
 					// Product item and option are taken from every row without being carried over,
@@ -1141,7 +1141,7 @@ public class rrm_guest : MonoBehaviour
 					if (!string.IsNullOrEmpty(entries[2].Trim()))
 					{
 						action = entries[2].Trim();
-						rrm_guestlocal.instance.AddActionItemm(action);
+						rrm_guestlocal.instance.AddActionItem(action);
 					}
 
 					productitem = entries[3].Trim();

@@ -348,7 +348,7 @@ public class rrm_guestlocal : MonoBehaviour
 
 		return c;
 	}
-	public void AddActionItemm(string s)
+	public void AddActionItem(string s)
 	{
 		if (string.IsNullOrEmpty(s))
 			return;
