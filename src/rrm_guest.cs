@@ -63,7 +63,7 @@ public class rrm_guest : MonoBehaviour
 
 		string p = Path.Combine(Application.streamingAssetsPath, s[0]);
 
-		int supplieriID = int.Parse(s[1]);
+		int supplierID = int.Parse(s[1]);
 
 		if (File.Exists(p))
 		{
@@ -153,19 +153,19 @@ public class rrm_guest : MonoBehaviour
 					{
 						entries = (lines[l] + new string('|', 18 - entries.Length)).Split('|');
 					}
-					// Despite its name, skip becomes true when the row has at least one non-blank
-					// cell. Only those rows are processed, so fully blank rows are dropped.
-					bool skip = false;
+					// valentries becomes true when the row has at least one non-blank cell. Only
+					// those rows are processed, so fully blank rows are dropped.
+					bool valentries = false;
 					for (int e = 0; e < entries.Length; e++)
 					{
 						if (!string.IsNullOrEmpty(entries[e].Trim()))
 						{
-							skip = true;
+							valentries = true;
 							break;
 						}
 					}
 
-					if (skip)
+					if (valentries)
 					{
 						// A blank space, element, action or product-item cell carries the value
 						// from the row above. This lets a group of rows share one heading. Before
@@ -349,17 +349,17 @@ public class rrm_guest : MonoBehaviour
 
 				if (entries.Length >= 6)
 				{
-					bool skip = false;
+					bool valentries = false;
 					for (int e = 0; e < entries.Length; e++)
 					{
 						if (!string.IsNullOrEmpty(entries[e].Trim()))
 						{
-							skip = true;
+							valentries = true;
 							break;
 						}
 					}
 
-					if (skip)
+					if (valentries)
 					{
 						DebugLog(entries[0]);
 						if (!string.IsNullOrEmpty(StripString(entries[0])))
@@ -508,17 +508,17 @@ public class rrm_guest : MonoBehaviour
 
 				if (entries.Length >= 6)
 				{
-					bool skip = false;
+					bool valentries = false;
 					for (int e = 0; e < entries.Length; e++)
 					{
 						if (!string.IsNullOrEmpty(entries[e].Trim()))
 						{
-							skip = true;
+							valentries = true;
 							break;
 						}
 					}
 
-					if (skip)
+					if (valentries)
 					{
 						if (!string.IsNullOrEmpty(StripString(entries[0])))
 						{
@@ -685,17 +685,17 @@ public class rrm_guest : MonoBehaviour
 
 				if (entries.Length >= 6)
 				{
-					bool skip = false;
+					bool valentries = false;
 					for (int e = 0; e < entries.Length; e++)
 					{
 						if (!string.IsNullOrEmpty(entries[e].Trim()))
 						{
-							skip = true;
+							valentries = true;
 							break;
 						}
 					}
 
-					if (skip)
+					if (valentries)
 					{
 						if (!string.IsNullOrEmpty(StripString(entries[0])))
 						{
@@ -1009,17 +1009,17 @@ public class rrm_guest : MonoBehaviour
 			{
 				string[] entries = lines[l].Split('|');
 
-				bool skip = false;
+				bool valentries = false;
 				for (int e = 0; e < entries.Length; e++)
 				{
 					if (!string.IsNullOrEmpty(entries[e].Trim()))
 					{
-						skip = true;
+						valentries = true;
 						break;
 					}
 				}
 
-				if (skip)
+				if (valentries)
 				{
 					if (!string.IsNullOrEmpty(entries[1].Trim()))
 					{
@@ -1120,17 +1120,17 @@ public class rrm_guest : MonoBehaviour
 			{
 				string[] entries = lines[l].Split('|');
 
-				bool skip = false;
+				bool valentries = false;
 				for (int e = 0; e < entries.Length; e++)
 				{
 					if (!string.IsNullOrEmpty(entries[e].Trim()))
 					{
-						skip = true;
+						valentries = true;
 						break;
 					}
 				}
 
-				if (skip)
+				if (valentries)
 				{
 					if (!string.IsNullOrEmpty(entries[1].Trim()))
 					{
@@ -1283,11 +1283,11 @@ public class rrm_guest : MonoBehaviour
 		}
 
 		v = v.Trim();
-		float a = 0.0f;
+		float price = 0.0f;
 		// The files write prices with a decimal point, whatever the device locale. A "$" makes the
 		// price 0.
-		float.TryParse(v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out a);
-		return a;
+		float.TryParse(v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out price);
+		return price;
 	}
 
 	/// <summary>
