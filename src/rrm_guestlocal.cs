@@ -319,15 +319,15 @@ public class rrm_guestlocal : MonoBehaviour
 			// select returning rows in id order; with rows 1, 2 and 5, the new id is 6.
 			c = data_elements[data_elements.Count - 1].elementid + 1;
 		}
-		int i = GetSpaceID(s);
-		int j = GetElementItemID(e);
-		int k = GetActionItemID(a);
-		int l = GetProductItemID(p);
-		int m = GetOptionItemID(o);
+		int spaceid = GetSpaceID(s);
+		int elementitemid = GetElementItemID(e);
+		int actionitemid = GetActionItemID(a);
+		int productitemid = GetProductItemID(p);
+		int optionitemid = GetOptionItemID(o);
 
 		// Looks for an existing element with the same five ids. An unknown name resolves to 0, so
 		// missing parts still match rows stored with 0.
-		data_elements = dynamicDB.Select<data_element>("Select * from data_element WHERE spaceid =" + i + " AND elementitemid = " + j + " AND actionitemid = " + k + " AND productitemid = " + l + " AND optionitemid = " + m);
+		data_elements = dynamicDB.Select<data_element>("Select * from data_element WHERE spaceid =" + spaceid + " AND elementitemid = " + elementitemid + " AND actionitemid = " + actionitemid + " AND productitemid = " + productitemid + " AND optionitemid = " + optionitemid);
 
 		// Only an exact single match is reused. If two or more rows match, a new row is inserted
 		// anyway.
@@ -338,11 +338,11 @@ public class rrm_guestlocal : MonoBehaviour
 		}
 		data_element en = new data_element();
 		en.elementid = c;
-		en.spaceid = i;
-		en.elementitemid = j;
-		en.actionitemid = k;
-		en.productitemid = l;
-		en.optionitemid = m;
+		en.spaceid = spaceid;
+		en.elementitemid = elementitemid;
+		en.actionitemid = actionitemid;
+		en.productitemid = productitemid;
+		en.optionitemid = optionitemid;
 		Debug.Log("ADDING ELEMENT " + c);
 		dynamicDB.Insert<data_element>(en);
 
@@ -772,8 +772,8 @@ public class rrm_guestlocal : MonoBehaviour
 		{
 			if (data_elements[i].spaceid == sid && data_elements[i].elementitemid == eid)
 			{
-				int eiid = data_elements[i].actionitemid;
-				List<data_actionitem> temp2 = dynamicDB.Select<data_actionitem>("Select * from data_actionitem WHERE actionitemid = " + eiid);
+				int aiid = data_elements[i].actionitemid;
+				List<data_actionitem> temp2 = dynamicDB.Select<data_actionitem>("Select * from data_actionitem WHERE actionitemid = " + aiid);
 				if (temp2.Count > 0)
 				{
 					if (!temp.Contains(temp2[0].action))
@@ -793,8 +793,8 @@ public class rrm_guestlocal : MonoBehaviour
 		{
 			if (data_elements[i].spaceid == sid && data_elements[i].elementitemid == eid && data_elements[i].actionitemid == aid)
 			{
-				int eiid = data_elements[i].productitemid;
-				List<data_productitem> temp2 = dynamicDB.Select<data_productitem>("Select * from data_productitem WHERE productitemid = " + eiid);
+				int piid = data_elements[i].productitemid;
+				List<data_productitem> temp2 = dynamicDB.Select<data_productitem>("Select * from data_productitem WHERE productitemid = " + piid);
 				if (temp2.Count > 0)
 				{
 					if (!temp.Contains(temp2[0].product))
@@ -819,17 +819,17 @@ public class rrm_guestlocal : MonoBehaviour
 		List<string> temp = new List<string>();
 		for (int j = 0; j < data_elements.Count; j++)
 		{
-			int nid = data_elements[j].optionitemid;
-			int elementidz = data_elements[j].elementid;
+			int oiid = data_elements[j].optionitemid;
+			int elementid = data_elements[j].elementid;
 
 			// The colour comes from the current project on rr_manager, while the finish is passed
 			// in.
-			List<data_elementproduct> temppo = dynamicDB.Select<data_elementproduct>("Select * from data_elementproduct WHERE elementid = " + elementidz + " AND colour = " + rr_manager.instance._currentProjectColour +
+			List<data_elementproduct> elementproducts = dynamicDB.Select<data_elementproduct>("Select * from data_elementproduct WHERE elementid = " + elementid + " AND colour = " + rr_manager.instance._currentProjectColour +
 				" AND finish = " + _finish);
 
 			// hasproduct is overwritten on every loop pass, so it only reflects the last element
 			// row. When no element matches, it keeps its previous value.
-			if (temppo.Count > 0)
+			if (elementproducts.Count > 0)
             {
 				hasproduct = true;
             }
@@ -838,10 +838,10 @@ public class rrm_guestlocal : MonoBehaviour
 				hasproduct = false;
             }
 
-			rr_manager.instance.DebugLog("NUMBER OR PRODUCTS ARE BUT WE DONT CARE ABOUT " + temppo.Count);
+			rr_manager.instance.DebugLog("NUMBER OR PRODUCTS ARE BUT WE DONT CARE ABOUT " + elementproducts.Count);
 
 
-			List<data_optionitem> temp2 = dynamicDB.Select<data_optionitem>("Select * from data_optionitem WHERE optionitemid = " + nid);
+			List<data_optionitem> temp2 = dynamicDB.Select<data_optionitem>("Select * from data_optionitem WHERE optionitemid = " + oiid);
 			if (temp2.Count > 0)
 			{
 				if (!temp.Contains(temp2[0].optionname))
