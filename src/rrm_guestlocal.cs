@@ -36,15 +36,15 @@ public class rrm_guestlocal : MonoBehaviour
 	}
 	public void GetActionItems(bool mainscene = false)
 	{
-		// With mainscene set, the rows are read into a local and discarded, leaving
-		// data_actionitems unchanged.
+		// With mainscene set, the rows are read and discarded, leaving data_actionitems
+		// unchanged.
 		if (!mainscene)
 		{
 			data_actionitems =  dynamicDB.Select<data_actionitem>("Select * from data_actionitem");
 		}
 		else
 		{
-			List<data_actionitem> temp = dynamicDB.Select<data_actionitem>("Select * from data_actionitem");
+			dynamicDB.Select<data_actionitem>("Select * from data_actionitem");
 		}
 	}
 	public void GetElements()
@@ -542,7 +542,6 @@ public class rrm_guestlocal : MonoBehaviour
 			if (s.ToLower().Equals(data_trades[i].trade.ToLower()))
 			{
 				e = false;
-				e = false;
 				break;
 			}
 		}
@@ -918,8 +917,7 @@ public class rrm_guestlocal : MonoBehaviour
 		{
 			return string.Empty;
 		}
-		string ss = temp[0].product;
-		return ss;
+		return temp[0].product;
 	}
 
 	public string GetProductNameFromElementID(int eid)
