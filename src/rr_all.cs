@@ -20,7 +20,7 @@ public class rr_all : MonoBehaviour {
 		if (_debug) {
 			// Each message clones the _debug template into the same parent, building an on-screen
 			// log.
-			Text d = Instantiate (_debug) as Text;
+			Text d = Instantiate (_debug);
 			d.text = s;
 			d.transform.SetParent (_debug.transform.parent, false);
 		}

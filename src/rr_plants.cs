@@ -17,7 +17,7 @@ public class rr_plants : MonoBehaviour {
 
 	void DebugLog(string s){
 		if (_debug) {
-			Text d = Instantiate (_debug) as Text;
+			Text d = Instantiate (_debug);
 			d.text = s;
 			d.transform.SetParent (_debug.transform.parent, false);
 		}
