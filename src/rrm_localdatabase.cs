@@ -1884,7 +1884,6 @@ rr_manager.instance.DebugLog("NEED TO DELETE PROJECT WITH ID "+pid);
 		List<rrm_project> _rrm_projects = dynamicDB.Select<rrm_project>("Select * from rrm_project WHERE userid = '"+rr_manager.instance._currentUserID+"' AND projectid = "+pid);
 		if(_rrm_projects.Count > 0){
 			_rrm_projects[0].name = n;
-			_rrm_projects[0].name = n;
 			_rrm_projects[0].type = t;
 			_rrm_projects[0].style = _style;
 			_rrm_projects[0].colour = c;
